@@ -1,0 +1,7 @@
+namespace LitJson {
+  /// <summary>
+  /// Converts a raw JSON value into the target type.
+  /// </summary>
+  internal delegate object ImporterFunc (object input);
+  public delegate TValue ImporterFunc<TJson,TValue> (TJson input);
+}
