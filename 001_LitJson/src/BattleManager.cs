@@ -5,10 +5,8 @@ using UnityEngine.UI;
 using galvaTra.Audio;
 using selneRo.Script.Battle.Guide;
 using selneRo.Script.Battle.Terr;
-using selneRo.Script.Battle.Pool;
 using UnityEngine.SceneManagement;
 using UnityStandardAssets.ImageEffects;
-using UnityEngine.Advertisements;
 using selneRo.Script.Battle.Prop;
 public class BattleManager : MonoBehaviour
 {
@@ -231,7 +229,7 @@ public class BattleManager : MonoBehaviour
             yield return null;
         }
 
-        GuideMgr.GetInstance().NextGuide(GuideMgr.eGuideStep.first_step);
+        GuideMgr.GetInstance().NextGuide(GuideMgr.eGuideStep.E_STEP_WAIT);
         PlayerDataMgr.GetInstance().ForbitOperate = false;
     }
     IEnumerator playSceneIn()
@@ -443,7 +441,7 @@ public class BattleManager : MonoBehaviour
     }
     void OnNotifyBossDied(int nId)
     {
-        if (StageCompleteDataMgr.GetInstance().checkComplete(StageCompleteDataMgr.eStageCompleteType.e2_monster_server_id, nId, new Vector3(0, 0, 0)))
+        if (StageCompleteDataMgr.GetInstance().checkComplete(StageCompleteDataMgr.eStageCompleteType.E_KILL_BOSS, nId, new Vector3(0, 0, 0)))
         {
             playSuc();
         }
@@ -468,7 +466,7 @@ public class BattleManager : MonoBehaviour
     {
         // Stopping spawns at the start of the boss's death keeps new monsters out of the clear
         // sequence, but only for the boss this stage needs.
-        if (StageCompleteDataMgr.GetInstance().checkComplete(StageCompleteDataMgr.eStageCompleteType.e2_monster_server_id, nId, new Vector3(0, 0, 0)))
+        if (StageCompleteDataMgr.GetInstance().checkComplete(StageCompleteDataMgr.eStageCompleteType.E_KILL_BOSS, nId, new Vector3(0, 0, 0)))
         {
             m_ObjBirthPoint.GetComponent<MonsterGenMgr>().enabled = false;
         }
@@ -481,7 +479,7 @@ public class BattleManager : MonoBehaviour
 
     void OnNotifyMonsterDied(int nId, Vector3 v3Pos)
     {
-        if (StageCompleteDataMgr.GetInstance().checkComplete(StageCompleteDataMgr.eStageCompleteType.e1_monster_server_id, nId, v3Pos))
+        if (StageCompleteDataMgr.GetInstance().checkComplete(StageCompleteDataMgr.eStageCompleteType.E_KILL_MONSTER, nId, v3Pos))
         {
             playSuc();
         }
@@ -530,35 +528,35 @@ public class BattleManager : MonoBehaviour
     {
         switch (eType)
         {
-            case PropBase.ePropType.gold:
+            case PropBase.ePropType.E_PROP_COLLECT:
                 {
-                    if (StageCompleteDataMgr.GetInstance().checkComplete(StageCompleteDataMgr.eStageCompleteType.e3_prop_server_id, nPropId, v3Pos))
+                    if (StageCompleteDataMgr.GetInstance().checkComplete(StageCompleteDataMgr.eStageCompleteType.E_COLLECT_PROP, nPropId, v3Pos))
                     {
                         playSuc();
                     }
                     break;
                 }
-            case PropBase.ePropType.HP:
+            case PropBase.ePropType.E_PROP_HP:
                 {
                     // Health pickups are ignored once the player is dead.
-                    if (PlayerDataMgr.GetInstance().m_ObjPlayer.GetComponent<PlayerController>().GetRoleState() != RoleBase.eRoleState.Died)
+                    if (PlayerDataMgr.GetInstance().m_ObjPlayer.GetComponent<PlayerController>().GetRoleState() != RoleBase.eRoleState.E_DIED)
                     {
                         PlayerDataMgr.GetInstance().AddHp();
                     }
                     break;
                 }
-            case PropBase.ePropType.DashFront:
-            case PropBase.ePropType.RushDown:
-            case PropBase.ePropType.RushFront:
-            case PropBase.ePropType.Cannon:
-            case PropBase.ePropType.Boom:
-            case PropBase.ePropType.Shift:
-            case PropBase.ePropType.Dash:
+            case PropBase.ePropType.E_PROP_HUOYAN:
+            case PropBase.ePropType.E_PROP_KILL:
+            case PropBase.ePropType.E_PROP_WEAPON:
+            case PropBase.ePropType.E_PROP_SHIELD:
+            case PropBase.ePropType.E_PROP_GHOST:
+            case PropBase.ePropType.E_PROP_FLUSH:
+            case PropBase.ePropType.E_PROP_DING:
                 {
                     setBtnSkill(eType);
                     break;
                 }
-            case PropBase.ePropType.box:
+            case PropBase.ePropType.E_PROP_DOOR:
                 {
                     playSuc();
                     break;
@@ -738,24 +736,24 @@ public class BattleManager : MonoBehaviour
         {
             if (PanelWarnTips.GetInstance() != null)
             {
-                PanelWarnTips.GetInstance().ShowNotice(PanelWarnTips.eTipsType.TIPS_NOT_NETWORK);
+                PanelWarnTips.GetInstance().ShowNotice(PanelWarnTips.eTipsType.E_NET_ERROR);
             }
             return;
         }
         if (m_nRebornTimes <= 0)
         {
-            m_PanelWarnTips.GetComponent<PanelWarnTips>().ShowNotice(PanelWarnTips.eTipsType.TIPS_REBORN_NOT);
+            m_PanelWarnTips.GetComponent<PanelWarnTips>().ShowNotice(PanelWarnTips.eTipsType.E_REBORN_LIMIT);
             return;
         }
 
         if (m_nAdsRebornTimes <= 0)
         {
-            m_PanelWarnTips.GetComponent<PanelWarnTips>().ShowNotice(PanelWarnTips.eTipsType.TIPS_REBORN_NOT2);
+            m_PanelWarnTips.GetComponent<PanelWarnTips>().ShowNotice(PanelWarnTips.eTipsType.E_ADS_TIMES_LIMIT);
             return;
         }
         if (AdsDataLimitTimes <= 0)
         {
-            m_PanelWarnTips.GetComponent<PanelWarnTips>().ShowNotice(PanelWarnTips.eTipsType.TIPS_ADS_NOT);
+            m_PanelWarnTips.GetComponent<PanelWarnTips>().ShowNotice(PanelWarnTips.eTipsType.E_ADS_TIMES_LIMIT_DAY);
             return;
         }
 
@@ -796,7 +794,7 @@ public class BattleManager : MonoBehaviour
 
         if (m_nRebornTimes <= 0)
         {
-            m_PanelWarnTips.GetComponent<PanelWarnTips>().ShowNotice(PanelWarnTips.eTipsType.TIPS_REBORN_NOT);
+            m_PanelWarnTips.GetComponent<PanelWarnTips>().ShowNotice(PanelWarnTips.eTipsType.E_REBORN_LIMIT);
             return;
         }
         // One coin buys a revive. With no coins the shop opens instead.
@@ -889,8 +887,8 @@ public class BattleManager : MonoBehaviour
         PlayerDataMgr.GetInstance().m_SkillBase = objSkillBase.AddComponent<SkillBase>();
 
         //预加载角色，播放出生效果
-        float fX = float.Parse(ConfigDataMgr.GetInstance().GetConfigData(ConfigDataMgr.eConfigType.stage_begin_x));
-        float fY = float.Parse(ConfigDataMgr.GetInstance().GetConfigData(ConfigDataMgr.eConfigType.stage_begin_y));
+        float fX = float.Parse(ConfigDataMgr.GetInstance().GetConfigData(ConfigDataMgr.eConfigType.E_F_PLAYER_BIRTH_POSX));
+        float fY = float.Parse(ConfigDataMgr.GetInstance().GetConfigData(ConfigDataMgr.eConfigType.E_F_PLAYER_BIRTH_POSY));
         Vector3 v3Pos = new Vector3(fX, fY, 0);
         // The loop covers the role enum from Hero through Girl, so it depends on that range being
         // contiguous.
@@ -921,7 +919,7 @@ public class BattleManager : MonoBehaviour
         CameraController cc = Camera.main.gameObject.GetComponent<CameraController>();
         cc.transform.position = new Vector3(fX, fY, cc.transform.position.z);
 
-        PlayerDataMgr.GetInstance().Record(new Vector2(fX, fY), RoleBase.eRoleState.normal, 0 );
+        PlayerDataMgr.GetInstance().Record(new Vector2(fX, fY), RoleBase.eRoleState.E_NORMAL, 0 );
 
         //暗角
         Animator animStage = objSt.GetComponent<Animator>();
@@ -1100,14 +1098,14 @@ public class BattleManager : MonoBehaviour
             AudioController.GetInstance().StopMoveSound();
             m_PanelPause.GetComponent<PanelPause>().ShowPanel();
             //观察成就
-            AchievementDataMgr.GetInstance().CheckClickState(AchievementDataMgr.eClickType.Pause);
+            AchievementDataMgr.GetInstance().CheckClickState(AchievementDataMgr.eClickType.E_CLICK_PAUSE);
         }
     }
 
     //任务按钮
     public void OnClickTask()
     {
-        if (PlayerDataMgr.GetInstance().m_ObjPlayer.GetComponent<PlayerController>().GetRoleState() == RoleBase.eRoleState.Died)
+        if (PlayerDataMgr.GetInstance().m_ObjPlayer.GetComponent<PlayerController>().GetRoleState() == RoleBase.eRoleState.E_DIED)
         {
             return;
         }
@@ -1115,7 +1113,7 @@ public class BattleManager : MonoBehaviour
         m_PanelTop.SetActive(false);
         showTaskPanel();
         //观察成就
-        AchievementDataMgr.GetInstance().CheckClickState(AchievementDataMgr.eClickType.Task);
+        AchievementDataMgr.GetInstance().CheckClickState(AchievementDataMgr.eClickType.E_CLICK_TASK);
     }
     //商城按钮
     public void OnClickStore()
@@ -1124,7 +1122,7 @@ public class BattleManager : MonoBehaviour
         m_PanelTop.SetActive(false);
         m_PanelShop.GetComponent<PanelShop>().ShowPanel();
         //观察成就
-        AchievementDataMgr.GetInstance().CheckClickState(AchievementDataMgr.eClickType.Shop);
+        AchievementDataMgr.GetInstance().CheckClickState(AchievementDataMgr.eClickType.E_CLICK_SHOP);
     }
 
 
@@ -1150,7 +1148,7 @@ public class BattleManager : MonoBehaviour
         m_BtnSoundClose.SetActive(false);
 
         //观察成就
-        AchievementDataMgr.GetInstance().CheckClickState(AchievementDataMgr.eClickType.Sound);
+        AchievementDataMgr.GetInstance().CheckClickState(AchievementDataMgr.eClickType.E_CLICK_AUDIO);
     }
     //音效关闭
     public void OnClickAudioClose()
@@ -1163,7 +1161,7 @@ public class BattleManager : MonoBehaviour
         m_BtnSoundClose.SetActive(true);
 
         //观察成就
-        AchievementDataMgr.GetInstance().CheckClickState(AchievementDataMgr.eClickType.Sound);
+        AchievementDataMgr.GetInstance().CheckClickState(AchievementDataMgr.eClickType.E_CLICK_AUDIO);
     }
 
     public void OnClickTest()

@@ -119,7 +119,7 @@ public class PanelPause : MonoBehaviour
 	{
 		if( ThirdPtfMgr.Instance != null )
 			ThirdPtfMgr.Instance.ShowLeaderboards();
-		AchievementDataMgr.GetInstance().CheckClickState( AchievementDataMgr.eClickType.PAUSE_INTO_RANKING );
+		AchievementDataMgr.GetInstance().CheckClickState( AchievementDataMgr.eClickType.E_CLICK_LEADERBORADS );
 	}
 
 	// 成就
@@ -127,7 +127,7 @@ public class PanelPause : MonoBehaviour
 	{
 		if( ThirdPtfMgr.Instance != null )
 			ThirdPtfMgr.Instance.ShowAchievements();
-		AchievementDataMgr.GetInstance().CheckClickState( AchievementDataMgr.eClickType.PAUSE_INTO_ACHIEVE );
+		AchievementDataMgr.GetInstance().CheckClickState( AchievementDataMgr.eClickType.E_CLICK_ACHIEVEMENTS );
 	}
 
 	// 主场景
@@ -158,7 +158,7 @@ public class PanelPause : MonoBehaviour
 			    m_transPanelShow.Find( "Tex" ).gameObject.SetActive( false );
 			    m_transPanelShow.Find( "Tex_En" ).gameObject.SetActive( true );
             }
-			AchievementDataMgr.GetInstance().CheckClickState( AchievementDataMgr.eClickType.PAUSE_INTO_SHOW );
+			AchievementDataMgr.GetInstance().CheckClickState( AchievementDataMgr.eClickType.E_CLICK_ZZR );
 		}
 
 		m_transPanelShow.gameObject.SetActive( true );

@@ -147,7 +147,7 @@ public class PanelShop : MonoBehaviour
 		// When offline, a tip is shown and nothing else happens.
 		if( Application.internetReachability == NetworkReachability.NotReachable ) {
 			if( PanelWarnTips.GetInstance() != null )
-				PanelWarnTips.GetInstance().ShowNotice( PanelWarnTips.eTipsType.tips_no_net );
+				PanelWarnTips.GetInstance().ShowNotice( PanelWarnTips.eTipsType.E_NET_ERROR );
 			return;
 		}
 

@@ -81,7 +81,7 @@ public class PanelTask : MonoBehaviour
             string tipStr = string.Empty;
             switch ((StageCompleteDataMgr.eStageCompleteType)data.nType)
             {
-                case StageCompleteDataMgr.eStageCompleteType.KillBoss:
+                case StageCompleteDataMgr.eStageCompleteType.E_KILL_BOSS:
                 {
 
                     if (LocalMgr.GetInstance().IsChinese)
@@ -94,7 +94,7 @@ public class PanelTask : MonoBehaviour
                     }
                     break;
                 }
-                case StageCompleteDataMgr.eStageCompleteType.KillMonster:
+                case StageCompleteDataMgr.eStageCompleteType.E_KILL_MONSTER:
                 {
                     if (LocalMgr.GetInstance().IsChinese)
                     {
@@ -106,7 +106,7 @@ public class PanelTask : MonoBehaviour
                     }
                     break;
                 }
-                case StageCompleteDataMgr.eStageCompleteType.GetItem:
+                case StageCompleteDataMgr.eStageCompleteType.E_COLLECT_PROP:
                 {
                     if (LocalMgr.GetInstance().IsChinese)
                     {

@@ -142,7 +142,7 @@ public class BirdController : MonsterBase
             {//玩家在“游泳”状态时不做判断
                 if (!m_bForbitAction && m_trans)
                 {
-                    if (m_eRoleState == eRoleState.E_START || m_eRoleState == eRoleState.E_WALK)
+                    if (m_eRoleState == eRoleState.E_NORMAL || m_eRoleState == eRoleState.E_WALK)
                     {
                         //单纯的攻击，如在岩石中的水翼鱼，做的一次性的飞鱼      
                         if (m_bAttackOnce && m_bJudgedPursuit)

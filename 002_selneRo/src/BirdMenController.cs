@@ -345,7 +345,7 @@ public class BirdMenController : MonsterBase
 
             if(!m_bForbitAction && m_trans)
             {
-                if(m_eRoleState == eRoleState.E_IDLE || m_eRoleState == eRoleState.E_WALK) 
+                if(m_eRoleState == eRoleState.E_NORMAL || m_eRoleState == eRoleState.E_WALK) 
                 {
                     float fX = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.x;
                     float fY = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.y;

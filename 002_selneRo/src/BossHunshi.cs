@@ -563,7 +563,7 @@ public class BossHunshi : BossBase {
 			// frame can deal it.
 			if (other.name != GlobalDefine.PLAYER_BODY)	return;
 			RoleBase role = other.GetComponentInParent<RoleBase>();
-			if (role && RoleType.E_PLAYER == role.RoleType && !m_bForbitAction) {
+			if (role && RoleBase.eRoleType.E_PLYAER == role.RoleType && !m_bForbitAction) {
 				PlayerDataMgr.GetInstance().Hit(m_nSkill2Atk);
 			}
 		}

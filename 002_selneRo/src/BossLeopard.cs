@@ -568,7 +568,7 @@ public class BossLeopard : MonsterBase
 		if(m_bSkillIng) {
 			if(other.name != GlobalDefine.PLAYER_BODY) return;
 			RoleBase roleBase = other.GetComponentInParent<RoleBase>();
-			if(roleBase && roleBase.RoleType == RoleBase.eROLE_TYPE.PLAYER && !m_bForbitAction) {
+			if(roleBase && roleBase.RoleType == RoleBase.eRoleType.E_PLYAER && !m_bForbitAction) {
 				PlayerDataMgr.GetInstance().Hit(3);
 			}
 		}

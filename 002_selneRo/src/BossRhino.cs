@@ -657,7 +657,7 @@ public class BossRhino : BossBase
             RoleBase rb = other.GetComponentInParent<RoleBase>();
             if (rb)
             {
-                if (rb.RoleType == RoleBase.RoleTypeID.E_TYPE_PLAYER &&
+                if (rb.RoleType == RoleBase.eRoleType.E_PLYAER &&
                     !m_bForbitAction)
                 {
                     PlayerDataMgr.GetInstance().Hit(3);

@@ -617,7 +617,7 @@ public class BossSnake:BossBase
 			if(other.name!=GlobalDefine.PLAYER_BODY)
 				return;
 			RoleBase rolebase=other.GetComponentInParent<RoleBase>();
-			if(rolebase&&rolebase.RoleType==RoleBase.eRoleType.E_PLAYER&&!m_bForbitAction)
+			if(rolebase&&rolebase.RoleType==RoleBase.eRoleType.E_PLYAER&&!m_bForbitAction)
 			{
 				PlayerDataMgr.GetInstance().Hit(1);
 			}

@@ -157,7 +157,7 @@ public class FishController : MonsterBase
 				yield return 0;
 			} else {
 				if (!m_bForbitAction && m_trans && m_eFishType!=eFishType.E_PASSIVE) {
-					if (m_eRoleState == RoleBase.eRoleState.E_IDLE || m_eRoleState == RoleBase.eRoleState.E_WALK) {
+					if (m_eRoleState == RoleBase.eRoleState.E_NORMAL || m_eRoleState == RoleBase.eRoleState.E_WALK) {
 						// An attack-once fish that has already chased swims off at half pursuit
 						// speed instead of chasing again.
 						if (m_eFishType == eFishType.E_ATTACK_ONCE && m_bJudgedPursuit == true) {

@@ -121,6 +121,7 @@ public class GlobalDefine
 
     //攻击动作持续时长
     public static float F_HIT_TIME = 0.8f;
+    public static float F_HIT_TIME_SPLIT = 0.1f;
 
     //钉子技能生效时长
     public static float F_TIME_DING_EFFECT = 7f;

@@ -165,7 +165,7 @@ public class JumpFishController : MonsterBase
             {
                 // Runs every fSec seconds instead of every frame; only idle or walking fish
                 // re-check the player.
-                if (m_eRoleState == eRoleState.E_IDLE ||
+                if (m_eRoleState == eRoleState.E_NORMAL ||
                     m_eRoleState == eRoleState.E_WALK)
                 {
                     // Once pursuit has been decided, a fish that drops back to walking keeps

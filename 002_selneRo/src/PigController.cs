@@ -108,7 +108,7 @@ public class PigController : MonsterBase
 		{
 			if(m_bForbitAction == false)
 			{
-				if(m_eRoleState == RoleBase.eRoleState.E_STAND || m_eRoleState == RoleBase.eRoleState.E_WALK ||m_eRoleState == RoleBase.eRoleState.E_PURSUIT || m_eRoleState == RoleBase.eRoleState.E_NORMAL)
+				if(m_eRoleState == RoleBase.eRoleState.E_NORMAL || m_eRoleState == RoleBase.eRoleState.E_WALK ||m_eRoleState == RoleBase.eRoleState.E_PURSUIT || m_eRoleState == RoleBase.eRoleState.E_NORMAL)
 				{
 					if(m_ePosState == RoleColliderController.ePosState.E_ON_THE_GROUND)
 					{

@@ -1413,7 +1413,7 @@ public class PlayerController : PlayerCollider
 			OnNotifyMonsterPause ();
 	}
 
-	public void ResumeMonster(int nHp)
+	public void ResumeMonster(int nHp = 0)
 	{
 		if (null != OnNotifyMonsterResume)
 			OnNotifyMonsterResume (nHp);

@@ -18,6 +18,13 @@ public class PlayerDataMgr
        E_RIGHT,
     }
 
+    //五个体型, 对应 prefab/player/player_s_0 .. player_s_4
+    public enum eRoleType
+    {
+        eRoleType_Hero = 0,
+        eRoleType_Girl = 4,
+    }
+
     private static PlayerDataMgr instance = null;
 
     //朝向改变

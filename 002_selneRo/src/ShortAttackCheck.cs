@@ -26,7 +26,7 @@ public class ShortAttackCheck : MonoBehaviour {
             // A target at exactly the player's x gives delta 0 and is never hit by facing.
             float delta = other.transform.position.x - PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.x;
 
-            if ((PlayerDataMgr.GetInstance().CurDir == PlayerDataMgr.ePlayerDirection.E_LIFT && delta < 0)
+            if ((PlayerDataMgr.GetInstance().CurDir == PlayerDataMgr.ePlayerDirection.E_LEFT && delta < 0)
                 || (PlayerDataMgr.GetInstance().CurDir == PlayerDataMgr.ePlayerDirection.E_RIGHT && delta > 0))
             {
                 return true;

@@ -217,7 +217,7 @@ public class SpiderController : MonsterBase
 			}
 			
 			if (!m_bForbitAction && m_trans != null 
-	            && (m_eRoleState == RoleBase.eRoleState.E_IDLE || m_eRoleState == eRoleState.E_WALK))
+	            && (m_eRoleState == RoleBase.eRoleState.E_NORMAL || m_eRoleState == eRoleState.E_WALK))
 	        {
 	            float   fXPlayer = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.x;
 	            float   fYPlayer = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.y;

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using selneRo;
-using selneRo.Script.Battle.Map;
 using galvaTra.Audio;
 
 /*

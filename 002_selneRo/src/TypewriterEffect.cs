@@ -43,7 +43,7 @@ public class TypewriterEffect : MonoBehaviour
         StartCoroutine("showDialog");
     }
 
-    public void ShowImmediate(int nDialogId, NotifyDialogEndHandler handle)
+    public void ShowImmediate(int nDialogId, NotifyDialogEndHandler handle = null)
     {
         // Ends any running typing so it does not overwrite the full text.
         StopCoroutine("showDialog");

@@ -10,6 +10,14 @@ namespace galvaTra.Audio
     /// </summary>
     public class AudioController : MonoBehaviour
     {
+        // 音效id (configs/Sound 的行id)
+        public static class eAudioItem
+        {
+            public const int E_SOUND_08 = 8, E_SOUND_09 = 9, E_SOUND_10 = 10, E_SOUND_17 = 17, E_SOUND_18 = 18, E_SOUND_19 = 19,
+                E_SOUND_20 = 20, E_SOUND_21 = 21, E_SOUND_22 = 22, E_SOUND_23 = 23, E_SOUND_25 = 25, E_SOUND_26 = 26,
+                E_SOUND_27 = 27, E_SOUND_32 = 32, E_SOUND_34 = 34;
+        }
+
         // constant
         const string m_strBattleMusic = "Bossbgm";
         const string m_strBgMusic = "TYbgm";
