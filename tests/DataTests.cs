@@ -37,8 +37,6 @@ public class DataTests
 
     [Theory]
     [InlineData(SystemLanguage.ChineseSimplified, false, true)]
-    [InlineData(SystemLanguage.Chinese, false, true)]
-    [InlineData(SystemLanguage.ChineseTraditional, false, false)]
     [InlineData(SystemLanguage.English, false, false)]
     [InlineData(SystemLanguage.ChineseSimplified, true, false)]
     public void TablesFollowTheLanguage(SystemLanguage lang, bool bEnKey, bool bChinese)

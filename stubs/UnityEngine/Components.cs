@@ -10,11 +10,6 @@ namespace UnityEngine
     {
         internal string name;
         public float normalizedTime { get; internal set; }
-        public float length { get; internal set; }
-        public bool loop { get; internal set; }
-        public float speed { get; internal set; }
-        public int shortNameHash { get { return Animator.StringToHash(name); } }
-        public int fullPathHash { get { return Animator.StringToHash("Base Layer." + name); } }
         public bool IsName(string n) { return n == name || n == "Base Layer." + name; }
     }
 
@@ -24,11 +19,11 @@ namespace UnityEngine
         internal class State { public string name; public float length; public bool loop; }
         List<State> states = new List<State>();
         Dictionary<int, string> stateMap = new Dictionary<int, string>();
-        Dictionary<string, float> parameters = new Dictionary<string, float>();
+        [NonSerialized] Dictionary<string, float> parameters = new Dictionary<string, float>();
         public string defaultState;
         public float speed = 1f;
-        string current;
-        float normalized;
+        [NonSerialized] string current;
+        [NonSerialized] float normalized;
 
         public void AddState(string name, float length, bool loop = false) { states.Add(new State { name = name, length = length, loop = loop }); }
         public void MapState(int value, string stateName) { stateMap[value] = stateName; }
@@ -48,10 +43,8 @@ namespace UnityEngine
         }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            State s = Find(Current);
-            return new AnimatorStateInfo { name = s.name, normalizedTime = normalized, length = s.length, loop = s.loop, speed = speed };
+            return new AnimatorStateInfo { name = Current, normalizedTime = normalized };
         }
-        public static int StringToHash(string name) { int h = 0; foreach (char c in name ?? "") h = h * 31 + c; return h; }
 
         public void SetInteger(string name, int value)
         {
@@ -59,13 +52,9 @@ namespace UnityEngine
             string s;
             if (name == "state" && stateMap.TryGetValue(value, out s)) Play(s);
         }
-        public int GetInteger(string name) { return (int)GetFloat(name); }
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public float GetFloat(string name) { float v; return parameters.TryGetValue(name, out v) ? v : 0f; }
         public void SetBool(string name, bool value) { parameters[name] = value ? 1 : 0; }
-        public bool GetBool(string name) { return GetFloat(name) != 0; }
-        public void SetTrigger(string name) { parameters[name] = 1; }
-        public void ResetTrigger(string name) { parameters[name] = 0; }
     }
 
     public class AudioClip : Object
@@ -77,39 +66,28 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f, pitch = 1f;
-        public bool loop, mute;
-        bool playing, paused;
-        float start, pausedAt;
+        public float volume = 1f;
+        public bool loop;
+        [NonSerialized] bool playing, paused;
+        [NonSerialized] float start, pausedAt;
 
         public void Play() { PlayDelayed(0); }
         public void PlayDelayed(float delay) { playing = true; paused = false; start = Time.unscaledTime + delay; }
         public void Stop() { playing = paused = false; }
         public void Pause() { if (playing && !paused) { paused = true; pausedAt = Time.unscaledTime; } }
         public void UnPause() { if (paused) { paused = false; start += Time.unscaledTime - pausedAt; } }
-        public float time { get { return playing ? Math.Max(0, (paused ? pausedAt : Time.unscaledTime) - start) : 0; } }
         public bool isPlaying
         {
             get { return playing && !paused && isActiveAndEnabled && clip != null && (loop || Time.unscaledTime - start < clip.length); }
         }
     }
 
-    public class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
-    }
-
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public class AudioListener : Behaviour { }
 
     public class Camera : Behaviour
     {
         public bool orthographic;
-        public float orthographicSize = 5f, fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public int cullingMask = -1;
-        float fixedAspect = -1;
+        public float orthographicSize = 5f, fieldOfView = 60f;
 
         // The first enabled camera tagged MainCamera on an active object.
         public static Camera main
@@ -122,20 +100,17 @@ namespace UnityEngine
                 return null;
             }
         }
-        public float aspect { get { return fixedAspect > 0 ? fixedAspect : (float)Screen.width / Screen.height; } set { fixedAspect = value; } }
-        public void ResetAspect() { fixedAspect = -1; }
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
+        public float aspect { get { return (float)Screen.width / Screen.height; } }
 
         // Half the view's height at distance z in front of the camera.
         float HalfHeight(float z) { return orthographic ? orthographicSize : z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
-        public Vector3 ViewportToWorldPoint(Vector3 v)
+        Vector3 ViewportToWorldPoint(Vector3 v)
         {
             float h = HalfHeight(v.z);
             Vector3 local = new Vector3((v.x * 2 - 1) * h * aspect, (v.y * 2 - 1) * h, v.z);
             return transform.position + transform.rotation * local;
         }
-        public Vector3 WorldToViewportPoint(Vector3 p)
+        Vector3 WorldToViewportPoint(Vector3 p)
         {
             Vector3 local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
             float h = HalfHeight(local.z);
@@ -144,41 +119,23 @@ namespace UnityEngine
         }
         public Vector3 ScreenToWorldPoint(Vector3 p) { return ViewportToWorldPoint(new Vector3(p.x / Screen.width, p.y / Screen.height, p.z)); }
         public Vector3 WorldToScreenPoint(Vector3 p) { Vector3 v = WorldToViewportPoint(p); return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z); }
-        public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
-        public Vector3 ViewportToScreenPoint(Vector3 p) { return new Vector3(p.x * Screen.width, p.y * Screen.height, p.z); }
-    }
-
-    public class Shader : Object
-    {
-        public static Shader Find(string name) { return new Shader { name = name }; }
     }
 
     public class Material : Object
     {
         Dictionary<string, Color> colors = new Dictionary<string, Color>();
-        Dictionary<string, float> floats = new Dictionary<string, float>();
-        public Shader shader;
-        public Texture mainTexture;
         public Material() { }
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; mainTexture = source.mainTexture; colors = new Dictionary<string, Color>(source.colors); floats = new Dictionary<string, float>(source.floats); name = source.name; }
+        public Material(Material source) { colors = new Dictionary<string, Color>(source.colors); name = source.name; }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public void SetColor(string propertyName, Color c) { colors[propertyName] = c; }
         public Color GetColor(string propertyName) { Color c; return colors.TryGetValue(propertyName, out c) ? c : Color.white; }
-        public void SetFloat(string propertyName, float v) { floats[propertyName] = v; }
-        public float GetFloat(string propertyName) { float v; return floats.TryGetValue(propertyName, out v) ? v : 0f; }
-        public bool HasProperty(string propertyName) { return colors.ContainsKey(propertyName) || floats.ContainsKey(propertyName); }
     }
 
     public class Texture : Object
     {
         public int width = 64, height = 64;
     }
-    public class Texture2D : Texture
-    {
-        public Texture2D() { }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-    }
+    public class Texture2D : Texture { }
 
     public class Sprite : Object
     {
@@ -190,42 +147,21 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
-        public int sortingOrder;
-        public string sortingLayerName = "Default";
-        public Material sharedMaterial = new Material();
-        Material own;
+        Material sharedMaterial = new Material();
+        [NonSerialized] Material own;
         // Like Unity, .material gives the renderer its own copy of the shared material on first use.
-        public Material material
-        {
-            get { return own ?? (own = sharedMaterial = new Material(sharedMaterial)); }
-            set { own = sharedMaterial = value; }
-        }
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+        public Material material { get { return own ?? (own = sharedMaterial = new Material(sharedMaterial)); } }
     }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
-        public Color color = Color.white;
-        public bool flipX, flipY;
-        public Bounds bounds
-        {
-            get
-            {
-                Bounds b = sprite != null ? sprite.bounds : new Bounds();
-                Vector3 s = transform.lossyScale;
-                return new Bounds(transform.TransformPoint(b.center), new Vector3(Math.Abs(b.size.x * s.x), Math.Abs(b.size.y * s.y), 0));
-            }
-        }
     }
 
     public class ParticleSystem : Component
     {
         bool playing, paused;
         public bool isPlaying { get { return playing && !paused; } }
-        public bool isPaused { get { return paused; } }
-        public bool isStopped { get { return !playing; } }
         IEnumerable<ParticleSystem> Systems(bool withChildren) { return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this }; }
         public void Play(bool withChildren = true) { foreach (var p in Systems(withChildren)) { p.playing = true; p.paused = false; } }
         public void Pause(bool withChildren = true) { foreach (var p in Systems(withChildren)) if (p.playing) p.paused = true; }

@@ -20,7 +20,6 @@ namespace UnityEngine
             get { Component c = this as Component; return c != null ? (c.go != null ? c.go.objName : "") : objName; }
             set { Component c = this as Component; if (c == null) objName = value; else if (c.go != null) c.go.objName = value; }
         }
-        public int GetInstanceID() { return id; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
         public override int GetHashCode() { return id; }
         public override bool Equals(object other) { return (other == null || other is Object) && this == (Object)other; }
@@ -39,11 +38,7 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) { return Engine.Clone(original, null, false, Vector3.zero, Quaternion.identity); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, null, true, position, rotation); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Engine.Clone(original, parent, true, position, rotation); }
-        public static Object Instantiate(Object original, Transform parent) { return Engine.Clone(original, parent, false, Vector3.zero, Quaternion.identity); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
 
         public static void Destroy(Object obj, float t = 0f) { Engine.DestroyLater(obj, t); }
         public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
@@ -52,20 +47,13 @@ namespace UnityEngine
             GameObject g = target as GameObject ?? (target as Component)?.go;
             if (g != null) g.transform.root.gameObject.dontDestroy = true;
         }
-        public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
-        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-        public static Object[] FindObjectsOfType(Type type)
+        public static Object FindObjectOfType(Type type)
         {
-            var r = new List<Object>();
-            foreach (GameObject g in Engine.objects.ToArray())
-            {
-                if (!g.activeInHierarchy) continue;
-                if (type.IsInstanceOfType(g)) r.Add(g);
-                foreach (Component c in g.comps) if (type.IsInstanceOfType(c) && !c.destroyed) r.Add(c);
-            }
-            return r.ToArray();
+            foreach (GameObject g in Engine.objects)
+                if (g.activeInHierarchy) foreach (Component c in g.comps) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
+            return null;
         }
-        public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
+        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
     }
 
     public sealed class GameObject : Object
@@ -73,7 +61,6 @@ namespace UnityEngine
         internal List<Component> comps = new List<Component>();
         internal bool active = true, asset, dontDestroy;
         Transform tr;
-        public int layer;
         public string tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
@@ -93,7 +80,6 @@ namespace UnityEngine
         public bool activeSelf { get { return active; } }
         public bool activeInHierarchy { get { return active && !destroyed && (tr.parentT == null || tr.parentT.go.activeInHierarchy); } }
         internal bool Live { get { return !asset && Engine.defer == 0 && activeInHierarchy; } }
-        public bool CompareTag(string t) { return tag == t; }
 
         public void SetActive(bool value)
         {
@@ -165,12 +151,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var r = new List<T>();
-            for (Transform p = tr; p != null; p = p.parentT) if (includeInactive || p.go.activeInHierarchy) r.AddRange(p.go.GetComponents<T>());
-            return r.ToArray();
-        }
         public void SendMessage(string methodName, object value = null)
         {
             foreach (Component c in comps.ToArray()) if (c is MonoBehaviour mb) Engine.Send(mb, methodName, value == null ? null : new[] { value });
@@ -183,21 +163,14 @@ namespace UnityEngine
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go != null ? go.transform : null; } }
         public string tag { get { return go.tag; } set { go.tag = value; } }
-        public bool CompareTag(string t) { return go.tag == t; }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(Type t) { return go.GetComponent(t); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
-        public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) { return go.GetComponentsInChildren(t, includeInactive); }
         public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return go.GetComponentsInParent<T>(includeInactive); }
-        public void SendMessage(string methodName, object value = null) { go.SendMessage(methodName, value); }
     }
 
-    public enum Space { World, Self }
-
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Vector3 pos, scale = Vector3.one;
         internal Quaternion rot = Quaternion.identity;
@@ -220,9 +193,6 @@ namespace UnityEngine
         }
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return parentT == null ? scale : Vector3.Scale(parentT.lossyScale, scale); } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -235,23 +205,9 @@ namespace UnityEngine
             return new Vector3(Div(v.x, scale.x), Div(v.y, scale.y), Div(v.z, scale.z));
         }
         static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-        public void Translate(Vector3 t, Space relativeTo = Space.Self) { position += relativeTo == Space.Self ? rotation * t : t; }
-        public void Translate(float x, float y, float z, Space relativeTo = Space.Self) { Translate(new Vector3(x, y, z), relativeTo); }
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-        {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = rot * q;
-            else rotation = q * rotation;
-        }
-        public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) { Rotate(new Vector3(x, y, z), relativeTo); }
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-        {
-            if (relativeTo == Space.Self) localRotation = rot * Quaternion.AngleAxis(angle, axis);
-            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
+        public void Translate(Vector3 t) { position += rotation * t; }
+        public void Rotate(Vector3 eulers) { localRotation = rot * Quaternion.Euler(eulers); }
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             Quaternion q = Quaternion.AngleAxis(angle, axis);
@@ -260,11 +216,10 @@ namespace UnityEngine
         }
 
         public Transform parent { get { return parentT; } set { SetParent(value, true); } }
-        public Transform root { get { Transform t = this; while (t.parentT != null) t = t.parentT; return t; } }
+        internal Transform root { get { Transform t = this; while (t.parentT != null) t = t.parentT; return t; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
+        bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
 
         public void SetParent(Transform p, bool worldPositionStays = true)
         {
@@ -282,15 +237,6 @@ namespace UnityEngine
             }
             Engine.ActiveChanged(go, was);
         }
-        public int GetSiblingIndex() { return parentT == null ? Engine.objects.IndexOf(go) : parentT.children.IndexOf(this); }
-        public void SetSiblingIndex(int i)
-        {
-            if (parentT == null) return;
-            parentT.children.Remove(this);
-            parentT.children.Insert(Mathf.Clamp(i, 0, parentT.children.Count), this);
-        }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
         // Path of child names ("a/b"); inactive children are found too.
         public Transform Find(string path)
@@ -309,9 +255,25 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 anchoredPosition = Vector2.zero, sizeDelta = new Vector2(100, 100);
+        public Vector2 sizeDelta = new Vector2(100, 100);
 
         Vector2 ParentSize { get { RectTransform p = parentT as RectTransform; return p != null ? p.rect.size : new Vector2(Screen.width, Screen.height); } }
+        // The pivot's position from the anchor reference point, kept in localPosition as Unity does.
+        Vector2 AnchorRef
+        {
+            get
+            {
+                RectTransform p = parentT as RectTransform;
+                if (p == null) return Vector2.zero;
+                Rect r = p.rect;
+                return new Vector2(r.x + r.width * (anchorMin.x + (anchorMax.x - anchorMin.x) * pivot.x), r.y + r.height * (anchorMin.y + (anchorMax.y - anchorMin.y) * pivot.y));
+            }
+        }
+        Vector2 anchoredPosition
+        {
+            get { return (Vector2)pos - AnchorRef; }
+            set { Vector2 a = AnchorRef; pos = new Vector3(value.x + a.x, value.y + a.y, pos.z); }
+        }
         public Rect rect
         {
             get
@@ -331,13 +293,6 @@ namespace UnityEngine
             get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
             set { Vector2 d = value - offsetMax; sizeDelta += d; anchoredPosition += Vector2.Scale(d, pivot); }
         }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Vector2 ps = ParentSize;
-            int i = (int)axis;
-            sizeDelta[i] = size - (anchorMax[i] - anchorMin[i]) * ps[i];
-        }
-        public enum Axis { Horizontal, Vertical }
     }
 
     public class Behaviour : Component
@@ -378,10 +333,7 @@ namespace UnityEngine
             return r is IEnumerator e ? Engine.StartCoroutine(this, e, methodName) : null;
         }
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.methodName == methodName); }
-        public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.routine == routine); }
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
         public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -391,6 +343,4 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
         public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
     }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 }

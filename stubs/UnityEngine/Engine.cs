@@ -97,12 +97,11 @@ namespace UnityEngine.StandIn
             behaviours.RemoveAll(b => b.destroyed);
             foreach (MonoBehaviour b in behaviours.ToArray()) StartIfDue(b);
 
-            fixedAcc += Math.Min(Time.deltaTime, Time.maximumDeltaTime);
+            fixedAcc += Math.Min(Time.deltaTime, 1f / 3f);
             float frameDelta = Time.deltaTime;
             while (Time.fixedDeltaTime > 0 && fixedAcc >= Time.fixedDeltaTime)
             {
                 fixedAcc -= Time.fixedDeltaTime;
-                Time.fixedTime += Time.fixedDeltaTime;
                 Time.deltaTime = Time.fixedDeltaTime;
                 foreach (MonoBehaviour b in behaviours.ToArray()) if (b.live && !b.destroyed) Send(b, "FixedUpdate");
                 Physics2D.Step(Time.fixedDeltaTime);
@@ -116,7 +115,9 @@ namespace UnityEngine.StandIn
             foreach (MonoBehaviour b in behaviours.ToArray()) if (b.live && !b.destroyed) Send(b, "LateUpdate");
             foreach (Coroutine c in coroutines.ToArray()) if (Ready(c, true)) Step(c);
 
-            foreach (var d in doomed.ToArray()) if (d.Value <= Time.time) { doomed.Remove(d); DestroyNow(d.Key); }
+            var due = doomed.Where(d => d.Value <= Time.time).ToArray();
+            doomed.RemoveAll(d => d.Value <= Time.time);
+            foreach (var d in due) DestroyNow(d.Key);
             foreach (AsyncOperation op in loads.ToArray())
             {
                 if (op.progress < 0.9f) op.progress = 0.9f;
@@ -156,7 +157,7 @@ namespace UnityEngine.StandIn
         static void Pointer<T>(GameObject g, Action<T, PointerEventData> act) where T : class
         {
             if (g == null || !g.activeInHierarchy) { Log("pointer: " + (g == null ? "no object" : g.name + " is inactive")); return; }
-            var e = new PointerEventData(EventSystem.current) { position = Input.mousePosition, pressPosition = Input.mousePosition, pointerPress = g, pointerEnter = g };
+            var e = new PointerEventData(EventSystem.current) { position = Input.mousePosition, pointerPress = g };
             for (Transform t = g.transform; t != null; t = t.parent)
             {
                 var hs = t.gameObject.comps.Where(c => c is T && (!(c is Behaviour b) || b.enabled)).ToArray();
@@ -219,10 +220,10 @@ namespace UnityEngine.StandIn
         }
 
         // ---- messages: found by name on the runtime type, most-derived first, private ones included ----
-        static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> methods = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
+        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         internal static MethodInfo FindMethod(Type type, string name)
         {
-            var key = new KeyValuePair<Type, string>(type, name);
+            var key = (type, name);
             MethodInfo m;
             if (methods.TryGetValue(key, out m)) return m;
             for (Type t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
@@ -237,13 +238,16 @@ namespace UnityEngine.StandIn
         }
         internal static object Call(object target, MethodInfo m, object[] args)
         {
-            ParameterInfo[] ps = m.GetParameters();
-            object[] a = new object[ps.Length];
-            for (int i = 0; i < ps.Length; i++)
-                a[i] = args != null && i < args.Length ? ConvertArg(args[i], ps[i].ParameterType)
-                    : ps[i].ParameterType.IsValueType ? Activator.CreateInstance(ps[i].ParameterType) : null;
-            try { return m.Invoke(target, a); }
-            catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
+            try
+            {
+                ParameterInfo[] ps = m.GetParameters();
+                object[] a = new object[ps.Length];
+                for (int i = 0; i < ps.Length; i++)
+                    a[i] = args != null && i < args.Length ? ConvertArg(args[i], ps[i].ParameterType)
+                        : ps[i].ParameterType.IsValueType ? Activator.CreateInstance(ps[i].ParameterType) : null;
+                return m.Invoke(target, a);
+            }
+            catch (Exception e) { Debug.LogException(e is TargetInvocationException ? e.InnerException : e); return null; }
         }
         static object ConvertArg(object v, Type t)
         {
@@ -327,7 +331,7 @@ namespace UnityEngine.StandIn
         }
         static GameObject CloneTree(GameObject s, Transform parent, Dictionary<object, object> map)
         {
-            var d = new GameObject(s.objName) { tag = s.tag, layer = s.layer };
+            var d = new GameObject(s.objName) { tag = s.tag };
             d.active = s.active;
             Transform st = s.transform, dt = st is RectTransform ? d.SwapTransform(new RectTransform()) : d.transform;
             map[s] = d; map[st] = dt;
@@ -345,13 +349,13 @@ namespace UnityEngine.StandIn
             foreach (Transform ch in st.children) CloneTree(ch.go, dt, map);
             return d;
         }
-        // Engine bookkeeping lives in these types; their fields are not copied.
+        // Engine bookkeeping lives in these types, or in [NonSerialized] fields; those are not copied.
         static readonly Type[] engineBases = { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform) };
         static void CopyFields(object src, object dst, Dictionary<object, object> map, int depth = 0)
         {
             for (Type t = src.GetType(); t != null && t != typeof(object) && !engineBases.Contains(t); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                    f.SetValue(dst, Remap(f.GetValue(src), f.GetValue(dst), map, depth));
+                    if (!f.IsDefined(typeof(NonSerializedAttribute), false)) f.SetValue(dst, Remap(f.GetValue(src), f.GetValue(dst), map, depth));
         }
         // Unity objects inside the clone map to their clones; lists, arrays and dictionaries are copied
         // element-wise; the game's [Serializable] classes are copied deep; delegates and other
@@ -367,7 +371,7 @@ namespace UnityEngine.StandIn
             if (v is Array a)
             {
                 Array n = (Array)a.Clone();
-                if (a.Rank == 1) for (int i = 0; i < a.Length; i++) n.SetValue(Remap(a.GetValue(i), null, map, depth + 1), i);
+                if (a.Rank == 1 && !t.GetElementType().IsValueType) for (int i = 0; i < a.Length; i++) n.SetValue(Remap(a.GetValue(i), null, map, depth + 1), i);
                 return n;
             }
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))

@@ -21,22 +21,13 @@ namespace UnityEngine.EventSystems
     {
         public BaseEventData(EventSystem eventSystem) { currentEventSystem = eventSystem; }
         public EventSystem currentEventSystem { get; private set; }
-        public bool used { get; private set; }
-        public void Use() { used = true; }
-        public GameObject selectedObject { get; set; }
     }
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left, Right, Middle }
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public Vector2 delta { get; set; }
-        public InputButton button { get; set; }
-        public int clickCount { get; set; } = 1;
         public GameObject pointerPress { get; set; }
-        public GameObject pointerEnter { get; set; }
     }
 
     public interface IEventSystemHandler { }

@@ -12,11 +12,11 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float angularVelocity, gravityScale = 1f, mass = 1f, drag, angularDrag = 0.05f;
-        public bool simulated = true, freezeRotation;
+        public float gravityScale = 1f, mass = 1f;
+        public bool simulated = true;
         public RigidbodyType2D bodyType;
-        Vector2 force;
-        Vector2? target;
+        [NonSerialized] Vector2 force;
+        [NonSerialized] Vector2? target;
 
         public bool isKinematic { get { return bodyType == RigidbodyType2D.Kinematic; } set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; } }
         public Vector2 position
@@ -24,7 +24,6 @@ namespace UnityEngine
             get { return transform.position; }
             set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
         }
-        public float rotation { get { return transform.eulerAngles.z; } set { Vector3 e = transform.eulerAngles; transform.eulerAngles = new Vector3(e.x, e.y, value); } }
         public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force)
         {
             if (bodyType != RigidbodyType2D.Dynamic) return;
@@ -35,16 +34,10 @@ namespace UnityEngine
         internal void Step(float dt)
         {
             if (bodyType == RigidbodyType2D.Static) return;
-            if (bodyType == RigidbodyType2D.Dynamic)
-            {
-                velocity += (Physics2D.gravity * gravityScale + force / mass) * dt;
-                velocity *= 1f / (1f + drag * dt);
-                angularVelocity *= 1f / (1f + angularDrag * dt);
-            }
+            if (bodyType == RigidbodyType2D.Dynamic) velocity += (Physics2D.gravity * gravityScale + force / mass) * dt;
             force = Vector2.zero;
             if (target.HasValue) { position = target.Value; target = null; }
             else if (velocity.x != 0 || velocity.y != 0) position += velocity * dt;
-            if (angularVelocity != 0 && !freezeRotation) rotation += angularVelocity * dt;
         }
     }
 

@@ -1,6 +1,7 @@
 // Stand-in for Unity's runtime services: Time, Debug, Application, Screen, Input, PlayerPrefs, Resources, WWW, scenes, yield instructions.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -15,10 +16,8 @@ namespace UnityEngine
         public static float unscaledTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
-        public static float fixedTime { get; internal set; }
         public static int frameCount { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
         static float scale = 1f;
         public static float timeScale { get { return scale; } set { scale = Math.Max(0f, value); } }
 
@@ -33,7 +32,7 @@ namespace UnityEngine
         }
         internal static void Reset()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = fixedTime = 0;
+            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0;
             frameCount = 0; scale = 1f; fixedDeltaTime = 0.02f;
         }
     }
@@ -41,18 +40,13 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Engine.Log(message == null ? "Null" : message.ToString()); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Engine.Log("Warning: " + message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Engine.Log("Error: " + message); }
-        public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception e) { Engine.Log("Exception: " + e); }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-    public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40 }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class Application
@@ -64,14 +58,7 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
-        public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor; } }
-        public static string loadedLevelName { get { return Engine.sceneName; } }
-        public static int loadedLevel { get { return Engine.sceneIndex; } }
         public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
-        public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
-        public static void OpenURL(string url) { Engine.Log("open url: " + url); }
         public static void Quit()
         {
             foreach (MonoBehaviour b in Engine.behaviours.ToArray()) if (!b.destroyed) Engine.Send(b, "OnApplicationQuit");
@@ -85,8 +72,6 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1334;
         public static int height { get; set; } = 750;
-        public static float dpi { get; set; } = 326;
-        public static int sleepTimeout { get; set; }
     }
 
     public static class QualitySettings
@@ -100,22 +85,18 @@ namespace UnityEngine
     {
         public static Vector3 mousePosition { get; internal set; }
         internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        static bool held, downPending, upPending, down, up;
+        static bool held, upPending, up;
 
         internal static void SetButton(bool d)
         {
-            if (d && !held) downPending = true;
             if (!d && held) upPending = true;
             held = d;
         }
-        internal static void BeginFrame() { down = downPending; up = upPending; downPending = upPending = false; }
-        internal static void Reset() { held = downPending = upPending = down = up = false; axes.Clear(); mousePosition = Vector3.zero; }
+        internal static void BeginFrame() { up = upPending; upPending = false; }
+        internal static void Reset() { held = upPending = up = false; axes.Clear(); mousePosition = Vector3.zero; }
 
-        public static bool GetMouseButton(int button) { return button == 0 && held; }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && down; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && up; }
         public static float GetAxis(string axisName) { float v; return axes.TryGetValue(axisName, out v) ? v : 0f; }
-        public static float GetAxisRaw(string axisName) { float v = GetAxis(axisName); return v > 0 ? 1 : v < 0 ? -1 : 0; }
     }
 
     // Kept in PlayerPrefs.txt under persistentDataPath: one "key<TAB>kind<TAB>value" line per entry, escaped.
@@ -135,9 +116,11 @@ namespace UnityEngine
                     foreach (string line in File.ReadAllLines(FilePath))
                     {
                         string[] p = line.Split('\t');
+                        int i; float f;
                         if (p.Length != 3) continue;
-                        string v = Uri.UnescapeDataString(p[2]);
-                        data[Uri.UnescapeDataString(p[0])] = p[1] == "i" ? int.Parse(v) : p[1] == "f" ? float.Parse(v) : (object)v;
+                        string k = Uri.UnescapeDataString(p[0]), v = Uri.UnescapeDataString(p[2]);
+                        if (p[1] == "i" && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out i)) data[k] = i;
+                        else if (p[1] == "f" && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out f)) data[k] = f;
                     }
                 return data;
             }
@@ -149,18 +132,15 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
-        public static void SetString(string key, string value) { Set(key, value ?? ""); }
         public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
         public static float GetFloat(string key, float defaultValue = 0f) { return Get(key, defaultValue); }
-        public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
         public static bool HasKey(string key) { return Data.ContainsKey(key); }
         public static void DeleteKey(string key) { if (Data.Remove(key)) dirty = true; }
-        public static void DeleteAll() { Data.Clear(); dirty = true; }
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
-            File.WriteAllLines(FilePath, Data.Select(kv => Uri.EscapeDataString(kv.Key) + "\t" + (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t"
-                + Uri.EscapeDataString(kv.Value is float ? ((float)kv.Value).ToString("R") : kv.Value.ToString())));
+            File.WriteAllLines(FilePath, Data.Select(kv => Uri.EscapeDataString(kv.Key) + "\t" + (kv.Value is int ? "i" : "f") + "\t"
+                + Uri.EscapeDataString(Convert.ToString(kv.Value, CultureInfo.InvariantCulture))));
             dirty = false;
         }
     }
@@ -219,7 +199,6 @@ namespace UnityEngine
         public byte[] bytes { get; private set; }
         public string error { get; private set; }
         public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
         public WWW(string url)
         {
             this.url = url;
@@ -280,7 +259,6 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded { get { return name == Engine.sceneName; } }
     }
 
     public static class SceneManager

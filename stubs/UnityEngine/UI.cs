@@ -39,7 +39,6 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
     }
     public class MaskableGraphic : Graphic { }
 
@@ -58,10 +57,7 @@ namespace UnityEngine.UI
         public float fillAmount = 1f;
     }
 
-    public class RawImage : MaskableGraphic
-    {
-        public Texture texture;
-    }
+    public class RawImage : MaskableGraphic { }
 
     [RequireComponent(typeof(RectTransform))]
     public class Selectable : UIBehaviour
@@ -79,32 +75,15 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public class SliderEvent : UnityEvent<float> { }
-        public SliderEvent onValueChanged = new SliderEvent();
-        public float minValue, maxValue = 1f;
         float val;
-        public float value
-        {
-            get { return val; }
-            set { float v = Mathf.Clamp(value, minValue, maxValue); if (v == val) return; val = v; onValueChanged.Invoke(v); }
-        }
+        public float value { get { return val; } set { val = Mathf.Clamp01(value); } }
     }
 
     public class Scrollbar : Selectable
     {
-        public class ScrollEvent : UnityEvent<float> { }
-        public ScrollEvent onValueChanged = new ScrollEvent();
         float val;
-        public float value
-        {
-            get { return val; }
-            set { float v = Mathf.Clamp01(value); if (v == val) return; val = v; onValueChanged.Invoke(v); }
-        }
+        public float value { get { return val; } set { val = Mathf.Clamp01(value); } }
     }
 
-    public class ScrollRect : UIBehaviour
-    {
-        public RectTransform content;
-        public bool horizontal = true, vertical = true;
-    }
+    public class ScrollRect : UIBehaviour { }
 }
