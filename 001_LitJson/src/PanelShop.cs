@@ -53,6 +53,9 @@ public class PanelShop : MonoBehaviour
 
 	void setItemPrice()
 	{
+		string szUnit = LocalMgr.GetInstance().IsRmb ? "¥" : "$";
+		for( int i = 0; i < 4; i++ )
+			m_trans.Find( "goods/item" + (i + 1) + "/price" ).GetComponent<Text>().text = szUnit + GlobalDefine.F_ARR_GOODS_PRICE_IOS[i];
 	}
 
 	void setGroupNum( int nValue, GameObject objGroup )

@@ -18,6 +18,8 @@ public class PanelTop : MonoBehaviour
         m_anim = m_objRecord.GetComponent<Animator>();
         m_objRecordPoint = m_objRecord.transform.Find("Image (3)").gameObject;
         m_objRecord.SetActive(false);
+        m_btnRecord = m_trans.Find("Btn_Record").gameObject;
+        EventTriggerListener.Get(m_btnRecord).onClick += OnClickRecord;
 
         // Subscribes only when the service exists; OnDestroy unsubscribes under the same check.
         if (null != SysSerMgr.Instance)
@@ -45,6 +47,7 @@ public class PanelTop : MonoBehaviour
 
                 m_objRecordPoint.SetActive(true);
             }
+            m_objRecord.SetActive(true);
             m_anim.enabled = true;
         }
     }
@@ -63,6 +66,7 @@ public class PanelTop : MonoBehaviour
                 // Disabling the Animator freezes the indicator animation until the next start
                 // notification.
                 m_anim.enabled = false;
+                m_objRecord.SetActive(false);
                 if (null != m_objRecordPoint)
                 {
                     

@@ -16,14 +16,30 @@ public class SysSer
 
     public static void StartRecord()
     {
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            callSdkApi("StartRecord");
+        }
     }
     public static void StopRecord()
     {
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            callSdkApi("StopRecord");
+        }
     }
     public static void DiscardRecord()
     {
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            callSdkApi("DiscardRecord");
+        }
     }
     public static void DisplayRecord()
     {
+        if (Application.platform == RuntimePlatform.Android)
+        {
+            callSdkApi("DisplayRecord");
+        }
     }
 }

@@ -1,4 +1,4 @@
-// Stands in for the channel SDK's Java classes com.channel.sdk.ThirdPtf and com.channel.sdk.SysSer, reached through AndroidJavaClass.
+// Stands in for the channel SDK's Java class com.channel.sdk.ThirdPtf, reached through AndroidJavaClass.
 using UnityEngine;
 
 public static class ChannelSdk
@@ -11,7 +11,6 @@ public static class ChannelSdk
 	public static void Register()
 	{
 		AndroidJavaClass.Register("com.channel.sdk.ThirdPtf", thirdPtf);
-		AndroidJavaClass.Register("com.channel.sdk.SysSer", sysSer);
 	}
 
 	static void thirdPtf(string method, object[] args)
@@ -20,17 +19,10 @@ public static class ChannelSdk
 		if (method == "SDKInit") answer = json("InitSDK", 0, "");
 		else if (method == "ShowloginView") answer = json("Login", 0, User);
 		else if (method == "Purchase") answer = json("Pay", Pays ? 0 : 1, "");
-		Debug.Log("sdk: " + method + " " + string.Join(" ", args) + (answer != null ? " -> " + answer : ""));
+		Debug.Log("sdk: " + string.Join(" ", method, string.Join(" ", args)).Trim() + (answer != null ? " -> " + answer : ""));
 		ThirdPtfCallBack_Android cb = Object.FindObjectOfType<ThirdPtfCallBack_Android>();
 		if (answer != null && cb != null)
 			cb.gameObject.SendMessage("OnGameSdkCallback", answer);
-	}
-
-	static void sysSer(string method, object[] args)
-	{
-		Debug.Log("sdk: SysSer." + method + (method == "StartRecord" ? " -> 0" : ""));
-		if (method == "StartRecord" && SysSerMgr.Instance != null)
-			SysSerMgr.Instance.gameObject.SendMessage("OnNotifyStartRecordResult", "0");
 	}
 
 	static string json(string type, int code, string data)

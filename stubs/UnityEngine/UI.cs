@@ -30,6 +30,8 @@ namespace UnityEngine.Events
 
 namespace UnityEngine
 {
+    // Canvases draw in sortingOrder: the host's taps reach the highest first.
+    public class Canvas : Behaviour { public int sortingOrder; }
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 }
 
@@ -85,5 +87,18 @@ namespace UnityEngine.UI
         public float value { get { return val; } set { val = Mathf.Clamp01(value); } }
     }
 
-    public class ScrollRect : UIBehaviour { }
+    // The content follows the horizontal scrollbar: value 0 shows its left end, 1 its right end.
+    public class ScrollRect : UIBehaviour
+    {
+        public RectTransform content;
+        public Scrollbar horizontalScrollbar;
+        void LateUpdate()
+        {
+            RectTransform view = transform as RectTransform;
+            if (content == null || horizontalScrollbar == null || view == null) return;
+            Rect v = view.rect, c = content.rect;
+            Vector3 p = content.localPosition;
+            content.localPosition = new Vector3(v.xMin - c.xMin - horizontalScrollbar.value * Math.Max(0, c.width - v.width), p.y, p.z);
+        }
+    }
 }
