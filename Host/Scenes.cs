@@ -15,7 +15,8 @@ public static class Scenes
 		Engine.RegisterScene(Splash, 0, BuildSplash);
 		Engine.RegisterScene(GlobalDefine.LEVEL_MAIN, 1, BuildMain);
 		Engine.RegisterScene(GlobalDefine.LEVEL_LOADING, 2, BuildLoading);
-		Engine.RegisterScene(GlobalDefine.LEVEL_BATTLE, 3, BuildBattle);
+		Engine.RegisterScene(GlobalDefine.LEVEL_BATTLE, 3, BattleScene.Build);
+		BattlePrefabs.Register();
 	}
 
 	// A new object at PATH (names from a root; missing parents are made), with its components.
@@ -181,11 +182,6 @@ public static class Scenes
 
 	// Between menu and battle: PanelLoading (persistent) does the work.
 	public static void BuildLoading()
-	{
-	}
-
-	// Filled by the battle's issue.
-	public static void BuildBattle()
 	{
 	}
 }

@@ -115,7 +115,7 @@ public class PlayerCollider : RoleColliderController
 				if(terrDrop.m_eHurtType == GlobalDefine.eHurtType.E_DIED)
 					SetRoleState(RoleBase.eRoleState.E_DIED);
 				else
-					PlayerDataMgr.GetInstance().Hit(m_nAttack);
+					PlayerDataMgr.GetInstance().Hit(terrDrop.m_nAttack);
 			}
 		}
 
@@ -123,7 +123,7 @@ public class PlayerCollider : RoleColliderController
 		if(terrRock != null)
 		{
 			if(terrRock.m_eHurtType == GlobalDefine.eHurtType.E_HP)
-				PlayerDataMgr.GetInstance().Hit(m_nAttack);
+				PlayerDataMgr.GetInstance().Hit(terrRock.m_nAttack);
 			else
 				SetRoleState(RoleBase.eRoleState.E_DIED);
 		}
@@ -133,7 +133,7 @@ public class PlayerCollider : RoleColliderController
 		if(terrBomb != null)
 		{
 			terrBomb.TriggerBomb();
-			PlayerDataMgr.GetInstance().Hit(m_nAttack);
+			PlayerDataMgr.GetInstance().Hit(terrBomb.m_nAttack);
 		}
 
 		// 断裂的阶梯
@@ -255,6 +255,7 @@ public class PlayerCollider : RoleColliderController
 			AudioController.GetInstance().PlayEffect(28,1f);
             // The prop is destroyed after listeners are notified, so handlers can still read the
             // position and id passed in.
+            other.enabled = false;
             Destroy(other.gameObject);
         }
 	}

@@ -212,6 +212,7 @@ public class PlayerController : PlayerCollider
 				if (eType != TerrBase.eTerrType.E_TERR_GROUND && eType != TerrBase.eTerrType.E_TERR_OBSTACKE_TB) {
 					m_ePosState = RoleColliderController.ePosState.E_NORMAL;
 					m_listLastColliderGround.Clear ();
+					m_rigiSelf.velocity = new Vector2 (m_rigiSelf.velocity.x, -0.5f);
 				}
 			}
 		} else if (m_ePosState == RoleColliderController.ePosState.E_ON_THE_S_LADDER && m_colliderSLadder != null) {
@@ -1112,7 +1113,7 @@ public class PlayerController : PlayerCollider
 		if (m_v2Movement.y < -0.8) {
 			checkAndDrop ();
 		} else if (m_ePosState == RoleColliderController.ePosState.E_ON_THE_GROUND || m_ePosState == RoleColliderController.ePosState.E_ON_THE_STAIR
-		    || m_ePosState == RoleColliderController.ePosState.E_ON_THE_ROPE || m_ePosState == RoleColliderController.ePosState.E_ON_THE_S_LADDER || m_eRoleState == eRoleState.E_SWIM) {
+		    || m_ePosState == RoleColliderController.ePosState.E_ON_THE_ROPE || m_ePosState == RoleColliderController.ePosState.E_ON_THE_S_LADDER || m_eRoleState == eRoleState.E_SWIM || m_nJumpTimes == 1) {
 			m_ePosState = RoleColliderController.ePosState.E_NORMAL;
 			//普通重置y velocity
 			m_rigiSelf.velocity = new Vector2 (m_rigiSelf.velocity.x, 0);
@@ -1134,6 +1135,7 @@ public class PlayerController : PlayerCollider
 					m_anim.Play ("Jump", 0, 0);
 				}
 				m_gameObjDropEffect.SetActive(false);
+				StartCoroutine("playJumpEffect");
 			}
 			// 计数跳跃次数
 			m_nJumpTimes++;
