@@ -171,6 +171,7 @@ public class BirdBombController : MonsterBase
     //执行攻击动画
     private void playAttack()
     {
+        if (!m_gameObjBombRes.activeSelf) return;
         CreateBombAttack((Vector2)m_gameObjBombRes.transform.position, new Vector2(0, -0.01f));
         // Hiding the carried bomb makes later checks skip attacking, so each bird drops at most
         // one bomb.

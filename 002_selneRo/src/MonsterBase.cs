@@ -57,6 +57,8 @@ public class MonsterBase : RoleColliderController
     protected virtual void OnNotifyPlayerReborn(int nLevel)
     {
         m_bInAtkRange = false;
+        if (m_bIsTerr)
+            reFresh();
     }
     //刷新
     void reFresh()
