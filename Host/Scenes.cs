@@ -92,7 +92,7 @@ public static class Scenes
 		Obj("ThirdPtfMgr", typeof(ThirdPtfMgr), typeof(ThirdPtfCallBack_Android));
 		Obj("SysSerMgr", typeof(SysSerMgr));
 		Obj("AudioController", typeof(AudioController));
-		foreach (string s in new[] { "Bg", "Ambient", "Move" }) Obj("AudioController/" + s, typeof(AudioSource));
+		foreach (string s in new[] { "Bg", "Ambient", "Move" }) Obj("AudioController/" + s, typeof(AudioSource)).GetComponent<AudioSource>().loop = true;
 		Obj("AudioController/Effect", typeof(AudioSource), typeof(AudioSource), typeof(AudioSource), typeof(AudioSource));
 
 		// The loading overlay draws above every scene.

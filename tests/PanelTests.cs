@@ -1,13 +1,11 @@
-// Tests of the shop, purchase, achievement and screen-recording rules, on small scenes built here.
+// Tests of the pause menu, shop, task panel, sound, screen recording, achievements and language: their rules on small
+// scenes built here, and the jobs through the Battle_new scene as the host builds it.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Runtime.CompilerServices;
-using System.Threading.Tasks;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -19,6 +17,8 @@ using Xunit;
 public class PanelTests : IDisposable
 {
 	readonly List<string> m_log = new List<string>();
+	readonly string m_save = Path.Combine(Path.GetTempPath(), "PanelTests-" + Guid.NewGuid());
+	Game m_game;
 
 	public PanelTests()
 	{
@@ -29,8 +29,8 @@ public class PanelTests : IDisposable
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 					if (!f.IsLiteral && !f.IsInitOnly && (f.FieldType == t || typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)))
 						f.SetValue(null, null);
-		Application.dataPath = Path.Combine(RepoRoot(), "Assets");
-		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "PanelTests-" + Guid.NewGuid());
+		Application.dataPath = Path.Combine(Game.RepoRoot(), "Assets");
+		Application.persistentDataPath = m_save;
 		Application.platform = RuntimePlatform.Android;
 		Application.systemLanguage = SystemLanguage.ChineseSimplified;
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -43,14 +43,8 @@ public class PanelTests : IDisposable
 	{
 		ChannelSdk.Pays = false;
 		Engine.Log = Console.WriteLine;
-	}
-
-	static string RepoRoot([CallerFilePath] string src = "")
-	{
-		foreach (string start in new[] { AppContext.BaseDirectory, src })
-			for (string dir = start; dir != null; dir = Path.GetDirectoryName(dir))
-				if (File.Exists(Path.Combine(dir, "Assembly-CSharp.sln"))) return dir;
-		throw new DirectoryNotFoundException("Assembly-CSharp.sln");
+		if (m_game != null) m_game.Dispose();
+		if (Directory.Exists(m_save)) Directory.Delete(m_save, true);
 	}
 
 	string[] Log() { lock (m_log) return m_log.ToArray(); }
@@ -92,24 +86,22 @@ public class PanelTests : IDisposable
 		Assert.Equal(new[] { "¥1", "¥6", "¥12", "¥25" }, prices);
 	}
 
+	// HttpMgr posts from a thread: waits until the data server has n posts.
+	static string Posted(DataServer server, int n)
+	{
+		for (int i = 0; i < 500 && server.Posts.Count < n; i++) Thread.Sleep(10);
+		lock (server.Posts) return server.Posts.Count < n ? null : server.Posts[n - 1];
+	}
+
 	[Theory]
 	[InlineData(1, 2)]
 	[InlineData(2, 15)]
 	[InlineData(3, 40)]
 	[InlineData(4, 100)]
-	public async Task PaidGoodsAddTheirCoins(int nItem, int nCoins)
+	public void PaidGoodsAddTheirCoins(int nItem, int nCoins)
 	{
-		// The data server: a listener on the loopback that takes HttpMgr's posts.
-		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-		free.Start();
-		int port = ((IPEndPoint)free.LocalEndpoint).Port;
-		free.Stop();
-		using HttpListener server = new HttpListener();
-		server.Prefixes.Add("http://127.0.0.1:" + port + "/");
-		server.Start();
-		GlobalDefine.DATA_URL = "http://127.0.0.1:" + port + "/";
-		var post = server.GetContextAsync();
-
+		using DataServer server = new DataServer(l => { });
+		GlobalDefine.DATA_URL = server.Url;
 		PlayerPrefs.SetInt(GlobalDefine.DATA_GOLD_NUM, 3);
 		PlayerPrefs.SetInt("Data_Key_Rich", 5);
 		PanelShop shop = BuildShop();
@@ -119,8 +111,7 @@ public class PanelTests : IDisposable
 		Assert.True(ThirdPtfMgr.Instance.IsInit && ThirdPtfMgr.Instance.IsSDKLoginIn);
 		Assert.Contains(Log(), l => l.StartsWith("sdk: Purchase " + GlobalDefine.ARR_IOS_PRODUCT_ID[nItem - 1]));
 		Assert.Equal(3, PlayerDataMgr.GetInstance().GoldNum);
-		(await post.WaitAsync(TimeSpan.FromSeconds(5))).Response.Close();
-		post = server.GetContextAsync();
+		Assert.Equal("item_count/ 10001|200|1|3|0", Posted(server, 1));
 
 		ChannelSdk.Pays = true;
 		shop.OnClickGoods(btn);
@@ -128,11 +119,7 @@ public class PanelTests : IDisposable
 		Assert.Equal(3 + nCoins, PlayerPrefs.GetInt(GlobalDefine.DATA_GOLD_NUM));
 		Assert.Equal(5 + nCoins, PlayerPrefs.GetInt("Data_Key_Rich"));
 		Assert.Contains(Log(), l => l.StartsWith("sdk: CommitLeaderboards 0 " + (5 + nCoins)));
-		HttpListenerContext ctx = await post.WaitAsync(TimeSpan.FromSeconds(5));
-		HttpListenerRequest req = ctx.Request;
-		Assert.Equal("/item_count/", req.Url.AbsolutePath);
-		Assert.Equal("10001|200|1|" + (3 + nCoins) + "|0", new StreamReader(req.InputStream).ReadToEnd());
-		ctx.Response.Close();
+		Assert.Equal("item_count/ 10001|200|1|" + (3 + nCoins) + "|0", Posted(server, 2));
 	}
 
 	[Fact]
@@ -201,5 +188,177 @@ public class PanelTests : IDisposable
 		mgr.OnNotifyStartRecordResult("1");
 		Assert.Equal(SysSerMgr.eRecordState.e_RecordStop, mgr.m_eRecordState);
 		Assert.False(record.activeSelf);
+	}
+
+	// ---- the jobs, through the Battle_new scene ----
+
+	// Stage 3 from a save with that gold, played past its intro and task panel.
+	void Play(string lang = "zh", int gold = 0)
+	{
+		PlayerPrefs.SetInt(GlobalDefine.MAX_UNLOCKLEVEL, 3);
+		PlayerPrefs.SetInt(GlobalDefine.LAST_LEVEL, 3);
+		PlayerPrefs.SetInt(GlobalDefine.DATA_GOLD_NUM, gold);
+		PlayerPrefs.Save();
+		m_game = Game.Start(lang, m_save);
+		Run("wait 8", "click Canvas/PanelMain/BtnStart", "wait 10", "tap", "wait 6");
+	}
+
+	string Run(params string[] commands) { return string.Concat(commands.Select(c => m_game.Run(c))); }
+	// Shows the top bar and taps one of its buttons.
+	string Top(string btn) { return Run("click Canvas/BtnShowPause", "click Canvas/PanelTop/" + btn); }
+	static bool Active(string path) { return Game.Find(path).activeSelf; }
+	static string Sprite(string path) { return Game.Find(path).GetComponent<Image>().sprite.name; }
+	static string Text(string path) { return Game.Find(path).GetComponent<Text>().text; }
+
+	[Fact]
+	public void Pause_StopsTime_CreditsOpenAndClose_SdkViewsAskLoginFirst_BackResumes_HomeGoesToMain()
+	{
+		Play();
+		Top("BtnPause");
+		Assert.True(Active("Canvas/PanelPause") && !PlayerDataMgr.GetInstance().m_mainJoystick.enable);
+		Assert.Equal(0, Time.timeScale);
+		Run("click Canvas/PanelPause/Btn/Btn_Show");
+		GameObject credits = Game.Find("Canvas/PanelPause/PanelPos").transform.GetChild(0).gameObject;
+		Assert.True(credits.activeSelf && credits.transform.Find("Tex").gameObject.activeSelf && !Active("Canvas/PanelPause/Btn/Btn_Home"));
+		Run("click Canvas/PanelPause/Btn/Btn_Back");
+		Assert.True(!credits.activeSelf && Active("Canvas/PanelPause/Btn/Btn_Home") && Active("Canvas/PanelPause"));
+
+		ThirdPtfMgr.Instance.IsSDKLoginIn = false;
+		string first = Run("click Canvas/PanelPause/Btn/Btn_Leaderboards");
+		Assert.True(first.Contains("sdk: ShowloginView") && !first.Contains("sdk: ShowLeaderboards"));
+		Assert.Contains("sdk: ShowLeaderboards", Run("click Canvas/PanelPause/Btn/Btn_Leaderboards"));
+		Assert.Contains("sdk: ShowAchievements", Run("click Canvas/PanelPause/Btn/Btn_Achievements"));
+
+		Run("click Canvas/PanelPause/Btn/Btn_Back");
+		Assert.True(!Active("Canvas/PanelPause") && PlayerDataMgr.GetInstance().m_mainJoystick.enable);
+		Assert.Equal(1, Time.timeScale);
+		Run("away", "back");
+		Assert.True(Active("Canvas/PanelPause"));
+		Assert.Equal(0, Time.timeScale);
+		Assert.Contains("scene loaded: Main", Run("click Canvas/PanelPause/Btn/Btn_Home", "wait 0.5"));
+		Assert.Equal(1, Time.timeScale);
+	}
+
+	[Fact]
+	public void Shop_ShowsCoinsAndPrices_OfflineOnlyTips_UnpaidAddsNothing_PaidAddsCoinsRichAndPost()
+	{
+		Play(gold: 7);
+		Top("BtnStore");
+		Assert.True(Active("Canvas/PanelShop"));
+		Assert.Equal(0, Time.timeScale);
+		Assert.Equal("SZ_7", Sprite("Canvas/PanelShop/Owner/num/1"));
+		Assert.False(Active("Canvas/PanelShop/Owner/num/2") || Active("Canvas/PanelShop/Owner/max"));
+		Assert.Equal("¥6", Text("Canvas/PanelShop/goods/item2/price"));
+
+		Run("net off");
+		Assert.DoesNotContain("sdk:", Run("click Canvas/PanelShop/goods/item2/Button"));
+		Assert.Equal("FHTS_05", Sprite("Canvas/PanelWarnTips/root/Image"));
+		Run("net on");
+		ThirdPtfMgr.Instance.IsSDKLoginIn = false;
+		Assert.Contains("sdk: ShowloginView", Run("click Canvas/PanelShop/goods/item2/Button"));
+		Assert.Contains("sdk: Purchase com.prirera.monkey.2 ", Run("click Canvas/PanelShop/goods/item2/Button"));
+		Assert.Equal(7, PlayerDataMgr.GetInstance().GoldNum);
+		Assert.Equal("item_count/ 10001|200|1|7|0", Posted(m_game.Server, 1));
+
+		ChannelSdk.Pays = true;
+		Assert.Contains("sdk: CommitLeaderboards 0 15", Run("click Canvas/PanelShop/goods/item2/Button"));
+		Assert.Equal(22, PlayerPrefs.GetInt(GlobalDefine.DATA_GOLD_NUM));
+		Assert.Equal(15, PlayerPrefs.GetInt("Data_Key_Rich"));
+		Assert.Equal("SZ_2", Sprite("Canvas/PanelShop/Owner/num/2"));
+		Assert.Equal("item_count/ 10001|200|1|22|0", Posted(m_game.Server, 2));
+		for (int i = 0; i < 10; i++) Run("click Canvas/PanelShop/goods/item4/Button");
+		Assert.True(Active("Canvas/PanelShop/Owner/max") && !Active("Canvas/PanelShop/Owner/num"));
+
+		Run("click Canvas/PanelShop/Btn_Return");
+		Assert.False(Active("Canvas/PanelShop"));
+		Assert.Equal(1, Time.timeScale);
+	}
+
+	[Fact]
+	public void TaskPanel_ShowsGoalAndProgress_ClosesByItsButtonOrAfterItsTime()
+	{
+		Play();
+		Top("BtnTask");
+		Assert.True(Active("Canvas/PanelTask"));
+		Assert.Equal(0, Time.timeScale);
+		Assert.Equal(new[] { "玉佩", "0/3" }, new[] { Text("Canvas/PanelTask/Bg/Task1/Tips1/Name"), Text("Canvas/PanelTask/Bg/Task1/Tips1/Num") });
+		Run("click Canvas/PanelTask/Btn", "wait 1");
+		Assert.False(Active("Canvas/PanelTask"));
+		Assert.Equal(1, Time.timeScale);
+		Top("BtnTask");
+		Run("wait 2.5");
+		Assert.True(Active("Canvas/PanelTask"));
+		Run("wait 1.5");
+		Assert.False(Active("Canvas/PanelTask"));
+	}
+
+	[Fact]
+	public void Sound_OffIsSavedPausesTheMusicAndSilencesEffects_OnResumes()
+	{
+		Play();
+		AudioSource bg = Game.Find("AudioController/Bg").GetComponent<AudioSource>();
+		AudioSource[] effects = Game.Find("AudioController/Effect").GetComponents<AudioSource>();
+		string click = SoundDataMgr.GetInstance().GetSoundData(67).resName;
+		Assert.True(bg.isPlaying);
+		Top("BtnSoundOpen");
+		Assert.Equal(0, PlayerPrefs.GetInt(GlobalDefine.DATA_AUDIO_STATE));
+		Assert.True(!bg.isPlaying && Active("Canvas/PanelTop/BtnSoundClose"));
+		Top("BtnPause");
+		Assert.DoesNotContain(effects, e => e.isPlaying);
+		Run("click Canvas/PanelPause/Btn/Btn_Back");
+		Top("BtnSoundClose");
+		Assert.Equal(1, PlayerPrefs.GetInt(GlobalDefine.DATA_AUDIO_STATE));
+		Assert.True(bg.isPlaying && Active("Canvas/PanelTop/BtnSoundOpen"));
+		Top("BtnPause");
+		Assert.Contains(effects, e => e.isPlaying && e.clip.name == click);
+	}
+
+	[Fact]
+	public void Recording_TheTopBarButtonStartsAndStopsIt_TheIndicatorFollowsTheSdk()
+	{
+		Play();
+		Assert.Contains("sdk: SysSer.StartRecord -> 0", Top("Btn_Record"));
+		Assert.Equal(SysSerMgr.eRecordState.e_RecrodIng, SysSerMgr.Instance.m_eRecordState);
+		Assert.True(Game.Find("Canvas/PanelTop/Record/Image (3)").activeInHierarchy);
+		Assert.Contains("sdk: SysSer.StopRecord", Top("Btn_Record"));
+		Assert.False(Active("Canvas/PanelTop/Record"));
+		Top("BtnTask");
+		Assert.Contains("sdk: SysSer.DisplayRecord", Run("click Canvas/PanelTask/Btn_Share"));
+	}
+
+	[Fact]
+	public void Achievements_EveryClickTypeInBattle_SendsTheClickAchievementOnce()
+	{
+		Play();
+		Top("BtnTask");
+		Run("click Canvas/PanelTask/Btn", "wait 1");
+		Top("BtnStore");
+		Run("click Canvas/PanelShop/Btn_Return");
+		Top("BtnSoundOpen");
+		Top("BtnPause");
+		Run("click Canvas/PanelPause/Btn/Btn_Leaderboards", "click Canvas/PanelPause/Btn/Btn_Achievements");
+		Assert.DoesNotContain("sdk: CommitAchievements 1", m_game.Output);
+		Assert.Contains("sdk: CommitAchievements 1", Run("click Canvas/PanelPause/Btn/Btn_Show"));
+		Run("click Canvas/PanelPause/Btn/Btn_Back", "click Canvas/PanelPause/Btn/Btn_Back");
+		Top("BtnPause");
+		Assert.Equal(1, PlayerPrefs.GetInt("DATA_CLICK_ZZR"));
+		Assert.Single(m_game.Output.Split('\n'), l => l.StartsWith("sdk: CommitAchievements 1"));
+	}
+
+	[Fact]
+	public void English_TheBattlePanelsUseTheEnglishTablesAndImages()
+	{
+		Play("en");
+		Top("BtnTask");
+		Assert.Equal("Jade", Text("Canvas/PanelTask/Bg/Task1/Tips1/Name"));
+		Run("click Canvas/PanelTask/Btn", "wait 1");
+		Top("BtnStore");
+		Assert.Equal("WZ_12", Sprite("Canvas/PanelShop/goods/item2/name"));
+		Run("click Canvas/PanelShop/Btn_Return");
+		Top("BtnPause");
+		Assert.True(Active("Canvas/PanelPause/Stage_Title/Grid_En") && !Active("Canvas/PanelPause/Stage_Title/Grid"));
+		Run("click Canvas/PanelPause/Btn/Btn_Show");
+		Transform credits = Game.Find("Canvas/PanelPause/PanelPos").transform.GetChild(0);
+		Assert.True(credits.Find("Tex_En").gameObject.activeSelf && !credits.Find("Tex").gameObject.activeSelf);
 	}
 }

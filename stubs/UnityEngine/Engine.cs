@@ -42,7 +42,7 @@ namespace UnityEngine.StandIn
             foreach (Object o in assets.Values) if (o is GameObject g) Forget(g); else if (o != null) o.destroyed = true;
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); doomed.Clear(); loads.Clear();
             scenes.Clear(); prefabBuilders.Clear(); assets.Clear();
-            sceneName = ""; sceneIndex = -1; pendingScene = null; building = defer = 0; fixedAcc = 0; QuitRequested = false;
+            sceneName = ""; sceneIndex = -1; pendingScene = null; building = defer = 0; fixedAcc = 0; QuitRequested = false; Random.InitState(0);
             Time.Reset(); Input.Reset(); PlayerPrefs.Forget(); Physics2D.Reset();
         }
         static void Forget(GameObject g)
