@@ -103,13 +103,11 @@ public static class BattleMonsters
 			m.transform.SetParent(stage.transform, false);
 			m.transform.localPosition = new Vector3(x, groundY + m.GetComponent<BoxCollider2D>().size.y / 2 + 0.1f, 0);
 			Component c = m.AddComponent(p.type);
-			Set(c, "m_nMonsterId", p.id);
-			Set(c, "m_v2MoveRange", new Vector2(x - 10, x + 10));
-			if (c is BossBase || c is BossLeopard) Set(c, "m_v2TriggerMoveRange", new Vector2(x - 20, w));
+			Scenes.Set(c, "m_nMonsterId", p.id);
+			Scenes.Set(c, "m_v2MoveRange", new Vector2(x - 10, x + 10));
+			if (c is BossBase || c is BossLeopard) Scenes.Set(c, "m_v2TriggerMoveRange", new Vector2(x - 20, w));
 		}
 	}
-
-	static void Set(object o, string field, object value) { o.GetType().GetField(field).SetValue(o, value); }
 
 	static GameObject At(GameObject root, string path)
 	{

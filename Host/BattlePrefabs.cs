@@ -21,7 +21,7 @@ public static class BattlePrefabs
 		Engine.RegisterPrefab("prefab/effect/E_dingshen", () => new GameObject("E_dingshen"));
 		BattleMonsters.Register();
 		for (int i = 1; i <= 3; i++) { string n = "XYD_0" + i; Engine.RegisterPrefab("prefab/effect/guide/" + n, () => new GameObject(n, typeof(RectTransform))); }
-		foreach (string n in new[] { "guide_2", "guide_5" }) Engine.RegisterPrefab("prefab/effect/guide/" + n, () => Box(new GameObject(n), 1, 1));
+		BattleTerrain.Register();
 		Engine.RegisterPrefab("prefab/ui/PanelShow", () =>
 		{
 			GameObject g = new GameObject("PanelShow", typeof(RectTransform));
@@ -81,7 +81,7 @@ public static class BattlePrefabs
 	}
 
 	// Stage n: ground across the config's camera area (less a pool on the fish stages), a step to jump on and drop through,
-	// a ladder up to a high step, and the Camera child with its vignette; stage 1 adds the tutorial's objects.
+	// a ladder up to a high step, a death area below the left end, and the Camera child with its vignette; stage 1 adds the tutorial's objects.
 	static GameObject Stage(int n)
 	{
 		GameObject s = new GameObject("stage_" + n);
@@ -97,17 +97,19 @@ public static class BattlePrefabs
 		Block(s, step + "0", 8, 12, -0.4f, 0);
 		Block(s, step + "1", 16.5f, 21.5f, 3.1f, 3.5f);
 		Block(s, "terr/ladder_" + (int)TerrBase.eTerrType.E_TERR_STAIR + "_1/0", 15.5f, 16.5f, -2.5f, 3.5f);
+		Block(s, "terr/pit_" + (int)TerrBase.eTerrType.E_TERR_TRAP_DIEDAREA + "_1/0", -10, 0, -12, -5);
 		At(s, "Camera", typeof(VignetteAndChromaticAberration));
 		if (n == 1)
 		{
-			Monster(s, "monster_1", typeof(PigController), 1, 40, -1);
-			Monster(s, "monster_2", typeof(PigController), 2, 44, -1);
-			Monster(s, "monster_3", typeof(BirdController), 3, 48, 1);
-			Hidden(Monster(s, "monster_4", typeof(BirdController), 4, 50, 1));
-			Hidden(Monster(s, "monster_5", typeof(BirdController), 4, 52, 1));
+			Monster(s, "monster_1", typeof(PigController), 1, 30, 6);
+			Monster(s, "monster_2", typeof(PigController), 2, 34, 6);
+			Monster(s, "monster_3", typeof(BirdController), 3, 55, 8);
+			Hidden(Monster(s, "monster_4", typeof(BirdController), 4, 60, 8));
+			Hidden(Monster(s, "monster_5", typeof(BirdController), 4, 64, 8));
 			foreach (string c in new[] { "guide_jump", "guide_jump2" }) At(s, c);
 			foreach (string c in new[] { "WH", "GTH" }) Hidden(At(s, c));
 		}
+		BattleTerrain.Build(s, n);
 		BattleMonsters.Place(s, n, w, -2.5f);
 		return s;
 	}

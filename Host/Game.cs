@@ -33,7 +33,8 @@ public class Game : IDisposable
 	{
 		if (current != null) current.Dispose();
 		Engine.Reset();
-		resetStatics();
+		ResetStatics();
+		EasyJoystick.Hold(Vector2.zero);
 		Game game = current = new Game(print);
 		string root = RepoRoot();
 		Application.dataPath = Path.Combine(root, "Assets");
@@ -61,7 +62,7 @@ public class Game : IDisposable
 
 	// Unity starts each run in a fresh process; tests start many games in one, so the game's
 	// singletons, static events and object references begin empty again.
-	static void resetStatics()
+	public static void ResetStatics()
 	{
 		foreach (Type t in typeof(GlobalDefine).Assembly.GetTypes())
 			if (!t.ContainsGenericParameters)

@@ -11,22 +11,17 @@ using Xunit;
 
 public class MonsterTests : IDisposable
 {
-	readonly List<string> m_log = new List<string>();
 	readonly string m_save = Path.Combine(Path.GetTempPath(), "MonsterTests-" + Guid.NewGuid());
 	Game m_game;
 
 	public MonsterTests()
 	{
 		Engine.Reset();
-		foreach (Type t in typeof(GlobalDefine).Assembly.GetTypes())
-			if (!t.ContainsGenericParameters)
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-					if (!f.IsLiteral && !f.IsInitOnly && (f.FieldType == t || typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)))
-						f.SetValue(null, null);
+		Game.ResetStatics();
 		Application.dataPath = Path.Combine(Game.RepoRoot(), "Assets");
 		Application.persistentDataPath = m_save;
 		Application.systemLanguage = SystemLanguage.ChineseSimplified;
-		Engine.Log = l => { lock (m_log) m_log.Add(l); };
+		Engine.Log = l => { };
 		BattlePrefabs.Register();
 		BattleMonsters.Register();
 		UnityEngine.Random.InitState(7);
@@ -35,6 +30,7 @@ public class MonsterTests : IDisposable
 	public void Dispose()
 	{
 		if (m_game != null) m_game.Dispose();
+		EasyJoystick.Hold(Vector2.zero);
 		Engine.Log = Console.WriteLine;
 		if (Directory.Exists(m_save)) Directory.Delete(m_save, true);
 	}
@@ -69,7 +65,7 @@ public class MonsterTests : IDisposable
 	}
 
 	[Fact]
-	public void Hit_TakesTheHerosAttackOncePerAttackIntervalAndTheDeathDropsNotifiesAndRemovesTheBody()
+	public void Hit_TakesTheHerosAttackOncePerAttackInterval_TheKillingHitNotifiesAndTheBodyGoesAfterItsDeathClip()
 	{
 		SmallScene(30);
 		PlayerDataMgr.GetInstance().Atk = 1;
@@ -109,11 +105,53 @@ public class MonsterTests : IDisposable
 		Assert.True(snake != null);
 		Assert.False(snake.gameObject.activeSelf);
 
-		((Delegate)typeof(PlayerController).GetField("OnNotifyReborn", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).DynamicInvoke(1);
+		Raise("OnNotifyReborn", 1);
 		Assert.True(snake.gameObject.activeSelf);
 		Assert.Equal(RoleBase.eRoleState.E_WALK, snake.RoleState);
 		Assert.Equal(3, snake.Hp);
 		Assert.Equal(new Vector3(0, 0.6f, 0), snake.transform.localPosition);
+	}
+
+	// Raises one of the hero's static events, as PlayerController does.
+	static void Raise(string handler, params object[] args)
+	{
+		((Delegate)typeof(PlayerController).GetField(handler, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).DynamicInvoke(args);
+	}
+
+	[Fact]
+	public void HerosFreezes_DingHoldsAMonsterSevenSecondsUnderItsEffect_PauseThenResumeHurtsIt()
+	{
+		SmallScene(30);
+		PigController pig = Monster<PigController>(1, 0);
+		Frames(0.5f);
+		Raise("OnNotifyMonsterDing");
+		GameObject effect = pig.transform.Find("E_dingshen(Clone)").gameObject;
+		Assert.True(pig.m_bForbitAction && effect.activeSelf);
+		Frames(GlobalDefine.F_TIME_DING_EFFECT - 0.5f);
+		Assert.True(pig.m_bForbitAction);
+		Frames(1);
+		Assert.False(pig.m_bForbitAction || effect.activeSelf);
+
+		Raise("OnNotifyMonsterPause");
+		Assert.True(pig.m_bForbitAction);
+		Frames(0.6f);
+		Raise("OnNotifyMonsterResume", 1);
+		Assert.False(pig.m_bForbitAction);
+		Assert.Equal(1, pig.Hp);
+	}
+
+	[Fact]
+	public void BombBird_DropsItsOneBombOnTheHeroBelow()
+	{
+		SmallScene(0);
+		BirdBombController bird = Monster<BirdBombController>(5, 0);
+		bird.transform.position = new Vector3(0.3f, 4, 0);
+		Frames(0.2f);
+		TrapBomb[] bombs = Engine.Roots.SelectMany(r => r.GetComponentsInChildren<TrapBomb>()).ToArray();
+		Assert.Single(bombs);
+		Assert.Equal(1, bombs[0].m_nAttack);
+		Assert.False(bird.GetComponentInChildren<FindObj>(true).gameObject.activeSelf);
+		Assert.Equal(RoleBase.eRoleState.E_ATTACK, bird.RoleState);
 	}
 
 	[Fact]
@@ -165,5 +203,145 @@ public class MonsterTests : IDisposable
 		// Pig (id 1) drops item 1 or 5 (weights 10|5, raised after each miss); the boss (id 7) drops nothing.
 		Assert.Equal(new[] { 101, 105 }, dropped.Distinct().OrderBy(d => d));
 		Assert.True(dropped.Count(d => d == 101) > dropped.Count(d => d == 105));
+	}
+
+	// ---- the jobs, through the battle scene as the host builds it ----
+
+	static PlayerController Hero { get { return PlayerDataMgr.GetInstance().m_ObjPlayer.GetComponent<PlayerController>(); } }
+	static MonsterBase[] Spawned { get { return Game.Find("BirthPoint").GetComponentsInChildren<MonsterBase>(); } }
+
+	// Stage n from a save with it last played: Main, start, the loading tapped, the intro and the task panel over.
+	void Play(int n)
+	{
+		if (m_game != null) m_game.Dispose();
+		Engine.Reset();
+		Application.persistentDataPath = m_save;
+		PlayerPrefs.SetInt(GlobalDefine.MAX_UNLOCKLEVEL, n);
+		PlayerPrefs.SetInt(GlobalDefine.LAST_LEVEL, n);
+		PlayerPrefs.Save();
+		m_game = Game.Start("zh", m_save);
+		EasyJoystick.Hold(Vector2.zero);
+		foreach (string c in new[] { "wait 8", "click Canvas/PanelMain/BtnStart", "wait 10", "tap", "wait 6" }) m_game.Run(c);
+	}
+
+	// Runs frames until the condition holds, for at most that many seconds.
+	bool Until(Func<bool> done, float seconds)
+	{
+		for (int i = 0; i < seconds * 30 && !done(); i++) m_game.Frames(1);
+		return done();
+	}
+
+	[Fact]
+	public void FightMonsters_TheStagesMonstersSpawnAndBiteTheHero_HisAttackKillsThemTowardTheGoal()
+	{
+		// Stage 2 spawns ids 1|2|3: pigs and sparrows, from the table's refresh times on.
+		Play(2);
+		Assert.True(Until(() => Spawned.Length > 0, 10));
+		Assert.All(Spawned, m => Assert.Equal(m.m_nMonsterId == 3 ? typeof(BirdController) : typeof(PigController), m.GetType()));
+		Assert.All(Spawned, m => Assert.Contains(m.m_nMonsterId, new[] { 1, 2, 3 }));
+		// The hero's kill skill kills what is on screen.
+		PlayerDataMgr.GetInstance().PlaySkill(SkillBase.eSkillType.E_SKILL_KILL);
+		m_game.Run("wait 0.2");
+		Assert.All(Spawned, m => Assert.Equal(RoleBase.eRoleState.E_DIED, m.RoleState));
+		// The hero standing still is reached and bitten: at one life he dies.
+		Assert.True(Until(() => Hero.GetRoleState() == RoleBase.eRoleState.E_DIED, 60));
+		Assert.Contains(Spawned, m => Mathf.Abs(m.transform.position.x - Hero.transform.position.x) < 1.5f);
+
+		// Walking on, he strikes what comes at him; each death counts toward the goal (5 of id 1).
+		Play(2);
+		var died = new List<int>();
+		MonsterBase.OnNotifyMonsterDied += (id, pos) => died.Add(id);
+		m_game.Run("stick 1 0");
+		Assert.True(Until(() => died.Count >= 1, 15));
+		Assert.Equal(died.Count, PlayerDataMgr.GetInstance().KilledMonsNum);
+		Assert.Equal(died.Count(id => id == 1), StageCompleteDataMgr.GetInstance().GetCompleteNum(StageCompleteDataMgr.eStageCompleteType.E_KILL_MONSTER, 1));
+		// What they drop comes from their drop tables (items 1|5, 1|9, 1).
+		Assert.All(Game.Find("BirthPoint").GetComponentsInChildren<PropBase>().Where(p => !p.IsForeverExist), p => Assert.Contains(p.PropId, new[] { 1, 5, 9 }));
+	}
+
+	[Theory]
+	[InlineData("E_demon_Attack", 1)]
+	[InlineData("E_demon_Attack", 2)]
+	[InlineData("bomb", 2)]
+	public void ShotOrBomb_HurtsTheHeroByItsOwnAttack(string effect, int attack)
+	{
+		Play(2);
+		PlayerDataMgr.GetInstance().Hp = 2;
+		Vector3 at = Hero.transform.position;
+		GameObject g = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("prefab/effect/" + effect));
+		if (effect == "bomb")
+		{
+			TrapBomb bomb = g.AddComponent<TrapBomb>();
+			bomb.Create(at + new Vector3(0, 2, 0), 20);
+			bomb.m_nAttack = attack;
+		}
+		else
+		{
+			TrapDrop shot = g.AddComponent<TrapDrop>();
+			shot.Create(at + new Vector3(3, 0.3f, 0), new Vector2(-10, 0), GlobalDefine.eHurtType.E_HP);
+			shot.m_nAttack = attack;
+		}
+		m_game.Run("wait 1");
+		Assert.Equal(attack >= 2, Hero.GetRoleState() == RoleBase.eRoleState.E_DIED);
+		if (attack < 2) Assert.Equal(1, PlayerDataMgr.GetInstance().Hp);
+	}
+
+	[Fact]
+	public void BossFight_NearStartsItAndTheBar_ItChargesAndThrows_ItsDeathStopsSpawnsSendsTheAchievementAndClears()
+	{
+		// Stage 5's goal is its boss, the rhino (id 7), placed near the stage's end.
+		Play(5);
+		BossRhino boss = Game.Find("stage_5(Clone)").GetComponentInChildren<BossRhino>();
+		Assert.Equal(30, boss.Hp);
+		Assert.False(Game.Find("Canvas/PanelHp").activeSelf);
+		PlayerDataMgr.GetInstance().Immortal = true;
+		Hero.transform.position = new Vector3(70, -1.9f, 0);
+		Assert.True(Until(() => Game.Find("Canvas/PanelHp").activeSelf, 10));
+		Assert.Contains(boss.RoleState, new[] { RoleBase.eRoleState.E_PURSUIT, RoleBase.eRoleState.E_ATTACK });
+
+		// Ten seconds after its first blow it charges; below 70 % it throws its hammer at a hero out of reach.
+		Animator anim = boss.transform.GetChild(0).GetComponent<Animator>();
+		Assert.True(Until(() => anim.GetCurrentAnimatorStateInfo(0).IsName("Skill"), 15));
+		boss.Hit(10);
+		m_game.Run("stick -1 0");
+		Assert.True(Until(() => Game.Find("stage_5(Clone)").GetComponentsInChildren<TrapDrop>().Any(t => t.name.StartsWith("hammer")), 8));
+
+		// The hero's blows (made strong) kill it: spawns stop, the bar goes, the achievement is sent, the stage is cleared.
+		m_game.Run("stick 1 0");
+		m_game.Run("stick 0 0");
+		PlayerDataMgr.GetInstance().Atk = 30;
+		Hero.transform.position = new Vector3(boss.transform.position.x - 1.5f, -1.9f, 0);
+		string death = m_game.Run("wait 0.5");
+		Assert.Equal(RoleBase.eRoleState.E_DIED, boss.RoleState);
+		Assert.False(Game.Find("BirthPoint").GetComponent<MonsterGenMgr>().enabled);
+		death += m_game.Run("wait 4");
+		Assert.Contains("CommitAchievements", death);
+		Assert.False(Game.Find("Canvas/PanelHp").activeSelf);
+		Assert.True(Until(() => PlayerPrefs.GetInt(GlobalDefine.LAST_LEVEL) == 6, 10));
+	}
+
+	[Theory]
+	[InlineData(8, 15, 5)]
+	[InlineData(11, 14, 6)]
+	[InlineData(15, 41, 8)]
+	public void EveryBoss_StandsInItsStageWithItsId_FightsTheHeroNear_ItsDeathSendsItsAchievementAndClears(int stage, int id, int achievement)
+	{
+		Play(stage);
+		MonsterBase boss = Game.Find("stage_" + stage + "(Clone)").GetComponentsInChildren<MonsterBase>().Single(m => m.m_nMonsterId == id);
+		Assert.Equal(MonsterDataMgr.GetInstance().GetMonsterData(id).nHp, boss.Hp);
+		PlayerDataMgr.GetInstance().Immortal = true;
+		Vector2 range = (Vector2)boss.GetType().GetField("m_v2MoveRange").GetValue(boss);
+		Hero.transform.position = new Vector3((range.x + range.y) / 2, -1.9f, 0);
+		Assert.True(Until(() => Game.Find("Canvas/PanelHp").activeSelf, 10));
+		Assert.True(Until(() => boss.RoleState == RoleBase.eRoleState.E_ATTACK, 10));
+
+		m_game.Run("stick 1 0");
+		m_game.Run("stick 0 0");
+		PlayerDataMgr.GetInstance().Atk = 100;
+		Hero.transform.position = new Vector3(boss.transform.position.x - 1.5f, -1.9f, 0);
+		string death = m_game.Run("wait 0.5");
+		Assert.Equal(RoleBase.eRoleState.E_DIED, boss.RoleState);
+		Assert.Contains("CommitAchievements:eAchievementsType_" + achievement, death);
+		Assert.True(Until(() => PlayerPrefs.GetInt(GlobalDefine.LAST_LEVEL) == Math.Min(stage + 1, GlobalDefine.N_STAGE_NUM), 15));
 	}
 }

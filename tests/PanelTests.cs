@@ -24,11 +24,7 @@ public class PanelTests : IDisposable
 	{
 		Engine.Reset();
 		// Each test is a fresh run: the game's singletons and static events start empty.
-		foreach (Type t in typeof(GlobalDefine).Assembly.GetTypes())
-			if (!t.ContainsGenericParameters)
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-					if (!f.IsLiteral && !f.IsInitOnly && (f.FieldType == t || typeof(Delegate).IsAssignableFrom(f.FieldType) || typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)))
-						f.SetValue(null, null);
+		Game.ResetStatics();
 		Application.dataPath = Path.Combine(Game.RepoRoot(), "Assets");
 		Application.persistentDataPath = m_save;
 		Application.platform = RuntimePlatform.Android;

@@ -36,6 +36,7 @@ public class PanelWarn : MonoBehaviour
         TerrDropTrapArea.OnNotifyWarn += OnNotifyWarn;
         TerrTriggerBullet.OnNotifyWarn += OnNotifyWarn;
         TerrTriggerBulletLR.OnNotifyWarn += OnNotifyWarn;
+        TerrAutoDropRock.OnNotifyWarn += OnNotifyWarn;
         BossBase.OnNotifyWarn += OnNotifyWarn;
         CameraController.On_CameraMove += OnCameraMove;
         PlayerController.OnNotifyReborn += OnPlayerReborn;
@@ -53,6 +54,7 @@ public class PanelWarn : MonoBehaviour
         TerrDropTrapArea.OnNotifyWarn -= OnNotifyWarn;
         TerrTriggerBullet.OnNotifyWarn -= OnNotifyWarn;
         TerrTriggerBulletLR.OnNotifyWarn -= OnNotifyWarn;
+        TerrAutoDropRock.OnNotifyWarn -= OnNotifyWarn;
         BossBase.OnNotifyWarn -= OnNotifyWarn;
         CameraController.On_CameraMove -= OnCameraMove;
         PlayerController.OnNotifyReborn -= OnPlayerReborn;
