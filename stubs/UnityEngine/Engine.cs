@@ -95,7 +95,9 @@ namespace UnityEngine.StandIn
             Time.Advance(dt);
             Input.BeginFrame();
             behaviours.RemoveAll(b => b.destroyed);
-            foreach (MonoBehaviour b in behaviours.ToArray()) StartIfDue(b);
+            // Behaviours made by a Start start in this pass too, before the physics steps.
+            while (behaviours.Any(b => !b.started && b.live && !b.destroyed))
+                foreach (MonoBehaviour b in behaviours.ToArray()) StartIfDue(b);
 
             fixedAcc += Math.Min(Time.deltaTime, 1f / 3f);
             float frameDelta = Time.deltaTime;
@@ -103,7 +105,7 @@ namespace UnityEngine.StandIn
             {
                 fixedAcc -= Time.fixedDeltaTime;
                 Time.deltaTime = Time.fixedDeltaTime;
-                foreach (MonoBehaviour b in behaviours.ToArray()) if (b.live && !b.destroyed) Send(b, "FixedUpdate");
+                foreach (MonoBehaviour b in behaviours.ToArray()) if (b.started && b.live && !b.destroyed) Send(b, "FixedUpdate");
                 Physics2D.Step(Time.fixedDeltaTime);
             }
             Time.deltaTime = frameDelta;
@@ -112,7 +114,7 @@ namespace UnityEngine.StandIn
             foreach (Coroutine c in coroutines.ToArray()) if (Ready(c, false)) Step(c);
             foreach (GameObject g in objects.ToArray())
                 if (g.activeInHierarchy) foreach (Component c in g.comps.ToArray()) if (c is Animator a && a.enabled) a.Update(Time.unscaledDeltaTime);
-            foreach (MonoBehaviour b in behaviours.ToArray()) if (b.live && !b.destroyed) Send(b, "LateUpdate");
+            foreach (MonoBehaviour b in behaviours.ToArray()) if (b.started && b.live && !b.destroyed) Send(b, "LateUpdate");
             foreach (Coroutine c in coroutines.ToArray()) if (Ready(c, true)) Step(c);
 
             var due = doomed.Where(d => d.Value <= Time.time).ToArray();
