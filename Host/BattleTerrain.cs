@@ -30,7 +30,7 @@ public static class BattleTerrain
 	// 1, 9   the tutorials (below);
 	// 4      traps: checkpoint 23, slow 25-27, confusion 29-31, freeze 33-34, broken step 36-38, bounce pad 40-41, hurt 44, weak 47,
 	//        orbiting trap 51.5, fire 54, ram 56.5-59, deadly trap 61-62, deadly area 65-67;
-	// 6      carriers: moving platform 22-25 (to 30), ship on the pool 38-41, current in the pool 40-46, slope 50-56, turning platform 60-62,
+	// 6      carriers: moving platform 22-25 (8.5 right and back), ship on the pool 38-41, current in the pool 40-46, slope 50-56, turning platform 60-62,
 	//        pendulum 66-68 (swinging to 74), rope 78 (rising 1.5), wheel 86, deadly spikes over the pool (the swim camera marks them);
 	// 10     spawners: a drop on entering 26-27, side shots while in 30-40, a drop area 62-70 and a falling rock at 76 (both from the start);
 	// 14     camera and story: fog 24-34, camera floor 36-40 (2 to 5), cave cover 44, cutscene 50, guide sprite 56 (stops 62, goes on 66,
@@ -115,10 +115,11 @@ public static class BattleTerrain
 		}
 	}
 
-	// Stage 1, walked as GuideMgr's fixed points want: left along the ground off its end onto a bounce pad that lifts the hero to a
-	// ledge (top 2.84); right along it to a low wall (guide_2 at -41.1: the jump), a high wall (the double jump) up to a high road
-	// (top 5, guide_2 moved to -34.9); guide_5 at 10.67 on it; a moving platform carries the hero, held for the pig, past 13.1 to 23.49;
-	// the pigs and the birds on the road beyond (41.9, 42.9, 71.23), and the exit at its end. The camera area opens to the left at the start.
+	// Stage 1, laid for GuideMgr's fixed points: left along the ground, off its end onto a bounce pad that lifts the hero to a ledge
+	// (top 2.84); right along it to a low wall at guide_2 (-41.1: the jump), then a high wall where the moved guide_2 (-34.9) frees him
+	// and the double jump takes him up (top 8); down to the road (top 5, guide_5 at 10.67); a moving platform carries him, held for
+	// the first pig, past 13.1 to 23.49; the pigs on the road beyond (41.9), then a raft carries him, held for the bird, from 42.9 to
+	// 71.23, and the exit is on the far bank. The camera's area opens to the left at the start.
 	static void Tutorial1(GameObject s)
 	{
 		Camera(s, -72, 74, 4);
