@@ -166,11 +166,12 @@ public class ReviveClearTests : IDisposable
 		Assert.Contains("sdk: CommitAchievements " + (int)ThirdPtfMgr.eAchievementsType.eAchievementsType_3, s);
 		Assert.Equal(1, PlayerPrefs.GetInt(GlobalDefine.GUIDE_COMPLETE_1));
 
-		// A replay of stage 3 with 10 unlocked: the mark stays and nothing is posted; 150.3 s earn 499.
-		Play(3, unlocked: 10);
-		Assert.Contains("sdk: CommitLeaderboards 2 30499", ClearAfter(150.3f));
-		Assert.Equal(4, PlayerPrefs.GetInt(GlobalDefine.LAST_LEVEL));
-		Assert.Equal(10, PlayerPrefs.GetInt(GlobalDefine.MAX_UNLOCKLEVEL));
+		// A replay of stage 9 with 12 unlocked: the mark stays and nothing is posted; 150.3 s earn 499; the climb tutorial is done.
+		Play(9, unlocked: 12);
+		Assert.Contains("sdk: CommitLeaderboards 2 90499", ClearAfter(150.3f));
+		Assert.Equal(10, PlayerPrefs.GetInt(GlobalDefine.LAST_LEVEL));
+		Assert.Equal(12, PlayerPrefs.GetInt(GlobalDefine.MAX_UNLOCKLEVEL));
+		Assert.Equal(1, PlayerPrefs.GetInt(GlobalDefine.GUIDE_COMPLETE_2));
 		Run("wait 6");
 		Assert.Empty(m_game.Server.Posts);
 

@@ -586,8 +586,8 @@ public class BattleManager : MonoBehaviour
             return;
         }
         m_bPlaySucIng = true;
-        // Clearing stage 1 saves that its tutorial is done.
-        if (PlayerDataMgr.GetInstance().CurStageId == 1) GuideMgr.GetInstance().EndGuide();
+        // Clearing stage 1 or 9 saves that its tutorial is done.
+        if (PlayerDataMgr.GetInstance().CurStageId == 1 || PlayerDataMgr.GetInstance().CurStageId == 9) GuideMgr.GetInstance().EndGuide();
         //这里需要传参数回去，要解锁的关卡ID
         int nNextStageId = PlayerDataMgr.GetInstance().CurStageId + 1;
         // CurStageId moves to the next stage before the loading screen runs, so the reload made

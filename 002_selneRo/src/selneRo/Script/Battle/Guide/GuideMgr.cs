@@ -239,13 +239,13 @@ namespace selneRo.Script.Battle.Guide
         }
 
         /// <summary>
-        /// Stores only GUIDE_COMPLETE_1, even when the stage 9 tutorial was the one running.
+        /// Stores GUIDE_COMPLETE_2 for the stage 9 tutorial, GUIDE_COMPLETE_1 otherwise.
         /// </summary>
         public void EndGuide()
         {
             if (!m_bIsGuide)
             {
-                PlayerPrefs.SetInt(GlobalDefine.GUIDE_COMPLETE_1, 1);
+                PlayerPrefs.SetInt(PlayerDataMgr.GetInstance().CurStageId == 9 ? GlobalDefine.GUIDE_COMPLETE_2 : GlobalDefine.GUIDE_COMPLETE_1, 1);
                 m_bIsGuide = true;
             }
         }
