@@ -129,10 +129,11 @@ namespace UnityEngine
             Tell(p.a, p.b, message);
             Tell(p.b, p.a, message);
         }
-        // To the collider's object and to its rigidbody's object, every behaviour there, enabled or not.
+        // To the collider's object and to its rigidbody's object, every behaviour there, enabled or not; a destroyed other
+        // side is gone by now, so it sends no exit.
         static void Tell(Collider2D self, Collider2D other, string message)
         {
-            if ((object)self.gameObject == null) return;
+            if ((object)self.gameObject == null || (object)other.gameObject == null) return;
             Rigidbody2D rb = self.destroyed ? null : self.attachedRigidbody;
             foreach (GameObject g in new[] { self.gameObject, rb != null && rb.gameObject != self.gameObject ? rb.gameObject : null })
                 if (g != null && g.activeInHierarchy)
