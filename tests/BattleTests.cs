@@ -6,19 +6,10 @@ using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 
-public class BattleTests : IDisposable
+public class BattleTests : GameTest
 {
-	readonly string m_save = Path.Combine(Path.GetTempPath(), "BattleTests-" + Guid.NewGuid());
-	Game m_game;
 
-	public void Dispose()
-	{
-		if (m_game != null) m_game.Dispose();
-		if (Directory.Exists(m_save)) Directory.Delete(m_save, true);
-	}
 
-	static PlayerController Hero { get { return PlayerDataMgr.GetInstance().m_ObjPlayer.GetComponent<PlayerController>(); } }
-	static Vector3 Pos { get { return Hero.transform.position; } }
 
 	// From a save with stage n last played: splash, Main, start, loading; returns what that printed.
 	string Load(int n)

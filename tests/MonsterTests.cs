@@ -9,10 +9,8 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-public class MonsterTests : IDisposable
+public class MonsterTests : GameTest
 {
-	readonly string m_save = Path.Combine(Path.GetTempPath(), "MonsterTests-" + Guid.NewGuid());
-	Game m_game;
 
 	public MonsterTests()
 	{
@@ -27,13 +25,6 @@ public class MonsterTests : IDisposable
 		UnityEngine.Random.InitState(7);
 	}
 
-	public void Dispose()
-	{
-		if (m_game != null) m_game.Dispose();
-		EasyJoystick.Hold(Vector2.zero);
-		Engine.Log = Console.WriteLine;
-		if (Directory.Exists(m_save)) Directory.Delete(m_save, true);
-	}
 
 	static void Frames(float seconds)
 	{
@@ -207,7 +198,6 @@ public class MonsterTests : IDisposable
 
 	// ---- the jobs, through the battle scene as the host builds it ----
 
-	static PlayerController Hero { get { return PlayerDataMgr.GetInstance().m_ObjPlayer.GetComponent<PlayerController>(); } }
 	static MonsterBase[] Spawned { get { return Game.Find("BirthPoint").GetComponentsInChildren<MonsterBase>(); } }
 
 	// Stage n from a save with it last played: Main, start, the loading tapped, the intro and the task panel over.
@@ -222,13 +212,6 @@ public class MonsterTests : IDisposable
 		m_game = Game.Start("zh", m_save);
 		EasyJoystick.Hold(Vector2.zero);
 		foreach (string c in new[] { "wait 8", "click Canvas/PanelMain/BtnStart", "wait 10", "tap", "wait 6" }) m_game.Run(c);
-	}
-
-	// Runs frames until the condition holds, for at most that many seconds.
-	bool Until(Func<bool> done, float seconds)
-	{
-		for (int i = 0; i < seconds * 30 && !done(); i++) m_game.Frames(1);
-		return done();
 	}
 
 	[Fact]

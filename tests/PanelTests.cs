@@ -14,11 +14,9 @@ using Xunit;
 // Every test shares the one static engine and the game's singletons, so none run at the same time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class PanelTests : IDisposable
+public class PanelTests : GameTest
 {
 	readonly List<string> m_log = new List<string>();
-	readonly string m_save = Path.Combine(Path.GetTempPath(), "PanelTests-" + Guid.NewGuid());
-	Game m_game;
 
 	public PanelTests()
 	{
@@ -35,13 +33,6 @@ public class PanelTests : IDisposable
 		SysSerSdk.Register();
 	}
 
-	public void Dispose()
-	{
-		ChannelSdk.Pays = false;
-		Engine.Log = Console.WriteLine;
-		if (m_game != null) m_game.Dispose();
-		if (Directory.Exists(m_save)) Directory.Delete(m_save, true);
-	}
 
 	string[] Log() { lock (m_log) return m_log.ToArray(); }
 	bool Logged(string line) { return Log().Contains(line); }
@@ -199,7 +190,6 @@ public class PanelTests : IDisposable
 		Run("wait 8", "click Canvas/PanelMain/BtnStart", "wait 10", "tap", "wait 6");
 	}
 
-	string Run(params string[] commands) { return string.Concat(commands.Select(c => m_game.Run(c))); }
 	// Shows the top bar and taps one of its buttons.
 	string Top(string btn) { return Run("click Canvas/BtnShowPause", "click Canvas/PanelTop/" + btn); }
 	static bool Active(string path) { return Game.Find(path).activeSelf; }

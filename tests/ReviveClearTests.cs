@@ -8,19 +8,10 @@ using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 
-public class ReviveClearTests : IDisposable
+public class ReviveClearTests : GameTest
 {
-	readonly string m_save = Path.Combine(Path.GetTempPath(), "ReviveClearTests-" + Guid.NewGuid());
-	Game m_game;
 
-	public void Dispose()
-	{
-		ChannelSdk.Pays = false;
-		if (m_game != null) m_game.Dispose();
-		if (Directory.Exists(m_save)) Directory.Delete(m_save, true);
-	}
 
-	static PlayerController Hero { get { return PlayerDataMgr.GetInstance().m_ObjPlayer.GetComponent<PlayerController>(); } }
 	static bool Active(string path) { return Game.Find(path).activeSelf; }
 	static bool Interactable(string path) { return Game.Find(path).GetComponent<Button>().interactable; }
 	static string Tip() { return Game.Find("Canvas/PanelWarnTips/root/Image").GetComponent<Image>().sprite.name; }
@@ -37,13 +28,6 @@ public class ReviveClearTests : IDisposable
 		m_game = Game.Start("zh", m_save);
 		// The stick is let go first: its hold outlives an earlier game.
 		Run("stick 0 0", "wait 8", "click Canvas/PanelMain/BtnStart", "wait 10", "tap", "wait 6");
-	}
-
-	string Run(params string[] commands)
-	{
-		string s = "";
-		foreach (string c in commands) s += m_game.Run(c);
-		return s;
 	}
 
 	// The hero's death clip played, the revive panel is open and time stopped.

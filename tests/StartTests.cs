@@ -9,16 +9,9 @@ using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 
-public class StartTests : IDisposable
+public class StartTests : GameTest
 {
-	readonly string m_save = Path.Combine(Path.GetTempPath(), "StartTests-" + Guid.NewGuid());
-	Game m_game;
 
-	public void Dispose()
-	{
-		if (m_game != null) m_game.Dispose();
-		if (Directory.Exists(m_save)) Directory.Delete(m_save, true);
-	}
 
 	static bool Active(string path) { return Game.Find("Canvas/PanelMain/" + path).activeSelf; }
 	static string Text(string path) { return Game.Find("PanelLoading/child/" + path).GetComponent<Text>().text; }

@@ -10,20 +10,11 @@ using UnityStandardAssets.ImageEffects;
 using Xunit;
 using G = selneRo.Script.Battle.Guide.GuideMgr.eGuideStep;
 
-public class TerrainTests : IDisposable
+public class TerrainTests : GameTest
 {
-	readonly string m_save = Path.Combine(Path.GetTempPath(), "TerrainTests-" + Guid.NewGuid());
-	Game m_game;
 
-	public void Dispose()
-	{
-		if (m_game != null) m_game.Dispose();
-		if (Directory.Exists(m_save)) Directory.Delete(m_save, true);
-	}
 
 	static PlayerDataMgr Data { get { return PlayerDataMgr.GetInstance(); } }
-	static PlayerController Hero { get { return Data.m_ObjPlayer.GetComponent<PlayerController>(); } }
-	static Vector3 Pos { get { return Hero.transform.position; } }
 	static CameraController Cam { get { return Camera.main.GetComponent<CameraController>(); } }
 	static Vector2 RecordPos { get { return (Vector2)typeof(PlayerDataMgr).GetField("m_v2RecordPos", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Data); } }
 	static G Step { get { return (G)typeof(GuideMgr).GetField("m_eCurStep", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GuideMgr.GetInstance()); } }
@@ -42,20 +33,6 @@ public class TerrainTests : IDisposable
 		Run("wait 8", "click Canvas/PanelMain/BtnStart", "wait 10", "tap");
 		if (calm) Game.Find("BirthPoint").GetComponent<MonsterGenMgr>().enabled = false;
 		Run("wait 6");
-	}
-
-	string Run(params string[] commands)
-	{
-		string s = "";
-		foreach (string c in commands) s += m_game.Run(c);
-		return s;
-	}
-
-	// Runs frames until the condition holds, for at most that many seconds.
-	bool Until(Func<bool> done, float seconds)
-	{
-		for (int i = 0; i < seconds * 30 && !done(); i++) m_game.Frames(1);
-		return done();
 	}
 
 	void Jump() { Run("press Canvas/BtnJump", "release Canvas/BtnJump"); }

@@ -1,0 +1,34 @@
+// What the tests that drive the host share: a fresh save folder, the game, typed commands and frames until a condition.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+
+public abstract class GameTest : IDisposable
+{
+	protected readonly string m_save = Path.Combine(Path.GetTempPath(), "GameTest-" + Guid.NewGuid());
+	protected Game m_game;
+
+	public void Dispose()
+	{
+		ChannelSdk.Pays = false;
+		EasyJoystick.Hold(Vector2.zero);
+		Engine.Log = Console.WriteLine;
+		if (m_game != null) m_game.Dispose();
+		if (Directory.Exists(m_save)) Directory.Delete(m_save, true);
+	}
+
+	protected static PlayerController Hero { get { return PlayerDataMgr.GetInstance().m_ObjPlayer.GetComponent<PlayerController>(); } }
+	protected static Vector3 Pos { get { return Hero.transform.position; } }
+
+	// Runs typed commands; returns what they printed.
+	protected string Run(params string[] commands) { return string.Concat(commands.Select(c => m_game.Run(c))); }
+
+	// Runs frames until the condition holds, for at most that many seconds.
+	protected bool Until(Func<bool> done, float seconds)
+	{
+		for (int i = 0; i < seconds * 30 && !done(); i++) m_game.Frames(1);
+		return done();
+	}
+}
