@@ -89,8 +89,9 @@ public static class BattleScene
 		Button("Canvas/PanelShop/Btn_Return", 560, 300, 100, 100, shop.OnClickReturn);
 		Hidden(bm.m_PanelShop);
 
-		bm.m_PanelWarnTips = Anim(Obj("Canvas/PanelWarnTips", typeof(PanelWarnTips)), ("ShowTips", 2f)).gameObject;
-		Hidden(Obj("Canvas/PanelWarnTips/root/Image", typeof(Image)).transform.parent.gameObject);
+		bm.m_PanelWarnTips = Obj("Canvas/PanelWarnTips", typeof(PanelWarnTips), typeof(Animator));
+		GameObject tipsRoot = Hidden(Obj("Canvas/PanelWarnTips/root/Image", typeof(Image)).transform.parent.gameObject);
+		bm.m_PanelWarnTips.GetComponent<Animator>().AddState("ShowTips", 2f, false, tipsRoot);
 		Obj("Canvas/PanelHp", typeof(PanelHp));
 		Obj("Canvas/PanelHp/Slider", typeof(Slider));
 		foreach (string c in new[] { "Background", "FillArea/Fill_Bg", "FillArea/Fill" }) Obj("Canvas/PanelHp/Slider/" + c, typeof(Image));

@@ -93,6 +93,7 @@ public class ReviveClearTests : GameTest
 		Assert.Equal("FHTS_01", Tip());
 		Run("wait 2.5", "net off", "click Canvas/BtnReborn/Btn_Ads2/Button");
 		Assert.Equal("FHTS_05", Tip());
+		Assert.True(Active("Canvas/PanelWarnTips/root"));
 
 		Assert.Contains("scene loaded: Main", Run("click Canvas/BtnReborn/Btn_Home/Button", "wait 1"));
 		Assert.Equal(1, Time.timeScale);

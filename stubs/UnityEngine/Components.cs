@@ -16,7 +16,7 @@ namespace UnityEngine
     // States are given by the scene/prefab builder (AddState, MapState, defaultState); time runs unscaled.
     public class Animator : Behaviour
     {
-        internal class State { public string name; public float length; public bool loop; }
+        internal class State { public string name; public float length; public bool loop; public GameObject shows; }
         List<State> states = new List<State>();
         Dictionary<int, string> stateMap = new Dictionary<int, string>();
         [NonSerialized] Dictionary<string, float> parameters = new Dictionary<string, float>();
@@ -25,7 +25,8 @@ namespace UnityEngine
         [NonSerialized] string current;
         [NonSerialized] float normalized;
 
-        public void AddState(string name, float length, bool loop = false) { states.Add(new State { name = name, length = length, loop = loop }); }
+        // shows: an object the clip turns on when it starts and, unless it loops, off when it ends (scene objects only).
+        public void AddState(string name, float length, bool loop = false, GameObject shows = null) { states.Add(new State { name = name, length = length, loop = loop, shows = shows }); }
         public void MapState(int value, string stateName) { stateMap[value] = stateName; }
         State Find(string n) { return states.FirstOrDefault(s => s.name == n) ?? new State { name = n, length = 1f }; }
         string Current { get { return current ?? (current = defaultState ?? states.Select(s => s.name).FirstOrDefault() ?? ""); } }
@@ -35,11 +36,16 @@ namespace UnityEngine
             if (!float.IsNegativeInfinity(normalizedTime)) normalized = normalizedTime;
             else if (stateName != Current) normalized = 0;
             current = stateName;
+            State s = Find(stateName);
+            if (s.shows != null) s.shows.SetActive(true);
         }
         public void Update(float deltaTime)
         {
             State s = Find(Current);
-            if (s.length > 0) normalized += deltaTime * speed / s.length;
+            if (s.length <= 0) return;
+            bool running = normalized < 1;
+            normalized += deltaTime * speed / s.length;
+            if (running && normalized >= 1 && !s.loop && s.shows != null) s.shows.SetActive(false);
         }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
