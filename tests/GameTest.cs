@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.StandIn;
 
@@ -24,6 +25,13 @@ public abstract class GameTest : IDisposable
 
 	// Runs typed commands; returns what they printed.
 	protected string Run(params string[] commands) { return string.Concat(commands.Select(c => m_game.Run(c))); }
+
+	// HttpMgr posts from a thread: waits until the data server has n posts; returns the nth.
+	protected static string Posted(DataServer server, int n)
+	{
+		for (int i = 0; i < 500 && server.Posts.Count < n; i++) Thread.Sleep(10);
+		lock (server.Posts) return server.Posts.Count < n ? null : server.Posts[n - 1];
+	}
 
 	// Runs frames until the condition holds, for at most that many seconds.
 	protected bool Until(Func<bool> done, float seconds)

@@ -73,13 +73,6 @@ public class PanelTests : GameTest
 		Assert.Equal(new[] { "¥1", "¥6", "¥12", "¥25" }, prices);
 	}
 
-	// HttpMgr posts from a thread: waits until the data server has n posts.
-	static string Posted(DataServer server, int n)
-	{
-		for (int i = 0; i < 500 && server.Posts.Count < n; i++) Thread.Sleep(10);
-		lock (server.Posts) return server.Posts.Count < n ? null : server.Posts[n - 1];
-	}
-
 	[Theory]
 	[InlineData(1, 2)]
 	[InlineData(2, 15)]

@@ -57,11 +57,7 @@ public class ReviveClearTests : GameTest
 		Assert.InRange((record - (Vector2)Hero.transform.position).magnitude, 0, 0.05f);
 	}
 
-	string Posted(int n)
-	{
-		for (int i = 0; i < 500 && m_game.Server.Posts.Count < n; i++) Thread.Sleep(10);
-		lock (m_game.Server.Posts) return m_game.Server.Posts.Count < n ? null : m_game.Server.Posts[n - 1];
-	}
+	string Posted(int n) { return Posted(m_game.Server, n); }
 
 	[Fact]
 	public void DieAndRevive_ByCoinFromAPurchaseOrByAd_AtTheRecordedPoint_CountersLock_OfflineTip_Home_FreeOnStage1()
