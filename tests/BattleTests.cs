@@ -14,15 +14,8 @@ public class BattleTests : GameTest
 	// From a save with stage n last played: splash, Main, start, loading; returns what that printed.
 	string Load(int n)
 	{
-		Engine.Reset();
-		Application.persistentDataPath = m_save;
-		PlayerPrefs.SetInt(GlobalDefine.MAX_UNLOCKLEVEL, n);
-		PlayerPrefs.SetInt(GlobalDefine.LAST_LEVEL, n);
-		PlayerPrefs.Save();
-		m_game = Game.Start("zh", m_save);
-		m_game.Run("wait 8");
-		m_game.Run("click Canvas/PanelMain/BtnStart");
-		return m_game.Run("wait 10");
+		Saved(n, n);
+		return Load();
 	}
 
 	// Stage n loaded, the loading tapped, the intro and the task panel over: the hero is the player's.

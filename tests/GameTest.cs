@@ -23,6 +23,24 @@ public abstract class GameTest : IDisposable
 	protected static PlayerController Hero { get { return PlayerDataMgr.GetInstance().m_ObjPlayer.GetComponent<PlayerController>(); } }
 	protected static Vector3 Pos { get { return Hero.transform.position; } }
 
+	// A save as a former run leaves it: stages up to `unlocked` open, `last` the last played, and other keys set.
+	protected void Saved(int unlocked, int last, params (string key, int value)[] keys)
+	{
+		Engine.Reset();
+		Application.persistentDataPath = m_save;
+		PlayerPrefs.SetInt(GlobalDefine.MAX_UNLOCKLEVEL, unlocked);
+		PlayerPrefs.SetInt(GlobalDefine.LAST_LEVEL, last);
+		foreach (var k in keys) PlayerPrefs.SetInt(k.key, k.value);
+		PlayerPrefs.Save();
+	}
+
+	// From that save: the game started, and the last stage picked in Main and loaded; returns what that printed.
+	protected string Load(string lang = "zh")
+	{
+		m_game = Game.Start(lang, m_save);
+		return Run("wait 8", "click Canvas/PanelMain/BtnStart", "wait 10");
+	}
+
 	// Runs typed commands; returns what they printed.
 	protected string Run(params string[] commands) { return string.Concat(commands.Select(c => m_game.Run(c))); }
 

@@ -203,15 +203,9 @@ public class MonsterTests : GameTest
 	// Stage n from a save with it last played: Main, start, the loading tapped, the intro and the task panel over.
 	void Play(int n)
 	{
-		if (m_game != null) m_game.Dispose();
-		Engine.Reset();
-		Application.persistentDataPath = m_save;
-		PlayerPrefs.SetInt(GlobalDefine.MAX_UNLOCKLEVEL, n);
-		PlayerPrefs.SetInt(GlobalDefine.LAST_LEVEL, n);
-		PlayerPrefs.Save();
-		m_game = Game.Start("zh", m_save);
-		EasyJoystick.Hold(Vector2.zero);
-		foreach (string c in new[] { "wait 8", "click Canvas/PanelMain/BtnStart", "wait 10", "tap", "wait 6" }) m_game.Run(c);
+		Saved(n, n);
+		Load();
+		Run("tap", "wait 6");
 	}
 
 	[Fact]

@@ -175,12 +175,9 @@ public class PanelTests : GameTest
 	// Stage 3 from a save with that gold, played past its intro and task panel.
 	void Play(string lang = "zh", int gold = 0)
 	{
-		PlayerPrefs.SetInt(GlobalDefine.MAX_UNLOCKLEVEL, 3);
-		PlayerPrefs.SetInt(GlobalDefine.LAST_LEVEL, 3);
-		PlayerPrefs.SetInt(GlobalDefine.DATA_GOLD_NUM, gold);
-		PlayerPrefs.Save();
-		m_game = Game.Start(lang, m_save);
-		Run("wait 8", "click Canvas/PanelMain/BtnStart", "wait 10", "tap", "wait 6");
+		Saved(3, 3, (GlobalDefine.DATA_GOLD_NUM, gold));
+		Load(lang);
+		Run("tap", "wait 6");
 	}
 
 	// Shows the top bar and taps one of its buttons.

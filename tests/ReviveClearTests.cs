@@ -19,15 +19,10 @@ public class ReviveClearTests : GameTest
 	// Stage n from a fresh save with `unlocked` stages open (and the tutorial done): loaded, tapped, intro and task panel over.
 	void Play(int n, int unlocked = 0, bool tutorialDone = false)
 	{
-		Engine.Reset();
-		Application.persistentDataPath = m_save;
-		if (tutorialDone) PlayerPrefs.SetInt(GlobalDefine.GUIDE_COMPLETE_1, 1);
-		PlayerPrefs.SetInt(GlobalDefine.MAX_UNLOCKLEVEL, Math.Max(n, unlocked));
-		PlayerPrefs.SetInt(GlobalDefine.LAST_LEVEL, n);
-		PlayerPrefs.Save();
-		m_game = Game.Start("zh", m_save);
-		// The stick is let go first: its hold outlives an earlier game.
-		Run("stick 0 0", "wait 8", "click Canvas/PanelMain/BtnStart", "wait 10", "tap", "wait 6");
+		Saved(Math.Max(n, unlocked), n);
+		if (tutorialDone) { PlayerPrefs.SetInt(GlobalDefine.GUIDE_COMPLETE_1, 1); PlayerPrefs.Save(); }
+		Load();
+		Run("tap", "wait 6");
 	}
 
 	// The hero's death clip played, the revive panel is open and time stopped.

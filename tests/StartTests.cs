@@ -16,16 +16,6 @@ public class StartTests : GameTest
 	static bool Active(string path) { return Game.Find("Canvas/PanelMain/" + path).activeSelf; }
 	static string Text(string path) { return Game.Find("PanelLoading/child/" + path).GetComponent<Text>().text; }
 
-	// A save as a former run leaves it.
-	void Saved(int maxUnlocked, int lastStage)
-	{
-		Engine.Reset();
-		Application.persistentDataPath = m_save;
-		PlayerPrefs.SetInt(GlobalDefine.MAX_UNLOCKLEVEL, maxUnlocked);
-		PlayerPrefs.SetInt(GlobalDefine.LAST_LEVEL, lastStage);
-		PlayerPrefs.Save();
-	}
-
 	[Fact]
 	public void StartUp_PlaysTheSplashInitsTheSdkOpensMainAndLogsIn()
 	{

@@ -23,14 +23,10 @@ public class TerrainTests : GameTest
 	// Stage n from a save with it last played, past the loading, the intro and the task panel; with calm, the monster generator stays off.
 	void Play(int n, bool calm = true, string done = null)
 	{
-		Engine.Reset();
-		Application.persistentDataPath = m_save;
-		PlayerPrefs.SetInt(GlobalDefine.MAX_UNLOCKLEVEL, n);
-		PlayerPrefs.SetInt(GlobalDefine.LAST_LEVEL, n);
-		if (done != null) PlayerPrefs.SetInt(done, 1);
-		PlayerPrefs.Save();
-		m_game = Game.Start("zh", m_save);
-		Run("wait 8", "click Canvas/PanelMain/BtnStart", "wait 10", "tap");
+		Saved(n, n);
+		if (done != null) { PlayerPrefs.SetInt(done, 1); PlayerPrefs.Save(); }
+		Load();
+		Run("tap");
 		if (calm) Game.Find("BirthPoint").GetComponent<MonsterGenMgr>().enabled = false;
 		Run("wait 6");
 	}
