@@ -232,7 +232,7 @@ public class PanelTests : GameTest
 		Run("net on");
 		ThirdPtfMgr.Instance.IsSDKLoginIn = false;
 		Assert.Contains("sdk: ShowloginView", Run("click Canvas/PanelShop/goods/item2/Button"));
-		Assert.Contains("sdk: Purchase com.prirera.monkey.2 ", Run("click Canvas/PanelShop/goods/item2/Button"));
+		Assert.Contains("sdk: Purchase " + GlobalDefine.ARR_IOS_PRODUCT_ID[1] + " ", Run("click Canvas/PanelShop/goods/item2/Button"));
 		Assert.Equal(7, PlayerDataMgr.GetInstance().GoldNum);
 		Assert.Equal("item_count/ 10001|200|1|7|0", Posted(m_game.Server, 1));
 
