@@ -56,10 +56,9 @@ public static class BattleMonsters
 	{
 		string[] k = s_kinds[type].Split(',');
 		string[] size = k[0].Split(' ');
-		GameObject m = new GameObject(name, typeof(Rigidbody2D));
-		m.GetComponent<Rigidbody2D>().gravityScale = 0;
+		GameObject m = BattlePrefabs.Body(name);
 		BattlePrefabs.Box(m, float.Parse(size[0]), float.Parse(size[1]), false);
-		Animator anim = At(m, "Idle").AddComponent<Animator>();
+		Animator anim = BattlePrefabs.At(m, "Idle").AddComponent<Animator>();
 		anim.defaultState = "Idle";
 		string[] states = { "Idle", "Attack", "Died", k[1], "Jump", "Walk", "", "", "", "", "Hit", "", "", "Swim", "Skill" };
 		for (int i = 0; i < states.Length; i++) if (states[i] != "") anim.MapState(i, states[i]);
@@ -67,7 +66,7 @@ public static class BattleMonsters
 		{
 			if (k[i] == "~") { m.AddComponent<AudioSource>(); continue; }
 			int hit = k[i].IndexOf('!');
-			GameObject g = At(m, k[i].Substring(0, hit < 0 ? k[i].Length : hit).TrimEnd('*'));
+			GameObject g = BattlePrefabs.At(m, k[i].Substring(0, hit < 0 ? k[i].Length : hit).TrimEnd('*'));
 			if (k[i].EndsWith("*")) g.AddComponent<FindObj>();
 			if (hit < 0) continue;
 			bool on = k[i][hit + 1] == '!';
@@ -82,11 +81,10 @@ public static class BattleMonsters
 	// A shot or bomb: TrapDrop/TrapBomb, added by the code, moves it by its rigidbody and hits by its trigger box.
 	static GameObject Shot(string name)
 	{
-		GameObject g = BattlePrefabs.Box(new GameObject(name, typeof(Rigidbody2D)), 0.6f, 0.6f);
-		g.GetComponent<Rigidbody2D>().gravityScale = 0;
+		GameObject g = BattlePrefabs.Box(BattlePrefabs.Body(name), 0.6f, 0.6f);
 		if (name != "bomb") return g;
-		At(g, "Plane01");
-		At(g, "E_baozha").SetActive(false);
+		BattlePrefabs.At(g, "Plane01");
+		BattlePrefabs.At(g, "E_baozha").SetActive(false);
 		return g;
 	}
 
@@ -107,17 +105,5 @@ public static class BattleMonsters
 			Scenes.Set(c, "m_v2MoveRange", new Vector2(x - 10, x + 10));
 			if (c is BossBase || c is BossLeopard) Scenes.Set(c, "m_v2TriggerMoveRange", new Vector2(x - 20, w));
 		}
-	}
-
-	static GameObject At(GameObject root, string path)
-	{
-		Transform t = root.transform;
-		foreach (string name in path.Split('/'))
-		{
-			Transform c = t.Find(name);
-			if (c == null) { c = new GameObject(name).transform; c.SetParent(t, false); }
-			t = c;
-		}
-		return t.gameObject;
 	}
 }

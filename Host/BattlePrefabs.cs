@@ -32,7 +32,7 @@ public static class BattlePrefabs
 	}
 
 	// A new object at PATH under root (missing parents are made), with its components.
-	static GameObject At(GameObject root, string path, params Type[] comps)
+	public static GameObject At(GameObject root, string path, params Type[] comps)
 	{
 		int cut = path.LastIndexOf('/');
 		Transform parent = cut < 0 ? root.transform : root.transform.Find(path.Substring(0, cut)) ?? At(root, path.Substring(0, cut)).transform;
@@ -42,7 +42,7 @@ public static class BattlePrefabs
 	}
 
 	// An object moved by its Rigidbody2D, whose gravity the game's code simulates where it wants it.
-	static GameObject Body(string name, params Type[] comps)
+	public static GameObject Body(string name, params Type[] comps)
 	{
 		GameObject g = new GameObject(name, typeof(Rigidbody2D));
 		g.GetComponent<Rigidbody2D>().gravityScale = 0;

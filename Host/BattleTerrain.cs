@@ -11,10 +11,10 @@ public static class BattleTerrain
 {
 	public static void Register()
 	{
-		foreach (string n in new[] { "trap_1_1", "trap_1_2" }) Engine.RegisterPrefab("prefab/trap/" + n, () => Box(Body(n), 0.5f, 0.5f));
+		foreach (string n in new[] { "trap_1_1", "trap_1_2" }) Engine.RegisterPrefab("prefab/trap/" + n, () => Box(BattlePrefabs.Body(n), 0.5f, 0.5f));
 		Engine.RegisterPrefab("prefab/trap/RockFall", () =>
 		{
-			GameObject g = Box(Body("RockFall"), 1, 1);
+			GameObject g = Box(BattlePrefabs.Body("RockFall"), 1, 1);
 			Child(g, "Idle", 0, 0).AddComponent<Animator>();
 			Anim(g.transform.GetChild(0).gameObject, ("In", 0.5f), ("Idle", 1f));
 			return g;
@@ -193,13 +193,6 @@ public static class BattleTerrain
 	}
 
 	static GameObject Box(GameObject g, float w, float h) { return BattlePrefabs.Box(g, w, h); }
-
-	static GameObject Body(string name)
-	{
-		GameObject g = new GameObject(name, typeof(Rigidbody2D));
-		g.GetComponent<Rigidbody2D>().gravityScale = 0;
-		return g;
-	}
 
 	// TerrMove on g: to (x, y) and back at speed.
 	static void Mover(GameObject g, float x, float y, float speed)

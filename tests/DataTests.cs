@@ -9,18 +9,9 @@ using Xunit;
 
 public class DataTests
 {
-    // The repo root holds Assembly-CSharp.sln; a build output outside the repo falls back to this file's path.
-    static string RepoRoot([CallerFilePath] string src = "")
-    {
-        foreach (string start in new[] { AppContext.BaseDirectory, src })
-            for (string dir = start; dir != null; dir = Path.GetDirectoryName(dir))
-                if (File.Exists(Path.Combine(dir, "Assembly-CSharp.sln"))) return dir;
-        throw new DirectoryNotFoundException("Assembly-CSharp.sln");
-    }
-
     public DataTests()
     {
-        Application.dataPath = Path.Combine(RepoRoot(), "Assets");
+        Application.dataPath = Path.Combine(Game.RepoRoot(), "Assets");
         Application.persistentDataPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "DataTests")).FullName;
         Application.platform = RuntimePlatform.Android;
         StageCompleteDataMgr.GetInstance().Dispose();

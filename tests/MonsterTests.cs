@@ -284,12 +284,7 @@ public class MonsterTests : GameTest
 		Assert.True(Until(() => Game.Find("stage_5(Clone)").GetComponentsInChildren<TrapDrop>().Any(t => t.name.StartsWith("hammer")), 8));
 
 		// The hero's blows (made strong) kill it: spawns stop, the bar goes, the achievement is sent, the stage is cleared.
-		m_game.Run("stick 1 0");
-		m_game.Run("stick 0 0");
-		PlayerDataMgr.GetInstance().Atk = 30;
-		Hero.transform.position = new Vector3(boss.transform.position.x - 1.5f, -1.9f, 0);
-		string death = m_game.Run("wait 0.5");
-		Assert.Equal(RoleBase.eRoleState.E_DIED, boss.RoleState);
+		string death = StrikeDown(boss, 30);
 		Assert.False(Game.Find("BirthPoint").GetComponent<MonsterGenMgr>().enabled);
 		death += m_game.Run("wait 4");
 		Assert.Contains("CommitAchievements", death);
@@ -312,13 +307,19 @@ public class MonsterTests : GameTest
 		Assert.True(Until(() => Game.Find("Canvas/PanelHp").activeSelf, 10));
 		Assert.True(Until(() => boss.RoleState == RoleBase.eRoleState.E_ATTACK, 10));
 
-		m_game.Run("stick 1 0");
-		m_game.Run("stick 0 0");
-		PlayerDataMgr.GetInstance().Atk = 100;
-		Hero.transform.position = new Vector3(boss.transform.position.x - 1.5f, -1.9f, 0);
-		string death = m_game.Run("wait 0.5");
-		Assert.Equal(RoleBase.eRoleState.E_DIED, boss.RoleState);
+		string death = StrikeDown(boss, 100);
 		Assert.Contains("CommitAchievements:eAchievementsType_" + achievement, death);
 		Assert.True(Until(() => PlayerPrefs.GetInt(GlobalDefine.LAST_LEVEL) == Math.Min(stage + 1, GlobalDefine.N_STAGE_NUM), 15));
+	}
+
+	// The hero, his blows made that strong, turned to the boss beside it: the boss dies within half a second; returns what that printed.
+	string StrikeDown(MonsterBase boss, int atk)
+	{
+		Run("stick 1 0", "stick 0 0");
+		PlayerDataMgr.GetInstance().Atk = atk;
+		Hero.transform.position = new Vector3(boss.transform.position.x - 1.5f, -1.9f, 0);
+		string death = Run("wait 0.5");
+		Assert.Equal(RoleBase.eRoleState.E_DIED, boss.RoleState);
+		return death;
 	}
 }
