@@ -93,8 +93,9 @@ public static class BattleScene
 		GameObject tipsRoot = Hidden(Obj("Canvas/PanelWarnTips/root/Image", typeof(Image)).transform.parent.gameObject);
 		bm.m_PanelWarnTips.GetComponent<Animator>().AddState("ShowTips", 2f, false, tipsRoot);
 		Obj("Canvas/PanelHp", typeof(PanelHp));
-		Obj("Canvas/PanelHp/Slider", typeof(Slider));
+		Slider hp = Obj("Canvas/PanelHp/Slider", typeof(Slider)).GetComponent<Slider>();
 		foreach (string c in new[] { "Background", "FillArea/Fill_Bg", "FillArea/Fill" }) Obj("Canvas/PanelHp/Slider/" + c, typeof(Image));
+		hp.fillRect = Game.Find("Canvas/PanelHp/Slider/FillArea/Fill").transform as RectTransform;
 		Obj("Canvas/TaskTipsMgr", typeof(TaskTipsMgr));
 		Hidden(Anim(Obj("Canvas/TaskTipsMgr/Tips/Text", typeof(Text)).transform.parent.gameObject, ("Tips", 1f)).gameObject);
 

@@ -143,9 +143,15 @@ public class Game : IDisposable
 		GameObject g = Find(path);
 		if (g == null) { Print(path + ": not found"); return; }
 		Text text = g.GetComponent<Text>();
+		Slider slider = g.GetComponent<Slider>();
+		Image image = g.GetComponent<Image>();
+		AudioSource audio = g.GetComponent<AudioSource>();
 		Print(path + ": active " + g.activeSelf + (g.activeSelf && !g.activeInHierarchy ? " (parent hidden)" : "") + ", position " + g.transform.position
 			+ ", [" + string.Join(", ", g.GetComponents<Component>().Select(c => c.GetType().Name)) + "]"
-			+ (text != null ? ", text \"" + text.text + "\"" : ""));
+			+ (text != null ? ", text \"" + text.text + "\"" : "")
+			+ (slider != null ? ", value " + slider.value.ToString("0.000") : "")
+			+ (image != null && image.fillAmount < 1 ? ", fill " + image.fillAmount.ToString("0.000") : "")
+			+ (audio != null ? ", clip " + (audio.clip != null ? audio.clip.name : "none") + (audio.isPlaying ? ", playing" : ", not playing") : ""));
 	}
 
 	// What a tap at the screen's centre reaches: the topmost active, enabled click handler whose rect

@@ -84,6 +84,21 @@ public class MonsterTests : GameTest
 	}
 
 	[Fact]
+	public void Monster_HearsNoTriggerExitAboutACollidersObjectDestroyedBesideIt()
+	{
+		SmallScene(30);
+		var log = new List<string>();
+		Engine.Log = log.Add;
+		SnakeController snake = Monster<SnakeController>(11, 0);
+		GameObject fruit = BattlePrefabs.Box(new GameObject("fruit"), 4, 4);
+		fruit.transform.position = snake.transform.position;
+		Frames(0.2f);
+		UnityEngine.Object.Destroy(fruit);
+		Frames(0.2f);
+		Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
+	}
+
+	[Fact]
 	public void StagePlacedMonster_IsHiddenOnDeathAndTheHerosReviveBringsItBack()
 	{
 		SmallScene(30);
@@ -279,7 +294,16 @@ public class MonsterTests : GameTest
 		// Ten seconds after its first blow it charges; below 70 % it throws its hammer at a hero out of reach.
 		Animator anim = boss.transform.GetChild(0).GetComponent<Animator>();
 		Assert.True(Until(() => anim.GetCurrentAnimatorStateInfo(0).IsName("Skill"), 15));
+		// The bar's value is its HP left; the Fill image follows it at once, Fill_Bg trails behind.
+		Transform bar = Game.Find("Canvas/PanelHp/Slider").transform;
+		UnityEngine.UI.Image fill = bar.Find("FillArea/Fill").GetComponent<UnityEngine.UI.Image>(), trail = bar.Find("FillArea/Fill_Bg").GetComponent<UnityEngine.UI.Image>();
 		boss.Hit(10);
+		m_game.Frames(1);
+		Assert.Equal(boss.Hp / 30f, bar.GetComponent<UnityEngine.UI.Slider>().value, 3);
+		Assert.Equal(boss.Hp / 30f, fill.fillAmount, 3);
+		float trailed = trail.fillAmount;
+		m_game.Frames(10);
+		Assert.True(trailed > fill.fillAmount + 0.2f && trail.fillAmount < trailed);
 		m_game.Run("stick -1 0");
 		Assert.True(Until(() => Game.Find("stage_5(Clone)").GetComponentsInChildren<TrapDrop>().Any(t => t.name.StartsWith("hammer")), 8));
 

@@ -275,10 +275,11 @@ public class PanelTests : GameTest
 		AudioSource bg = Game.Find("AudioController/Bg").GetComponent<AudioSource>();
 		AudioSource[] effects = Game.Find("AudioController/Effect").GetComponents<AudioSource>();
 		string click = SoundDataMgr.GetInstance().GetSoundData(67).resName;
-		Assert.True(bg.isPlaying);
+		Assert.Contains("clip TYbgm, playing", Run("show AudioController/Bg"));
 		Top("BtnSoundOpen");
 		Assert.Equal(0, PlayerPrefs.GetInt(GlobalDefine.DATA_AUDIO_STATE));
-		Assert.True(!bg.isPlaying && Active("Canvas/PanelTop/BtnSoundClose"));
+		Assert.Contains("clip TYbgm, not playing", Run("show AudioController/Bg"));
+		Assert.True(Active("Canvas/PanelTop/BtnSoundClose"));
 		Top("BtnPause");
 		Assert.DoesNotContain(effects, e => e.isPlaying);
 		Run("click Canvas/PanelPause/Btn/Btn_Back");

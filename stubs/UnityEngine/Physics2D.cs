@@ -129,12 +129,12 @@ namespace UnityEngine
             Tell(p.a, p.b, message);
             Tell(p.b, p.a, message);
         }
-        // To the collider's object and to its rigidbody's object, every behaviour there, enabled or not; a destroyed other
-        // side is gone by now, so it sends no exit.
+        // To the collider's object and to its rigidbody's object, every behaviour there, enabled or not; as in Unity 5, no
+        // message is sent about a collider destroyed by now (its transform is gone), nor to one.
         static void Tell(Collider2D self, Collider2D other, string message)
         {
-            if ((object)self.gameObject == null || (object)other.gameObject == null) return;
-            Rigidbody2D rb = self.destroyed ? null : self.attachedRigidbody;
+            if (self.destroyed || other.destroyed) return;
+            Rigidbody2D rb = self.attachedRigidbody;
             foreach (GameObject g in new[] { self.gameObject, rb != null && rb.gameObject != self.gameObject ? rb.gameObject : null })
                 if (g != null && g.activeInHierarchy)
                     foreach (Component c in g.comps.ToArray()) if (c is MonoBehaviour mb && !mb.destroyed && mb.woken) Engine.Send(mb, message, new object[] { other });

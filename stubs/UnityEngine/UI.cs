@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI (uGUI) components and UnityEvent: values held; Button clicks invoke onClick.
+// Stand-in for Unity's UI (uGUI) components and UnityEvent: values held; Button clicks invoke onClick; a Slider fills its fill image.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -75,10 +75,16 @@ namespace UnityEngine.UI
         public virtual void OnPointerClick(PointerEventData eventData) { if (IsActive() && IsInteractable()) onClick.Invoke(); }
     }
 
+    // The fill image, a Filled one as Unity's Slider fills it, shows the value as its fillAmount.
     public class Slider : Selectable
     {
+        public RectTransform fillRect;
         float val;
-        public float value { get { return val; } set { val = Mathf.Clamp01(value); } }
+        public float value
+        {
+            get { return val; }
+            set { val = Mathf.Clamp01(value); Image fill = fillRect != null ? fillRect.GetComponent<Image>() : null; if (fill != null) fill.fillAmount = val; }
+        }
     }
 
     public class Scrollbar : Selectable
