@@ -92,12 +92,17 @@ public static class BattlePrefabs
 		{
 			Block(s, "map/2/dm/1", pool + 8, w, -3.5f, -2.5f);
 			Block(s, "terr/water_" + (int)TerrBase.eTerrType.E_TERR_WATER + "_1/0", pool, pool + 8, -7, -3);
+			// The pool's surface (just above a swimmer come to rest in it), floor and sides, which hold only a swimmer.
+			foreach (var (type, x0, x1, y0, y1) in new[] { (TerrBase.eTerrType.E_TERR_OBSTACKE_TB, pool, pool + 8, -2.1f, -1.6f), (TerrBase.eTerrType.E_TERR_OBSTACKE_TB, pool, pool + 8, -7.5f, -7f),
+				(TerrBase.eTerrType.E_TERR_OBSTACKE_LR, pool, pool + 0.5f, -7f, -1.6f), (TerrBase.eTerrType.E_TERR_OBSTACKE_LR, pool + 7.5f, pool + 8, -7f, -1.6f) })
+				BattleTerrain.Block(s, type, x0, x1, y0, y1, typeof(TerrForbitSwim));
 		}
 		string step = "terr/step_" + (int)TerrBase.eTerrType.E_TERR_STEP + "_1/";
 		Block(s, step + "0", 8, 12, -0.4f, 0);
 		Block(s, step + "1", 16.5f, 21.5f, 3.1f, 3.5f);
 		Block(s, "terr/ladder_" + (int)TerrBase.eTerrType.E_TERR_STAIR + "_1/0", 15.5f, 16.5f, -2.5f, 3.5f);
 		Block(s, "terr/pit_" + (int)TerrBase.eTerrType.E_TERR_TRAP_DIEDAREA + "_1/0", -10, 0, -12, -5);
+		Block(s, "terr/pit_" + (int)TerrBase.eTerrType.E_TERR_TRAP_DIEDAREA + "_1/1", w, w + 10, -12, -5);
 		At(s, "Camera", typeof(VignetteAndChromaticAberration));
 		if (n == 1)
 		{

@@ -163,7 +163,7 @@ public static class BattleTerrain
 	}
 
 	// A trigger block from (x0, y0) to (x1, y1) in the stage's row terr/t_<type>_1, with its components.
-	static GameObject Block(GameObject s, T type, float x0, float x1, float y0, float y1, params Type[] comps)
+	public static GameObject Block(GameObject s, T type, float x0, float x1, float y0, float y1, params Type[] comps)
 	{
 		Transform row = Row(s, type).transform;
 		GameObject g = Box(new GameObject(row.childCount.ToString(), comps), x1 - x0, y1 - y0);

@@ -116,11 +116,16 @@ public class BattleTests : GameTest
 		Run("wait 1.5", "stick 1 0", "press Canvas/BtnJump", "release Canvas/BtnJump", "wait 1");
 		Assert.True(Pos.y > 3.5f && Hero.PosState == RoleColliderController.ePosState.E_ON_THE_GROUND);
 
-		// On into the pool (x 25..33): the hero swims across and climbs out on the far bank.
+		// On into the pool (x 25..33): the hero swims up to its surface and across to its far side, which hold him; the jump
+		// takes him out onto the bank.
 		Run("wait 1.5");
 		Assert.Equal(RoleBase.eRoleState.E_SWIM, Hero.GetRoleState());
 		Assert.Equal(RoleColliderController.ePosState.E_IN_THE_WATER, Hero.PosState);
-		Run("wait 2");
+		Run("stick 1 1", "wait 2");
+		Vector3 held = Pos;
+		Run("wait 0.5");
+		Assert.True(Pos == held && Pos.x < 33 && Pos.y < -2);
+		Run("press Canvas/BtnJump", "release Canvas/BtnJump", "wait 1");
 		Assert.True(Pos.x > 33 && Hero.PosState == RoleColliderController.ePosState.E_ON_THE_GROUND);
 	}
 

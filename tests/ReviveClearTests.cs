@@ -77,7 +77,10 @@ public class ReviveClearTests : GameTest
 		Assert.Equal(1, PlayerPrefs.GetInt(GlobalDefine.DATA_GOLD_NUM));
 		AssertRevivedAt(record);
 		Assert.Equal(23, PlayerPrefs.GetInt(GlobalDefine.DATA_ADS_TIMES_DAY));
-		Fall();
+		// The stage's right end (x 70) has its death area too.
+		Hero.transform.position = new Vector3(68, -1.9f, 0);
+		Run("stick 1 0", "wait 1", "stick 0 0", "wait 1.5");
+		AssertDead();
 		// Both buttons locked; a tap shows the limit tip; offline, the no-network tip.
 		Assert.False(Interactable("Canvas/BtnReborn/Btn_Ads/Button") || Interactable("Canvas/BtnReborn/Btn_Ads2/Button"));
 		Assert.DoesNotContain("ad:", Run("click Canvas/BtnReborn/Btn_Ads2/Button"));
@@ -104,9 +107,11 @@ public class ReviveClearTests : GameTest
 	[Fact]
 	public void ClearStage_ThreeJadesShowTaskComplete_SaveLevels_PostTheStage_SendProgress_LoadTheNextStage()
 	{
-		// Stage 3's jade pendants lie one in each of 18-22, 44-48 and 70-74; the pool at 25-33 is swum.
+		// Stage 3's jade pendants lie one in each of 18-22, 44-48 and 70-74; the pool at 25-33 is swum and jumped out of.
 		Play(3);
 		string cleared = Run("stick 1 0");
+		Assert.True(Until(() => Hero.GetRoleState() == RoleBase.eRoleState.E_SWIM, 10));
+		cleared += Run("stick 1 1", "wait 2", "press Canvas/BtnJump", "release Canvas/BtnJump", "stick 1 0");
 		for (int i = 0; i < 60 && !Active("Canvas/PanelTask"); i++) cleared += Run("wait 0.5");
 		Assert.True(Game.Find("Canvas/PanelTask").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("TaskComplete"));
 		Assert.Equal(4, PlayerPrefs.GetInt(GlobalDefine.LAST_LEVEL));
