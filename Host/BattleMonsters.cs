@@ -96,14 +96,21 @@ public static class BattleMonsters
 		{
 			if (p.stage != n) continue;
 			float x = p.x < 0 ? w + p.x : p.x;
-			MonsterDataMgr.MonsterData data = MonsterDataMgr.GetInstance().GetMonsterData(p.id);
-			GameObject m = Monster(data.strResName, data.nType);
-			m.transform.SetParent(stage.transform, false);
-			m.transform.localPosition = new Vector3(x, groundY + m.GetComponent<BoxCollider2D>().size.y / 2 + 0.1f, 0);
-			Component c = m.AddComponent(p.type);
-			Scenes.Set(c, "m_nMonsterId", p.id);
+			Component c = Placed(stage, p.type, p.id, x, groundY);
 			Scenes.Set(c, "m_v2MoveRange", new Vector2(x - 10, x + 10));
 			if (c is BossBase || c is BossLeopard) Scenes.Set(c, "m_v2TriggerMoveRange", new Vector2(x - 20, w));
 		}
+	}
+
+	// A monster of that id put into a stage prefab at x, standing on y: built as every monster is, with its controller and id.
+	public static Component Placed(GameObject stage, Type controller, int id, float x, float y)
+	{
+		MonsterDataMgr.MonsterData data = MonsterDataMgr.GetInstance().GetMonsterData(id);
+		GameObject m = Monster(data.strResName, data.nType);
+		m.transform.SetParent(stage.transform, false);
+		m.transform.localPosition = new Vector3(x, y + m.GetComponent<BoxCollider2D>().size.y / 2 + 0.1f, 0);
+		Component c = m.AddComponent(controller);
+		Scenes.Set(c, "m_nMonsterId", id);
+		return c;
 	}
 }

@@ -81,7 +81,7 @@ public static class BattlePrefabs
 	}
 
 	// Stage n: ground across the config's camera area (less a pool on the fish stages), a step to jump on and drop through,
-	// a ladder up to a high step, a death area below the left end, and the Camera child with its vignette; stage 1 adds the tutorial's objects.
+	// a ladder up to a high step, a death area below each end, and the Camera child with its vignette; stage 1 adds the tutorial's objects.
 	static GameObject Stage(int n)
 	{
 		GameObject s = new GameObject("stage_" + n);
@@ -106,11 +106,6 @@ public static class BattlePrefabs
 		At(s, "Camera", typeof(VignetteAndChromaticAberration));
 		if (n == 1)
 		{
-			Monster(s, "monster_1", typeof(PigController), 1, 30, 6);
-			Monster(s, "monster_2", typeof(PigController), 2, 34, 6);
-			Monster(s, "monster_3", typeof(BirdController), 3, 55, 8);
-			Hidden(Monster(s, "monster_4", typeof(BirdController), 4, 60, 8));
-			Hidden(Monster(s, "monster_5", typeof(BirdController), 4, 64, 8));
 			foreach (string c in new[] { "guide_jump", "guide_jump2" }) At(s, c);
 			foreach (string c in new[] { "WH", "GTH" }) Hidden(At(s, c));
 		}
@@ -123,17 +118,5 @@ public static class BattlePrefabs
 	static void Block(GameObject s, string path, float x0, float x1, float y0, float y1)
 	{
 		Box(At(s, path), x1 - x0, y1 - y0).transform.localPosition = new Vector3((x0 + x1) / 2, (y0 + y1) / 2, 0);
-	}
-
-	// A monster placed in the stage: rigidbody, body box, and child 0 holding its Animator.
-	static GameObject Monster(GameObject s, string name, Type controller, int id, float x, float y)
-	{
-		GameObject m = Body(name, typeof(AudioSource), controller);
-		m.transform.SetParent(s.transform, false);
-		Box(m, 1, 1, false);
-		m.GetComponent<MonsterBase>().m_nMonsterId = id;
-		m.transform.localPosition = new Vector3(x, y, 0);
-		At(m, "Idle", typeof(Animator)).GetComponent<Animator>().defaultState = "Idle";
-		return m;
 	}
 }

@@ -115,28 +115,39 @@ public static class BattleTerrain
 		}
 	}
 
-	// Stage 1, laid for GuideMgr's fixed points: left along the ground, off its end onto a bounce pad that lifts the hero to a ledge
-	// (top 2.84); right along it to a low wall at guide_2 (-41.1: the jump), then a high wall where the moved guide_2 (-34.9) frees him
-	// and the double jump takes him up (top 8); down to the road (top 5, guide_5 at 10.67); a moving platform carries him, held for
-	// the first pig, past 13.1 to 23.49; the pigs on the road beyond (41.9), then a raft carries him, held for the bird, from 42.9 to
-	// 71.23, and the exit is on the far bank. The camera's area opens to the left at the start.
+	// Stage 1, laid for GuideMgr's fixed points and its monsters: left along the ground, off its end onto a bounce pad that lifts the
+	// hero to a ledge (top 1.9, low enough that the jump after the hint at guide_2 (-41.1) meets that guide again); right past a low wall
+	// to a high wall, where the moved guide_2 (-34.9) frees him in a jump and a held second jump takes him up (top 8); down to the road
+	// (top 5, guide_5 at 10.67), whose end (a wall at 11) waits for the moving platform; it carries him, held while the first pig (30)
+	// charges, past 13.1 to 23.49; on along the road, under the second pig's ledge (let go at 41.9), onto a raft that carries him, held
+	// while the first bird (95) comes, from 42.9 past 71.23; the jump from it lands on the far bank (top 6.5, above the raft's rider),
+	// where a guide trigger (80) brings birds 4 and 5, and the exit is at 87; a death area lies under the far end. The camera's area
+	// opens to the left at the start.
 	static void Tutorial1(GameObject s)
 	{
-		Camera(s, -72, 74, 4);
+		Camera(s, -72, 94, 4);
 		Block(s, T.E_TERR_GROUND, -62, 0, -3.5f, -2.5f);
 		Pad(Block(s, T.E_TERR_ELASTIC, -66, -62.5f, -5, -4.5f, typeof(TerrElastic)), -64, 20, 450, true);
 		Pad(Block(s, T.E_TERR_ELASTIC, -76, -60, 5.5f, 6, typeof(TerrElastic)), -68, 30, 30, false).m_bStopElastic = true;
-		Block(s, T.E_TERR_GROUND, -78, -35.6f, 2.34f, 2.84f);
-		Block(s, T.E_TERR_OBSTACKE_LR, -78.5f, -78, 2.84f, 5);
-		Block(s, T.E_TERR_OBSTACKE_LR, -42.2f, -41.8f, 2.84f, 3.24f);
-		Block(s, T.E_TERR_OBSTACKE_LR, -36, -35.6f, 2.84f, 7.9f);
+		Block(s, T.E_TERR_GROUND, -78, -35.6f, 1.4f, 1.9f);
+		Block(s, T.E_TERR_OBSTACKE_LR, -78.5f, -78, 1.9f, 5);
+		Block(s, T.E_TERR_OBSTACKE_LR, -42.2f, -41.8f, 1.9f, 2.3f);
+		Block(s, T.E_TERR_OBSTACKE_LR, -36, -35.6f, 1.9f, 7.9f);
 		Block(s, T.E_TERR_GROUND, -35.6f, -20, 7.5f, 8);
-		Block(s, T.E_TERR_GROUND, -20, 10, 4.5f, 5);
+		Block(s, T.E_TERR_GROUND, -20, 11, 4.5f, 5);
+		Block(s, T.E_TERR_OBSTACKE_LR, 11, 11.3f, 5, 7);
 		Mover(Block(s, T.E_TERR_MOVE, 10, 13, 4.5f, 5), 24, 4.75f, 2.5f);
-		Block(s, T.E_TERR_GROUND, 25.5f, 38, 4.5f, 5);
+		Block(s, T.E_TERR_GROUND, 24, 38, 4.5f, 5);
+		Block(s, T.E_TERR_GROUND, 34, 38, 7.5f, 8);
 		Ship(s, 38, 4.5f, 3);
-		Block(s, T.E_TERR_GROUND, 72, 80, 4.5f, 5);
-		Block(s, T.E_TERR_END, 77, 78, 5, 8);
+		Block(s, T.E_TERR_GROUND, 72, 90, 6, 6.5f);
+		Block(s, T.E_TERR_END, 87, 88, 7, 10);
+		Block(s, T.E_TERR_TRAP_DIEDAREA, 70, 140, -12, -5);
+		Box(Child(s, "guide_5", 80, 8), 1, 1).AddComponent<TerrTriggerGuide>();
+		// The tutorial's monster_1..5 (monster ids 1..5); birds 4 and 5 come on at its BIRD4 step.
+		foreach (var (type, id, x, y) in new[] { (typeof(PigController), 1, 30f, 5f), (typeof(PigController), 2, 36f, 8f), (typeof(BirdController), 3, 95f, 12f),
+			(typeof(BirdController), 4, 84f, 10f), (typeof(BirdBombController), 5, 88f, 11f) })
+			BattleMonsters.Placed(s, type, id, x, y).gameObject.SetActive(id < 4);
 		s.transform.Find("guide_jump").localPosition = new Vector3(-42, 4, 0);
 		s.transform.Find("guide_jump2").localPosition = new Vector3(-36, 9, 0);
 	}

@@ -274,7 +274,7 @@ public class TerrainTests : GameTest
 	[Fact]
 	public void Tutorials_Stage1LeadsMoveJumpDoubleJumpPigsBirds_Stage9TheClimb_NotAgainOnceSaved()
 	{
-		// Stage 1: the move hint, jumping banned and the pigs paused; walking left off the ground a bounce pad lifts the hero to a ledge.
+		// Stage 1: the move hint, jumping banned and the monsters held; walking left off the ground a bounce pad lifts the hero to a ledge.
 		Play(1, false);
 		Assert.Equal(G.E_STEP_MOVE, Step);
 		Assert.True(Shown("XYD_02") && Data.ForbitJump);
@@ -282,17 +282,18 @@ public class TerrainTests : GameTest
 		Run("stick -1 0");
 		Assert.Equal(G.E_STEP_MOVE_ING, Step);
 		Assert.False(Shown("XYD_02"));
-		Assert.True(Until(() => Pos.y > 3 && Hero.PosState == RoleColliderController.ePosState.E_ON_THE_GROUND, 20));
+		Assert.True(Until(() => Pos.y > 2 && Hero.PosState == RoleColliderController.ePosState.E_ON_THE_GROUND, 20));
 
-		// Right along the ledge to the low wall at guide_2 (-41.1): the jump hint, moving banned; the jump clears the wall.
+		// Right along the ledge to guide_2 (-41.1): the jump hint, moving banned; an ordinary jump meets the guide again, which moves up.
 		Run("stick 1 0");
 		Assert.True(Until(() => Step == G.E_STEP_JUMP, 10));
 		Assert.True(Shown("XYD_01") && Data.ForbitMove && !Data.ForbitJump);
-		Run("stick 0 0");
+		Run("stick 0 0", "wait 0.5");
 		Jump();
 		Assert.Equal(G.E_STEP_JUMP_ING, Step);
 		Assert.False(Shown("XYD_01"));
 		Assert.True(Until(() => Step == G.E_STEP_JUMP2, 1));
+		Assert.Equal(-34.9f, Game.Find("stage_1(Clone)/guide_2(Clone)").transform.position.x, 2);
 
 		// The high wall: the guide, moved up, frees the hero in the first jump; the double jump takes him over, to the high road.
 		Assert.True(Until(() => Hero.PosState == RoleColliderController.ePosState.E_ON_THE_GROUND && Pos.x > -37, 3));
@@ -304,36 +305,41 @@ public class TerrainTests : GameTest
 		Assert.True(Until(() => Hero.PosState == RoleColliderController.ePosState.E_ON_THE_GROUND, 2));
 		Assert.True(Pos.y > 8);
 
-		// Along the road (guide_5 at 10.67 ends the jumps); waiting for the moving platform, which carries the hero, held, while the
-		// first pig is let go, to 23.49 where the pig is held and the hint frees the hero; then the pig fight.
-		Assert.True(Until(() => Pos.x > 8.5f, 12));
-		Run("stick 0 0");
-		Transform platform = Terr(1, TerrBase.eTerrType.E_TERR_MOVE);
-		Assert.True(Until(() => platform.position.x < 11.6f, 12));
-		Run("stick 1 0");
-		Assert.True(Until(() => Step == G.E_STEP_ATTACK_PIG, 2));
-		Assert.Equal(G.E_STEP_ATTACK_PIG, Step);
+		// Along the road (guide_5 at 10.67 ends the jumps) to its end, where the moving platform picks the hero up and carries him, held
+		// while the first pig is let go and charges, to 23.49, where the pig is held and the hint frees the hero; the pig, killed, goes.
+		Assert.True(Until(() => Step == G.E_STEP_ATTACK_PIG, 22));
 		Assert.True(Data.ForbitMove && Data.ForbitJump && !Game.Find("stage_1(Clone)/guide_jump").activeSelf);
 		Assert.True(Until(() => Game.Find("stage_1(Clone)/WH").activeSelf, 1));
 		Assert.True(Until(() => !Paused("monster_1"), 1.5f));
+		Transform pig = Game.Find("stage_1(Clone)/monster_1").transform;
+		Assert.True(Until(() => pig.GetChild(0).GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Attack") && pig.GetComponent<Rigidbody2D>().velocity.x < 0, 5));
 		Assert.True(Until(() => Step == G.E_STEP_ATTACK_PIG2, 6));
 		Assert.True(Paused("monster_1"));
 		Assert.True(Until(() => Shown("XYD_02") && !Data.ForbitMove, 1));
-		Run("stick 1 0");
-		Assert.Equal(G.E_STEP_ATTACK_PIG3, Step);
+		Assert.True(Until(() => Step == G.E_STEP_ATTACK_PIG3, 0.5f));
 		Assert.False(Paused("monster_1") || Data.ForbitJump);
+		Assert.True(Until(() => pig == null, 6));
 
-		// On past the pigs (41.9 lets the second go) onto the raft: at 42.9 the bird lesson holds the hero while the raft sails to 71.23,
-		// where the jump hint frees him; the jump lets the bird go and reaches the exit, which clears the stage and saves the tutorial.
+		// On under the second pig's ledge (41.9 lets it go) onto the raft: at 42.9 the bird lesson holds the hero while the raft sails
+		// to 71.23 and the bird comes; there the jump hint; the jump lets the bird go and lands on the bank.
 		Assert.True(Until(() => Step == G.E_STEP_ATTACK_BIRD, 6));
 		Assert.False(Paused("monster_2"));
 		Assert.True(Data.ForbitMove && Data.ForbitJump);
 		Assert.True(Until(() => !Paused("monster_3"), 3));
 		Assert.True(Until(() => Step == G.E_STEP_ATTACK_BIRD2, 12));
 		Assert.True(Until(() => Shown("XYD_01") && !Data.ForbitJump, 1));
+		Run("stick 0 0", "wait 0.5");
 		Jump();
 		Assert.Equal(G.E_STEP_ATTACK_BIRD3, Step);
-		Assert.True(Until(() => PlayerPrefs.HasKey(GlobalDefine.GUIDE_COMPLETE_1), 4));
+		Assert.False(Paused("monster_3"));
+
+		// Along the bank the guide past the bird brings birds 4 and 5, the stick moves on to BIRD5, and the exit clears the stage and
+		// saves the tutorial.
+		Data.Immortal = true;
+		Run("wait 1", "stick 1 0");
+		Assert.True(Until(() => Step == G.E_STEP_ATTACK_BIRD5, 4));
+		Assert.True(Game.Find("stage_1(Clone)/monster_4").activeSelf && Game.Find("stage_1(Clone)/monster_5").activeSelf);
+		Assert.True(Until(() => PlayerPrefs.HasKey(GlobalDefine.GUIDE_COMPLETE_1), 6));
 
 		// Stage 9, the climb: the same way up; at guide_2 (-61.32) the ladder hint; the jump catches the ladder, which frees the hero;
 		// the jump off its top ends the tutorial with its achievement.
