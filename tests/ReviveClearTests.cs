@@ -105,6 +105,31 @@ public class ReviveClearTests : GameTest
 	}
 
 	[Fact]
+	public void AdRevive_TheDaysCountIsReadBack_UsedUpTodayShowsTheDailyTip_AnEarlierDaysCountStartsAgain()
+	{
+		Play(2);
+		Fall();
+		Run("click Canvas/BtnReborn/Btn_Ads2/Button");
+		Assert.Equal(24, PlayerPrefs.GetInt(GlobalDefine.DATA_ADS_TIMES_DAY));
+		int today = PlayerPrefs.GetInt(GlobalDefine.DATA_ADS_TIMES_RECORD_TIME);
+
+		// That save with the day's ads used up: the next battle's ad revive is locked, shows the daily tip and plays no ad.
+		foreach (int day in new[] { today, today - 1 })
+		{
+			Saved(2, 2, (GlobalDefine.DATA_ADS_TIMES_DAY, 0), (GlobalDefine.DATA_ADS_TIMES_RECORD_TIME, day));
+			Load();
+			Run("tap", "wait 6");
+			Fall();
+			string ad = Run("click Canvas/BtnReborn/Btn_Ads2/Button");
+			Assert.Equal(day != today, ad.Contains("ad: " + GlobalDefine.STR_POINT_REBORN));
+			if (day == today) Assert.Equal("FHTS_07", Tip());
+		}
+		// Recorded on an earlier day, the allowance began again: one ad played, 24 left.
+		Assert.Equal(24, PlayerPrefs.GetInt(GlobalDefine.DATA_ADS_TIMES_DAY));
+		Assert.Equal(today, PlayerPrefs.GetInt(GlobalDefine.DATA_ADS_TIMES_RECORD_TIME));
+	}
+
+	[Fact]
 	public void ClearStage_ThreeJadesShowTaskComplete_SaveLevels_PostTheStage_SendProgress_LoadTheNextStage()
 	{
 		// Stage 3's jade pendants lie one in each of 18-22, 44-48 and 70-74; the pool at 25-33 is swum and jumped out of.

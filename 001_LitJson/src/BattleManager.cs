@@ -60,8 +60,9 @@ public class BattleManager : MonoBehaviour
     float m_fTimeBegin = 0.0f;
 
     /// <summary>
-    /// Every write also goes to PlayerPrefs, so the daily ad allowance survives restarts. The
-    /// getter reads only the field, which starts at 25.
+    /// Every write also goes to PlayerPrefs with the day it was recorded, so the daily ad allowance
+    /// survives restarts. The getter reads the saved count back when it was recorded today; on
+    /// another day the field's full 25 begins the new day.
     /// </summary>
     int AdsDataLimitTimes
     {
@@ -69,8 +70,14 @@ public class BattleManager : MonoBehaviour
         {
             m_nAdsDataLimit = value;
             PlayerPrefs.SetInt(GlobalDefine.DATA_ADS_TIMES_DAY, m_nAdsDataLimit);
+            PlayerPrefs.SetInt(GlobalDefine.DATA_ADS_TIMES_RECORD_TIME, int.Parse(System.DateTime.Now.ToString("yyyyMMdd")));
         }
-        get { return m_nAdsDataLimit; }
+        get
+        {
+            if (PlayerPrefs.GetInt(GlobalDefine.DATA_ADS_TIMES_RECORD_TIME) == int.Parse(System.DateTime.Now.ToString("yyyyMMdd")))
+                m_nAdsDataLimit = PlayerPrefs.GetInt(GlobalDefine.DATA_ADS_TIMES_DAY, m_nAdsDataLimit);
+            return m_nAdsDataLimit;
+        }
     }
     void initData()
     {
