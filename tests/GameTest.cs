@@ -23,6 +23,18 @@ public abstract class GameTest : IDisposable
 	protected static PlayerController Hero { get { return PlayerDataMgr.GetInstance().m_ObjPlayer.GetComponent<PlayerController>(); } }
 	protected static Vector3 Pos { get { return Hero.transform.position; } }
 
+	// A fresh run without the host: the engine and the game's singletons and static events empty, the data files, this test's
+	// save folder, Chinese, and where the log goes.
+	protected void Fresh(Action<string> log)
+	{
+		Engine.Reset();
+		Game.ResetStatics();
+		Application.dataPath = Path.Combine(Game.RepoRoot(), "Assets");
+		Application.persistentDataPath = m_save;
+		Application.systemLanguage = SystemLanguage.ChineseSimplified;
+		Engine.Log = log;
+	}
+
 	// A save as a former run leaves it: stages up to `unlocked` open, `last` the last played, and other keys set.
 	protected void Saved(int unlocked, int last, params (string key, int value)[] keys)
 	{

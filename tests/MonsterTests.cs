@@ -14,12 +14,7 @@ public class MonsterTests : GameTest
 
 	public MonsterTests()
 	{
-		Engine.Reset();
-		Game.ResetStatics();
-		Application.dataPath = Path.Combine(Game.RepoRoot(), "Assets");
-		Application.persistentDataPath = m_save;
-		Application.systemLanguage = SystemLanguage.ChineseSimplified;
-		Engine.Log = l => { };
+		Fresh(l => { });
 		BattlePrefabs.Register();
 		BattleMonsters.Register();
 		UnityEngine.Random.InitState(7);

@@ -20,15 +20,9 @@ public class PanelTests : GameTest
 
 	public PanelTests()
 	{
-		Engine.Reset();
-		// Each test is a fresh run: the game's singletons and static events start empty.
-		Game.ResetStatics();
-		Application.dataPath = Path.Combine(Game.RepoRoot(), "Assets");
-		Application.persistentDataPath = m_save;
+		Fresh(l => { lock (m_log) m_log.Add(l); });
 		Application.platform = RuntimePlatform.Android;
-		Application.systemLanguage = SystemLanguage.ChineseSimplified;
 		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		Engine.Log = l => { lock (m_log) m_log.Add(l); };
 		ChannelSdk.Register();
 		SysSerSdk.Register();
 	}
