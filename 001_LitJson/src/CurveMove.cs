@@ -24,7 +24,8 @@ public class CurveMove : MonoBehaviour
 
 	void Update ()
 	{
-		if ( Time.time - m_fTimeBeg > m_fDelayTime ) {
+		// A paused frame (time scale 0) moves nothing, as its step would divide zero by zero.
+		if ( Time.time - m_fTimeBeg > m_fDelayTime && Time.deltaTime > 0 ) {
 			float _distPerSecond = percentsPerSecond * Time.deltaTime;
 			Vector3 position = iTween.PointOnPath (waypointArray, currentPathPercent + _distPerSecond);
 			float distance = Vector3.Magnitude (position - transform.position);

@@ -48,7 +48,8 @@ public class PanelTask : MonoBehaviour
     void setNum()
     {
         StageCompleteDataMgr.StageCompleteData data= StageCompleteDataMgr.GetInstance().GetStageCompletInfo(m_nCurStageId);
-        if (data != null)
+        // The reach-the-exit goal (any other type, as in setData) has no counter to refresh.
+        if (data != null && System.Enum.IsDefined(typeof(StageCompleteDataMgr.eStageCompleteType), data.nType))
         {
             // strIdArr and strNumArr are parallel '|' lists; entry i of each describes the same
             // goal, so both must have the same count.
