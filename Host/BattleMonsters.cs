@@ -1,5 +1,6 @@
 // The battle's monster and effect prefabs, and the bosses and monsters that the stage prefabs hold, in plainest form.
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -57,7 +58,7 @@ public static class BattleMonsters
 		string[] k = s_kinds[type].Split(',');
 		string[] size = k[0].Split(' ');
 		GameObject m = BattlePrefabs.Body(name);
-		BattlePrefabs.Box(m, float.Parse(size[0]), float.Parse(size[1]), false);
+		BattlePrefabs.Box(m, float.Parse(size[0], CultureInfo.InvariantCulture), float.Parse(size[1], CultureInfo.InvariantCulture), false);
 		Animator anim = BattlePrefabs.At(m, "Idle").AddComponent<Animator>();
 		anim.defaultState = "Idle";
 		string[] states = { "Idle", "Attack", "Died", k[1], "Jump", "Walk", "", "", "", "", "Hit", "", "", "Swim", "Skill" };
@@ -71,7 +72,7 @@ public static class BattleMonsters
 			if (hit < 0) continue;
 			bool on = k[i][hit + 1] == '!';
 			// The effects holding a hitbox turn about y by +-90 to face; the hitbox's own quarter turn keeps its width in x.
-			BattlePrefabs.Box(g, float.Parse(k[i].Substring(hit + (on ? 2 : 1))), float.Parse(size[1]) * 0.6f);
+			BattlePrefabs.Box(g, float.Parse(k[i].Substring(hit + (on ? 2 : 1)), CultureInfo.InvariantCulture), float.Parse(size[1], CultureInfo.InvariantCulture) * 0.6f);
 			g.transform.localEulerAngles = new Vector3(0, 90, 0);
 			g.AddComponent<MonsterAttackCheck>().m_bEnable = on;
 		}

@@ -1,5 +1,6 @@
 // The battle's prefabs by Resources path: the hero's five bodies, the stages, the item props and the effects the hero's code loads.
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -86,7 +87,7 @@ public static class BattlePrefabs
 	{
 		GameObject s = new GameObject("stage_" + n);
 		string[] cfg = File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "configs/stage" + n + ".config"));
-		float w = float.Parse(cfg[1]) + 12, pool = n == 3 || n == 7 ? 25 : n == 6 ? 38 : w;
+		float w = float.Parse(cfg[1], CultureInfo.InvariantCulture) + 12, pool = n == 3 || n == 7 ? 25 : n == 6 ? 38 : w;
 		Block(s, "map/2/dm/0", 0, pool, -3.5f, -2.5f);
 		if (pool < w)
 		{

@@ -97,7 +97,7 @@ public static class BattleTerrain
 				Plot(s, 50, "donghua1");
 				GameObject fire = Hidden(Child(s, "guihuo", 0, 0));
 				Child(fire, "T_guihuo", 0, 0).AddComponent<Animator>();
-				Anim(fire.transform.GetChild(0).gameObject, ("T_guihuo", 1f), ("T_guihuo_out", 0.5f));
+				Anim(fire.transform.GetChild(0).gameObject, ("T_guihuo", 1f), ("T_guihuo_out", 0.5f)).MapBool("Out", "T_guihuo_out");
 				foreach (var (x, type) in new[] { (56f, TerrTriggerSprite.eTriggerType.E_NORMAL), (62f, TerrTriggerSprite.eTriggerType.E_STOP),
 					(66f, TerrTriggerSprite.eTriggerType.E_RESTART), (72f, TerrTriggerSprite.eTriggerType.E_END) })
 				{

@@ -1,5 +1,6 @@
 // Tests of the battle: starting a stage, moving the hero, items and skills, through the Battle_new scene as the host builds it.
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -76,7 +77,12 @@ public class BattleTests : GameTest
 	[Fact]
 	public void ControlHero_Walks_JumpsHigherWhenHeld_DoubleJumps_DropsThroughStep_Climbs_Swims()
 	{
-		Play(3);
+		// On a device whose locale writes decimals with a comma: the tables' decimals read the same.
+		Saved(3, 3);
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		Load();
+		Run("tap", "wait 6");
+		Assert.Equal(1.5f, MonsterDataMgr.GetInstance().GetMonsterData(11).fSpeedX);
 		Run("stick 1 0", "wait 1.4", "stick 0 0", "wait 0.5");
 		Assert.InRange(Pos.x, 9.5f, 10.5f);
 		float ground = Pos.y;
@@ -112,7 +118,7 @@ public class BattleTests : GameTest
 		float low = Pos.y;
 		Run("stick 0 1", "wait 1");
 		Assert.Equal(RoleBase.eRoleState.E_CLIMB, Hero.GetRoleState());
-		Assert.True(Pos.y > low + 2);
+		Assert.InRange(Pos.y - low, 2.5f, 3.5f);
 		Run("wait 1.5", "stick 1 0", "press Canvas/BtnJump", "release Canvas/BtnJump", "wait 1");
 		Assert.True(Pos.y > 3.5f && Hero.PosState == RoleColliderController.ePosState.E_ON_THE_GROUND);
 
@@ -121,6 +127,10 @@ public class BattleTests : GameTest
 		Run("wait 1.5");
 		Assert.Equal(RoleBase.eRoleState.E_SWIM, Hero.GetRoleState());
 		Assert.Equal(RoleColliderController.ePosState.E_IN_THE_WATER, Hero.PosState);
+		// A press under water is a boost; its effect faces the way he swims (right, unmirrored).
+		Run("press Canvas/BtnJump", "release Canvas/BtnJump");
+		Assert.Equal(Vector3.one, Hero.transform.Find("Body/Idle/SwimSpeed").localScale);
+		Run("wait 1.5");
 		Run("stick 1 1", "wait 2");
 		Vector3 held = Pos;
 		Run("wait 0.5");

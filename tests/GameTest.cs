@@ -1,5 +1,6 @@
 // What the tests that drive the host share: a fresh save folder, the game, typed commands and frames until a condition.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -14,6 +15,7 @@ public abstract class GameTest : IDisposable
 	public void Dispose()
 	{
 		ChannelSdk.Pays = false;
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		EasyJoystick.Hold(Vector2.zero);
 		Engine.Log = Console.WriteLine;
 		if (m_game != null) m_game.Dispose();

@@ -153,6 +153,15 @@ public class MonsterTests : GameTest
 		Assert.Equal(1, bombs[0].m_nAttack);
 		Assert.False(bird.GetComponentInChildren<FindObj>(true).gameObject.activeSelf);
 		Assert.Equal(RoleBase.eRoleState.E_ATTACK, bird.RoleState);
+
+		// The hero's pause holds the falling bomb where it is; his resume lets it fall on.
+		Raise("OnNotifyMonsterPause");
+		float y = bombs[0].transform.position.y;
+		Frames(0.3f);
+		Assert.Equal(y, bombs[0].transform.position.y);
+		Raise("OnNotifyMonsterResume", 0);
+		Frames(0.1f);
+		Assert.True(bombs[0].transform.position.y < y);
 	}
 
 	[Fact]
@@ -246,6 +255,40 @@ public class MonsterTests : GameTest
 		Assert.All(Game.Find("BirthPoint").GetComponentsInChildren<PropBase>().Where(p => !p.IsForeverExist), p => Assert.Contains(p.PropId, new[] { 1, 5, 9 }));
 	}
 
+	[Fact]
+	public void Tank_RollsAtTheHero_ItsRumbleStartsOnceAsItRolls()
+	{
+		Play(13);
+		Transform birth = Game.Find("BirthPoint").transform;
+		birth.GetComponent<MonsterGenMgr>().enabled = false;
+		PlayerDataMgr.GetInstance().Immortal = true;
+		birth.GetComponent<MonsterGenMgr>().GenerateMonster(17, Hero.transform.position - birth.position + new Vector3(8, 0.5f, 0), new Vector2(-1, 0), true);
+		m_game.Run("wait 0.5");
+		TankController tank = birth.GetComponentInChildren<TankController>();
+		Assert.True(tank.GetComponent<Rigidbody2D>().velocity.x < 0);
+		Assert.Single(Game.Find("AudioController/Effect").GetComponents<AudioSource>(), a => a.isPlaying && a.clip.name.EndsWith("sound_41"));
+	}
+
+	[Fact]
+	public void JumpFish_WalkingAfterItsChase_LeapsAtTheHeroFromTheSwimBoundary_AndTheLeapKeepsItsArc()
+	{
+		Play(6);
+		Transform birth = Game.Find("BirthPoint").transform;
+		birth.GetComponent<MonsterGenMgr>().enabled = false;
+		birth.GetComponent<MonsterGenMgr>().GenerateMonster(10, Hero.transform.position - birth.position + new Vector3(-3, 5, 0), new Vector2(1, 0), true);
+		JumpFishController fish = birth.GetComponentInChildren<JumpFishController>();
+		m_game.Frames(2);
+		typeof(JumpFishController).GetField("m_bJudgedPursuit", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(fish, true);
+		fish.SetState(RoleBase.eRoleState.E_WALK);
+		BattlePrefabs.Box(new GameObject("surface", typeof(TerrForbitSwim)), 1, 1).transform.position = fish.transform.position;
+		m_game.Frames(1);
+		Vector2 leap = fish.GetComponent<Rigidbody2D>().velocity;
+		Assert.True(leap.x > 3 && leap.y > 10);
+		m_game.Run("wait 0.2");
+		Assert.Equal(leap.x, fish.GetComponent<Rigidbody2D>().velocity.x);
+		Assert.True(fish.GetComponent<Rigidbody2D>().velocity.y > 5);
+	}
+
 	[Theory]
 	[InlineData("E_demon_Attack", 1)]
 	[InlineData("E_demon_Attack", 2)]
@@ -308,6 +351,10 @@ public class MonsterTests : GameTest
 		death += m_game.Run("wait 4");
 		Assert.Contains("CommitAchievements", death);
 		Assert.False(Game.Find("Canvas/PanelHp").activeSelf);
+		// Shown again, the faded bar is whole: opaque, its trail full.
+		PanelHp.GetInstance().ShowPanel(boss);
+		Assert.All(bar.GetComponentsInChildren<UnityEngine.UI.Image>(), i => Assert.Equal(1, i.color.a));
+		Assert.Equal(1, trail.fillAmount);
 		Assert.True(Until(() => PlayerPrefs.GetInt(GlobalDefine.LAST_LEVEL) == 6, 10));
 	}
 

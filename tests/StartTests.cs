@@ -1,9 +1,7 @@
 // Tests of the start (splash, SDK init and login, Main) and of picking a stage, through the scenes as the host builds them.
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -33,10 +31,11 @@ public class StartTests : GameTest
 		Assert.True(ThirdPtfMgr.Instance.IsSDKLoginIn);
 		Assert.Equal("10001", ThirdPtfMgr.Instance.m_strUid);
 
-		// The data server the game posts to is the stand-in.
+		// The data server the game posts to is the stand-in; two posts made at once each arrive with their own url and body.
 		HttpMgr.HttpPost(GlobalDefine.DATA_URL + "game_stage/", "10001|200|2|0");
-		for (Stopwatch w = Stopwatch.StartNew(); m_game.Server.Posts.Count == 0 && w.ElapsedMilliseconds < 5000; ) Thread.Sleep(20);
-		Assert.Equal("game_stage/ 10001|200|2|0", m_game.Server.Posts.Single());
+		HttpMgr.HttpPost(GlobalDefine.DATA_URL + "item_count/", "10001|200|1|3|0");
+		Assert.NotNull(Posted(m_game.Server, 2));
+		Assert.Equal(new[] { "game_stage/ 10001|200|2|0", "item_count/ 10001|200|1|3|0" }, m_game.Server.Posts.OrderBy(p => p));
 	}
 
 	[Fact]

@@ -140,18 +140,26 @@ public class TerrainTests : GameTest
 		Assert.True(Landed());
 		Assert.True(Pos.x > 42);
 
-		// The slow buff lasts while in the trap and times out 3 s after leaving it, with the animation speed.
-		Put(26, Pos.y);
-		Run("wait 0.5");
-		Assert.Equal(0, Data.GetBuffData(BuffMgr.eBuffType.E_SLOW).fTimeBeg);
-		Run("wait 2");
-		Assert.NotNull(Data.GetBuffData(BuffMgr.eBuffType.E_SLOW));
-		Put(20, Pos.y);
-		Run("wait 2.8");
-		Assert.NotNull(Data.GetBuffData(BuffMgr.eBuffType.E_SLOW));
-		Run("wait 0.4");
-		Assert.Null(Data.GetBuffData(BuffMgr.eBuffType.E_SLOW));
-		Assert.Equal(1, Hero.transform.Find("Body/Idle").GetComponent<Animator>().speed);
+		// The slow buff lasts while in the trap and times out 3 s after leaving it, with the animation speed; so too in a slow trap
+		// whose component sits on its collider's parent (at 15).
+		TrapSlow parent = new GameObject("slow", typeof(TrapSlow)).GetComponent<TrapSlow>();
+		parent.TerrType = TerrBase.eTerrType.E_TERR_TRAP_SLOW;
+		BattlePrefabs.Box(new GameObject("box"), 2, 1).transform.SetParent(parent.transform);
+		parent.transform.position = new Vector3(15, -2, 0);
+		foreach (float at in new[] { 26f, 15f })
+		{
+			Put(at, Pos.y);
+			Run("wait 0.5");
+			Assert.Equal(0, Data.GetBuffData(BuffMgr.eBuffType.E_SLOW).fTimeBeg);
+			Run("wait 2");
+			Assert.NotNull(Data.GetBuffData(BuffMgr.eBuffType.E_SLOW));
+			Put(20, Pos.y);
+			Run("wait 2.8");
+			Assert.NotNull(Data.GetBuffData(BuffMgr.eBuffType.E_SLOW));
+			Run("wait 0.4");
+			Assert.Null(Data.GetBuffData(BuffMgr.eBuffType.E_SLOW));
+			Assert.Equal(1, Hero.transform.Find("Body/Idle").GetComponent<Animator>().speed);
+		}
 
 		// The ram hurts while it strikes. A broken step gives way a second after it is landed on, and is back on revive.
 		Data.AddHp();
@@ -210,6 +218,24 @@ public class TerrainTests : GameTest
 		Assert.True(Until(() => Hero.GetRoleState() == RoleBase.eRoleState.E_DIED, 6));
 		Assert.InRange(Pos.x, 30, 40);
 		Assert.Contains(Game.Find("stage_10(Clone)/terr/t_34_1").GetComponentsInChildren<TrapDrop>(), d => d.m_eHurtType == GlobalDefine.eHurtType.E_HP);
+
+		// The rock lands on the ground and stays there. A freeze (ding) that comes while the monsters are paused, the hero in the
+		// side-shot zone: once it is over the zone fires again.
+		Play(10);
+		TrapRock rock = Game.Find("stage_10(Clone)").GetComponentInChildren<TrapRock>();
+		Assert.True(Until(() => rock.transform.position.y < 0 && rock.GetComponent<Rigidbody2D>().velocity == Vector2.zero, 3));
+		float landed = rock.transform.position.y;
+		Run("wait 2");
+		Assert.True(rock != null && rock.transform.position.y == landed);
+		Put(35, -1.9f);
+		FieldInfo trigger = typeof(TerrTriggerBulletLR).GetField("m_bTrigger", BindingFlags.NonPublic | BindingFlags.Instance);
+		TerrTriggerBulletLR lr = Terr(10, TerrBase.eTerrType.E_TERR_BULLET_LR).GetComponent<TerrTriggerBulletLR>();
+		Assert.True((bool)trigger.GetValue(lr));
+		foreach (string e in new[] { "OnNotifyMonsterPause", "OnNotifyMonsterDing" })
+			((Delegate)typeof(PlayerController).GetField(e, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).DynamicInvoke();
+		Assert.False((bool)trigger.GetValue(lr));
+		Run("wait " + (GlobalDefine.F_TIME_DING_EFFECT + 0.1f));
+		Assert.True((bool)trigger.GetValue(lr));
 	}
 
 	[Fact]
@@ -254,6 +280,9 @@ public class TerrainTests : GameTest
 		Assert.True(Until(() => Pos.x > 67, 2));
 		Assert.True(sprite.activeSelf);
 		Assert.True(Until(() => Data.ForbitOperate, 3));
+		// At its goal it plays its way out before it goes.
+		Assert.True(Until(() => sprite.transform.GetChild(0).GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("T_guihuo_out"), 6));
+		Assert.True(sprite.activeSelf);
 		Assert.True(Until(() => stage.enabled && stage.GetCurrentAnimatorStateInfo(0).IsName("plot_door_2"), 6));
 		Assert.False(sprite.activeSelf || Cam.m_bFollowPlayer);
 		Assert.True(Until(() => !Data.ForbitOperate, 3));

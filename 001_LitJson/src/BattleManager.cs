@@ -8,6 +8,7 @@ using selneRo.Script.Battle.Terr;
 using UnityEngine.SceneManagement;
 using UnityStandardAssets.ImageEffects;
 using selneRo.Script.Battle.Prop;
+using System.Globalization;
 public class BattleManager : MonoBehaviour
 {
     public GameObject m_BtnShowPause;
@@ -896,8 +897,8 @@ public class BattleManager : MonoBehaviour
         PlayerDataMgr.GetInstance().m_SkillBase = objSkillBase.AddComponent<SkillBase>();
 
         //预加载角色，播放出生效果
-        float fX = float.Parse(ConfigDataMgr.GetInstance().GetConfigData(ConfigDataMgr.eConfigType.E_F_PLAYER_BIRTH_POSX));
-        float fY = float.Parse(ConfigDataMgr.GetInstance().GetConfigData(ConfigDataMgr.eConfigType.E_F_PLAYER_BIRTH_POSY));
+        float fX = float.Parse(ConfigDataMgr.GetInstance().GetConfigData(ConfigDataMgr.eConfigType.E_F_PLAYER_BIRTH_POSX), CultureInfo.InvariantCulture);
+        float fY = float.Parse(ConfigDataMgr.GetInstance().GetConfigData(ConfigDataMgr.eConfigType.E_F_PLAYER_BIRTH_POSY), CultureInfo.InvariantCulture);
         Vector3 v3Pos = new Vector3(fX, fY, 0);
         // The loop covers the role enum from Hero through Girl, so it depends on that range being
         // contiguous.

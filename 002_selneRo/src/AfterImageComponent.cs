@@ -139,6 +139,10 @@ public class AfterImageComponent : MonoBehaviour
             float elapsedTime = Time.time - fadeinObj.showStartTime;
             if (elapsedTime > fadeinObj.duration)
             {
+                // The ghost's own material copies go with it.
+                Renderer[] rsGhost = fadeinObj.objGhost.GetComponentsInChildren<Renderer>();
+                for (int j = 0; j < rsGhost.Length; j++)
+                    Destroy(rsGhost[j].material);
                 Destroy(fadeinObj.objGhost);
                 m_listGhost.RemoveAt(i);
             }

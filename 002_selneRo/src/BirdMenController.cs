@@ -118,11 +118,9 @@ public class BirdMenController : MonsterBase
 
                 m_gameObjWeapon.SetActive(false);
                 Vector2 v2Dis = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position - m_gameObjShotBone.transform.position;
-                // Direction is scaled by the Manhattan distance, not the Euclidean one, so the
-                // shot speed varies with angle: for (3, 4) the speed is 15 times (3/7, 4/7), about
-                // 9.4, not 15. A zero distance divides by zero.
-                float fAbs = Mathf.Abs(v2Dis.x) + Mathf.Abs(v2Dis.y);
-                Vector2 v2ShotSpeed = new Vector2(m_fShotSpeed * v2Dis.x / fAbs, m_fShotSpeed * v2Dis.y / fAbs);
+                // The shot flies toward the player at m_fShotSpeed at any angle; at a zero
+                // distance it stays where it is made.
+                Vector2 v2ShotSpeed = v2Dis.normalized * m_fShotSpeed;
                 GameObject obj = CreateRangedAttack(m_gameObjShotBone.transform.position, v2ShotSpeed);
 
                 do

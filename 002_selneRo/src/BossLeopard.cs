@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using selneRo.Script.Battle.Prop;
 using galvaTra.Audio;
+using System.Globalization;
 
 public class BossLeopard : MonsterBase
 {
@@ -434,10 +435,10 @@ public class BossLeopard : MonsterBase
 				float fXSpeed = gameObjPlayer.transform.position.x - m_trans.position.x;
 				fYSpeed = gameObjPlayer.transform.position.y - m_trans.position.y;
 
-				// Pulls the horizontal speed 0.5 towards zero so the leopard lands just short of
-				// the player. Jumping upward adds the box height plus about 0.517 s of gravity
-				// minus 1.5 to climb onto the higher platform.
-				fXSpeed = fXSpeed > 0 ? fXSpeed - 0.5f : fXSpeed + 0.5f;
+				// Pulls the horizontal speed 0.5 towards zero, and no further, so the leopard lands
+				// just short of the player. Jumping upward adds the box height plus about 0.517 s
+				// of gravity minus 1.5 to climb onto the higher platform.
+				fXSpeed = fXSpeed > 0 ? Mathf.Max(fXSpeed - 0.5f, 0) : Mathf.Min(fXSpeed + 0.5f, 0);
 				fYSpeed = fYSpeed > 0 ? fYSpeed + m_boxSelf.size.y + m_fGravityValue * 0.517f - 1.5f : fYSpeed;
 				m_rigiSelf.velocity = new Vector2(fXSpeed, fYSpeed);
 				m_ePosState = RoleColliderController.ePosState.E_NORMAL;
@@ -527,7 +528,7 @@ public class BossLeopard : MonsterBase
 		default:
 			// In any state other than pursuit, falling below the configured death height puts the
 			// leopard back at its start position.
-			if(m_trans.position.y < float.Parse(ConfigDataMgr.GetInstance().GetConfigData(ConfigDataMgr.eConfigType.E_F_MIN_DIED_POSY))) m_trans.localPosition = m_v3PosDefault;
+			if(m_trans.position.y < float.Parse(ConfigDataMgr.GetInstance().GetConfigData(ConfigDataMgr.eConfigType.E_F_MIN_DIED_POSY), CultureInfo.InvariantCulture)) m_trans.localPosition = m_v3PosDefault;
 			break;
 		}
 	}
@@ -544,11 +545,12 @@ public class BossLeopard : MonsterBase
 		}
 
 		// Leaving the move range in the direction of travel cancels any skill or attack, falls
-		// back to walking and turns around. The animator is forced to Run only if the state is
-		// still attack.
+		// back to walking and turns around. The animator is forced to Run only if the state was
+		// attack.
 		if(m_rigiSelf.velocity.x > 0 && m_trans.position.x > m_v2MoveRange.y ||
 		   m_rigiSelf.velocity.x < 0 && m_trans.position.x < m_v2MoveRange.x) {
 
+			bool bAttack = m_eRoleState == eRoleState.E_ATTACK;
 			SetState(eRoleState.E_WALK);
 			m_bSkillIng = false;
 			resumeMove();
@@ -556,7 +558,7 @@ public class BossLeopard : MonsterBase
 			
 				ChangeDirection();
 
-			if(m_eRoleState == eRoleState.E_ATTACK) {
+			if(bAttack) {
 				m_anim.Play("Run", 0, 0);
 			}
 			

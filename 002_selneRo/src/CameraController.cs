@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// 主相机控制: 在可移动区域内跟随主角, 震屏, 每帧通知相机的位移
@@ -30,16 +31,16 @@ public class CameraController : MonoBehaviour
     {
         m_trans = transform;
         ConfigDataMgr config = ConfigDataMgr.GetInstance();
-        m_fFollowLeft = float.Parse(config.GetConfigData(ConfigDataMgr.eConfigType.E_F_CAMERA_FOLLOW_RANGE_LEFT));
-        m_fFollowRight = float.Parse(config.GetConfigData(ConfigDataMgr.eConfigType.E_F_CAMERA_FOLLOW_RANGE_RIGHT));
-        m_fFollowDown = float.Parse(config.GetConfigData(ConfigDataMgr.eConfigType.E_F_CAMERA_FOLLOW_RANGE_DOWN));
-        m_fFollowUp = float.Parse(config.GetConfigData(ConfigDataMgr.eConfigType.E_F_CAMERA_FOLLOW_RANGE_UP));
+        m_fFollowLeft = float.Parse(config.GetConfigData(ConfigDataMgr.eConfigType.E_F_CAMERA_FOLLOW_RANGE_LEFT), CultureInfo.InvariantCulture);
+        m_fFollowRight = float.Parse(config.GetConfigData(ConfigDataMgr.eConfigType.E_F_CAMERA_FOLLOW_RANGE_RIGHT), CultureInfo.InvariantCulture);
+        m_fFollowDown = float.Parse(config.GetConfigData(ConfigDataMgr.eConfigType.E_F_CAMERA_FOLLOW_RANGE_DOWN), CultureInfo.InvariantCulture);
+        m_fFollowUp = float.Parse(config.GetConfigData(ConfigDataMgr.eConfigType.E_F_CAMERA_FOLLOW_RANGE_UP), CultureInfo.InvariantCulture);
         // 关卡配置在 BattleManager.initData 中读入
         m_RectCameraMove = Rect.MinMaxRect(
-            float.Parse(config.GetConfigData(ConfigDataMgr.eConfigType.E_F_CAMERA_MIN_POS_X)),
-            float.Parse(config.GetConfigData(ConfigDataMgr.eConfigType.E_F_CAMERA_MIN_POS_Y)),
-            float.Parse(config.GetConfigData(ConfigDataMgr.eConfigType.E_F_CAMERA_MAX_POS_X)),
-            float.Parse(config.GetConfigData(ConfigDataMgr.eConfigType.E_F_CAMERA_MAX_POS_Y)));
+            float.Parse(config.GetConfigData(ConfigDataMgr.eConfigType.E_F_CAMERA_MIN_POS_X), CultureInfo.InvariantCulture),
+            float.Parse(config.GetConfigData(ConfigDataMgr.eConfigType.E_F_CAMERA_MIN_POS_Y), CultureInfo.InvariantCulture),
+            float.Parse(config.GetConfigData(ConfigDataMgr.eConfigType.E_F_CAMERA_MAX_POS_X), CultureInfo.InvariantCulture),
+            float.Parse(config.GetConfigData(ConfigDataMgr.eConfigType.E_F_CAMERA_MAX_POS_Y), CultureInfo.InvariantCulture));
         m_v3LastPos = m_trans.position;
     }
 

@@ -115,8 +115,8 @@ public class CameraWaterEffect : MonoBehaviour {
                 tempObj.transform.rotation = other.transform.rotation;
                 tempObj.SetActive(true);
                 // Each terrain object gets one icon. A second entry without an exit is logged and
-                // ignored.
-                if (m_dictWarn.ContainsKey(other.gameObject) == true) Debug.LogError("m_dictWarn error!");
+                // its new icon removed.
+                if (m_dictWarn.ContainsKey(other.gameObject) == true) { Debug.LogError("m_dictWarn error!"); Destroy(tempObj); }
                 else m_dictWarn.Add(other.gameObject, tempObj);
             }
         }

@@ -203,9 +203,10 @@ public class DemonThinController : MonsterBase
 
     IEnumerator playHit()
     {
-        // A hit cancels an attack in progress; the weapon hidden in playAttack is not shown again
-        // here.
+        // A hit cancels an attack in progress, and shows the weapon that playAttack may have
+        // hidden.
         StopCoroutine("playAttack");
+        m_gameObjWeapon.SetActive(true);
 
         SetState(eRoleState.E_HIT);
 

@@ -11,15 +11,6 @@ using System.Threading;
 public class HttpMgr
 {
     /// <summary>
-    /// Post数据接口
-    /// </summary>
-    static string m_sUrl = "";
-    /// <summary>
-    /// Shared by every call: a second HttpPost before the worker thread reads these overwrites the
-    /// first request's url and body.
-    /// </summary>
-    static string m_sPostDataStr = "";
-    /// <summary>
     /// Get方式请求
     /// </summary>
     /// <param name="Url">接口</param>
@@ -48,7 +39,7 @@ public class HttpMgr
     /// <summary>
     /// 线程
     /// </summary>
-    static void post()
+    static void post(string Url, string postDataStr)
     {
         string retString = "";
 
@@ -56,31 +47,32 @@ public class HttpMgr
         {
             // Runs on a background thread; only the log call touches Unity, and no result is
             // handed back.
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(m_sUrl);
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Url);
             request.Method = "POST";
             request.ContentType = "application / octet - stream";
             // Length counts chars; with ASCII encoding below this equals the byte count only for
             // ASCII text.
-            request.ContentLength = m_sPostDataStr.Length;
+            request.ContentLength = postDataStr.Length;
 
-            StreamWriter myStreamWriter = new StreamWriter(request.GetRequestStream(), System.Text.Encoding.ASCII);
-            myStreamWriter.Write(m_sPostDataStr);
+            using StreamWriter myStreamWriter = new StreamWriter(request.GetRequestStream(), System.Text.Encoding.ASCII);
+            myStreamWriter.Write(postDataStr);
             myStreamWriter.Flush();
 
-            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
+            using HttpWebResponse response = (HttpWebResponse)request.GetResponse();
             string encoding = response.ContentEncoding;
             // Falls back to UTF-8 when the server sends no content encoding.
             if (encoding == null || encoding.Length < 1)
             {
                 encoding = "UTF-8"; 
             }
-            StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding));
+            using StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding(encoding));
             retString = reader.ReadToEnd();
             Debug.Log("retString:" + retString);
         }
         catch (Exception)
         {
-            // Any failure, including a bad encoding name, is swallowed and only logged.
+            // Any failure, including a bad encoding name, is swallowed and only logged; the writer,
+            // response and reader are disposed on the way out.
             Debug.Log("HttpPost error!");
         }   
     }
@@ -97,11 +89,9 @@ public class HttpMgr
         if (NetworkReachability.NotReachable == Application.internetReachability)
             return;
 
-        m_sUrl = Url;
-        m_sPostDataStr = postDataStr;
-
-        // Background thread so a pending request never keeps the process alive on exit.
-        ThreadStart ts = new ThreadStart(post);
+        // Background thread so a pending request never keeps the process alive on exit. Each
+        // thread gets its own url and body, so a second call cannot overwrite the first.
+        ThreadStart ts = new ThreadStart(() => post(Url, postDataStr));
         Thread myThread = new Thread(ts);
         myThread.IsBackground = true;
         myThread.Start();

@@ -161,10 +161,10 @@ public class JumpFishController : MonsterBase
     {
         while (true)
         {
-            if (!m_bForbitAction && m_trans)
+            if (!m_bForbitAction && m_trans && !m_bJumpIng)
             {
                 // Runs every fSec seconds instead of every frame; only idle or walking fish
-                // re-check the player.
+                // re-check the player, and a jumping fish is left to its arc.
                 if (m_eRoleState == eRoleState.E_NORMAL ||
                     m_eRoleState == eRoleState.E_WALK)
                 {
@@ -261,7 +261,7 @@ public class JumpFishController : MonsterBase
             // Step is normalised by the Manhattan distance |dx|+|dy|, so the fish moves s per
             // frame split between axes; e.g. dx=3, dy=-1, s=0.4 gives d=4 and a move of (-0.3,
             // 0.1) toward the player.
-            m_trans.position -= new Vector3(dx * s / d, dy * s / d, m_trans.position.z);
+            m_trans.position -= new Vector3(dx * s / d, dy * s / d, 0);
 
             m_anim.speed = 1.5f;
 

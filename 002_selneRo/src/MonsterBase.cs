@@ -73,6 +73,12 @@ public class MonsterBase : RoleColliderController
         MonsterDataMgr.MonsterData data = MonsterDataMgr.GetInstance().GetMonsterData(m_nMonsterId);
         m_nHp = data.nHp;
 
+        // A monster that died frozen comes back free, in its own colour.
+        if (m_bForbitAction)
+        {
+            resumeAction();
+            resumeNormalColor();
+        }
         resumeMove();
 
         StopCoroutine("UpdatePerSecond");
@@ -101,6 +107,8 @@ public class MonsterBase : RoleColliderController
         playForbitAction();
         m_bSkillEffect = true;
         showDingEffect();
+		// A new freeze restarts the timer, so an earlier one cannot end it early.
+		StopCoroutine("delayResume");
 		StartCoroutine("delayResume",GlobalDefine.F_TIME_DING_EFFECT);
     }
 
@@ -415,6 +423,7 @@ public class MonsterBase : RoleColliderController
             playForbitAction();
             setDingColor();
             m_bSkillEffect = true;
+            StopCoroutine("delayResume");
             StartCoroutine("delayResume", GlobalDefine.F_TIME_DING_EFFECT);
         }
         else

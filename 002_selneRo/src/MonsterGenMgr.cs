@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Spawns stage monsters on timers. The cap counts the children of m_GameObjBirthPoint, so every
@@ -13,14 +14,14 @@ public class MonsterGenMgr : MonoBehaviour {
 	private static MonsterGenMgr instance = null;
 
 	/// <summary>
-	/// GetInstance returns whatever Awake last stored; Awake replaces any older instance with this
-	/// one.
+	/// GetInstance returns whatever Awake last stored, or the scene's object before its Awake has
+	/// run; Awake replaces any older instance with this one.
 	/// </summary>
 	public static MonsterGenMgr GetInstance()
 	{
 		if (instance == null) 
 		{
-			instance = new MonsterGenMgr();
+			instance = FindObjectOfType<MonsterGenMgr>();
 		}
 		return instance;
 	}
@@ -57,7 +58,7 @@ public class MonsterGenMgr : MonoBehaviour {
 				int nMonsterId = int.Parse(datas[i]);
 				MonsterDataMgr.MonsterData monsterData = MonsterDataMgr.GetInstance().GetMonsterData(nMonsterId);
 				string[] RefreshTimeDatas = monsterData.strRefreshTime.Split(new char[] {'|'});
-				StartCoroutine(refreshMonster(float.Parse(RefreshTimeDatas[0]),float.Parse(RefreshTimeDatas[1]),nMonsterId));
+				StartCoroutine(refreshMonster(float.Parse(RefreshTimeDatas[0], CultureInfo.InvariantCulture),float.Parse(RefreshTimeDatas[1], CultureInfo.InvariantCulture),nMonsterId));
 			}
 		}
 	}

@@ -39,6 +39,11 @@ public class PanelHp : MonoBehaviour {
         MonsterDataMgr.MonsterData data = MonsterDataMgr.GetInstance().GetMonsterData(m_bb.m_nMonsterId);
         // Full HP from the monster table is the divisor for the slider value.
         m_nHpFull = data.nHp;
+        // A bar faded out by HidePanel shows again at full alpha, its trail full.
+        m_imgFill.color = new Color(m_imgFill.color.r, m_imgFill.color.g, m_imgFill.color.b, 1);
+        m_imgFillBg.color = new Color(m_imgFillBg.color.r, m_imgFillBg.color.g, m_imgFillBg.color.b, 1);
+        m_imgBg.color = new Color(m_imgBg.color.r, m_imgBg.color.g, m_imgBg.color.b, 1);
+        m_imgFillBg.fillAmount = 1;
         this.gameObject.SetActive(true);        
     }
     private static PanelHp instance;

@@ -282,7 +282,7 @@ public class PlayerCollider : RoleColliderController
 				PlayerDataMgr.GetInstance().Hit(1);
 				break;
 			case TerrBase.eTerrType.E_TERR_TRAP_SLOW:
-				TrapSlow trapSlow = other.GetComponent<TrapSlow>();
+				TrapSlow trapSlow = terr.GetComponent<TrapSlow>();
 				
 				PlayerDataMgr.GetInstance().AddBuff(BuffMgr.eBuffType.E_SLOW,trapSlow.m_fSlowRate,trapSlow.m_fEffectTime);
 				// A slow rate of zero adds the buff but leaves the animation speed unchanged.
@@ -296,7 +296,7 @@ public class PlayerCollider : RoleColliderController
 				break;
 			case TerrBase.eTerrType.E_TERR_TRAP_CONFUSION:
 				AudioController.GetInstance().PlayEffect(45,1f);
-				TrapConfusion trapConfusion = other.GetComponent<TrapConfusion>();
+				TrapConfusion trapConfusion = terr.GetComponent<TrapConfusion>();
 				PlayerDataMgr.GetInstance().AddBuff(BuffMgr.eBuffType.E_CONFUSION,1f,trapConfusion.m_fEffectTime);
 				break;
 			case TerrBase.eTerrType.E_TERR_S_LADDER:
@@ -573,6 +573,9 @@ public class PlayerCollider : RoleColliderController
 	private void checkExitCollider(Collider2D other)
 	{
 		TerrBase terr = other.GetComponent<TerrBase>();
+		// As on entering, the terrain may be set on the parent, with the collider on a child.
+		if(terr==null && other.transform.parent != null)
+			terr = other.transform.parent.GetComponent<TerrBase>();
 		if(terr==null)
 			return;
 

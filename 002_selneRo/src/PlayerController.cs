@@ -5,6 +5,7 @@ using selneRo.Script.Battle.Effect;
 using selneRo.Script.Battle.Guide;
 using selneRo.Script.Battle.Terr;
 using galvaTra.Audio;
+using System.Globalization;
 
 public class PlayerController : PlayerCollider
 {
@@ -64,21 +65,21 @@ public class PlayerController : PlayerCollider
 
 		string strValue = ConfigDataMgr.GetInstance().GetConfigData(ConfigDataMgr.eConfigType.E_F_PLAYER_SPPED_X);
 		string strValueY = ConfigDataMgr.GetInstance().GetConfigData(ConfigDataMgr.eConfigType.E_F_PLAYER_SPPED_Y);
-		m_v2Speed = new Vector2 (float.Parse (strValue), float.Parse (strValueY));
+		m_v2Speed = new Vector2 (float.Parse (strValue, CultureInfo.InvariantCulture), float.Parse (strValueY, CultureInfo.InvariantCulture));
 		strValue = ConfigDataMgr.GetInstance().GetConfigData(ConfigDataMgr.eConfigType.E_F_SWIM_SPEED);
-		m_fSpeedSwim = float.Parse (strValue);
+		m_fSpeedSwim = float.Parse (strValue, CultureInfo.InvariantCulture);
 		strValue = ConfigDataMgr.GetInstance ().GetConfigData (ConfigDataMgr.eConfigType.E_F_PLYAER_LONGJUMP_SPEED);
 		m_nLongJumpY = int.Parse (strValue);
 		strValue = ConfigDataMgr.GetInstance ().GetConfigData (ConfigDataMgr.eConfigType.E_F_CLIMB_SPEED);
-		m_fClimbSpeed = float.Parse (strValue);
+		m_fClimbSpeed = float.Parse (strValue, CultureInfo.InvariantCulture);
 		strValue = ConfigDataMgr.GetInstance ().GetConfigData (ConfigDataMgr.eConfigType.E_F_PLAYER_GRAVITY);
-		m_FGravityValue = float.Parse (strValue);
+		m_FGravityValue = float.Parse (strValue, CultureInfo.InvariantCulture);
 		strValue = ConfigDataMgr.GetInstance().GetConfigData(ConfigDataMgr.eConfigType.E_F_FORCEX_IN_WATER);
-		m_fForceXInWater = float.Parse (strValue);
+		m_fForceXInWater = float.Parse (strValue, CultureInfo.InvariantCulture);
 		strValue = ConfigDataMgr.GetInstance().GetConfigData(ConfigDataMgr.eConfigType.E_F_DRAG_IN_WATER);
-		m_fDragInWater = float.Parse (strValue);
+		m_fDragInWater = float.Parse (strValue, CultureInfo.InvariantCulture);
 		strValue = ConfigDataMgr.GetInstance().GetConfigData(ConfigDataMgr.eConfigType.E_F_SWIM_MAX_ROTATE);
-		m_fSwimMaxRorate = float.Parse (strValue);
+		m_fSwimMaxRorate = float.Parse (strValue, CultureInfo.InvariantCulture);
 		setEffectParams ();
 
 		if (PlayerDataMgr.GetInstance ().CurDir == PlayerDataMgr.ePlayerDirection.E_LEFT)
@@ -147,7 +148,7 @@ public class PlayerController : PlayerCollider
 		m_gameObjSwimSpeedEffect = m_transIdle.Find("SwimSpeed").gameObject;
 		AdjustPlayerDire adjustDireSwimSpeed = m_gameObjSwimSpeedEffect.AddComponent (typeof(AdjustPlayerDire)) as AdjustPlayerDire;
 		adjustDireSwimSpeed.SetRotate(new Vector3(0, 180, 0), new Vector3(0, 0, 0));
-		adjustDireSwimSpeed.SetScale(new Vector3(1, 1, -1), new Vector2(1, 1));
+		adjustDireSwimSpeed.SetScale(new Vector3(1, 1, -1), new Vector3(1, 1, 1));
 
 	}
 
@@ -436,7 +437,7 @@ public class PlayerController : PlayerCollider
 				if(info.normalizedTime > 1.0f){
 					// Death is reported only after the Death clip has passed its end and the body
 					// has landed, is in water, or fell below the configured minimum height.
-					if(m_ePosState == RoleColliderController.ePosState.E_ON_THE_GROUND || m_ePosState == RoleColliderController.ePosState.E_IN_THE_WATER || m_trans.position.y < float.Parse(ConfigDataMgr.GetInstance ().GetConfigData(ConfigDataMgr.eConfigType.E_F_MIN_DIED_POSY))){
+					if(m_ePosState == RoleColliderController.ePosState.E_ON_THE_GROUND || m_ePosState == RoleColliderController.ePosState.E_IN_THE_WATER || m_trans.position.y < float.Parse(ConfigDataMgr.GetInstance ().GetConfigData(ConfigDataMgr.eConfigType.E_F_MIN_DIED_POSY), CultureInfo.InvariantCulture)){
 						if (OnNotifyDied != null)
 							OnNotifyDied ();
 						// 屏蔽怪物。

@@ -436,6 +436,8 @@ public class PlayerDataMgr
         m_bGetPlotProp = false;
         //禁止玩家普通跳
         m_bForbitJump = false;
+        //弹性状态
+        m_bIsElasticState = false;
         //填装原型Player列表
         m_listObjPlayer.Clear();
 

@@ -130,9 +130,9 @@ public class SpiderController : MonsterBase
 
     protected override IEnumerator playHitEffect()
     {
-		// While m_bForbitAction is set, the blink is skipped and the full hit animation plays
-		// instead.
-		if(!m_bForbitAction)
+		// While m_bForbitAction is set, the spider only blinks; otherwise the full hit animation
+		// plays.
+		if(m_bForbitAction)
 		{
 			float   fStartTime = Time.time;
 

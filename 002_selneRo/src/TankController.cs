@@ -91,8 +91,10 @@ public class TankController : MonsterBase {
             m_rigiSelf.velocity = new Vector2(-m_fSpeedXPursuit, 0f);
         else if (m_eDirection == GlobalDefine.eDirection.E_DIRE_R && m_rigiSelf.velocity.x != m_fSpeedXPursuit)
             m_rigiSelf.velocity = new Vector2(m_fSpeedXPursuit, 0f);
+        else
+            return;
 		
-		// 攻击声音播放
+		// 攻击声音播放, only as the tank starts rolling or rolls on after a stop
 		galvaTra.Audio.AudioController.GetInstance().PlayEffectSpace(41, m_trans.position);
     }
 

@@ -126,9 +126,10 @@ public class TerrTriggerBulletLR : TerrBase
 
     private void OnNotifyMonsterDing()
     {
-        // Unlike a pause, this runs even when already paused, so the backup is overwritten with
-        // the already-cleared flag.
-        m_bTriggerBK = m_bTrigger;
+        // Unlike a pause, this runs even when already paused; the backup is then kept, as the flag
+        // is already cleared.
+        if (m_bPauseIng == false)
+            m_bTriggerBK = m_bTrigger;
 
         m_bTrigger = false;
         StopAllCoroutines();
@@ -260,7 +261,8 @@ public class TerrTriggerBulletLR : TerrBase
         objDrop.transform.parent = m_trans.parent;
         objDrop.transform.localPosition = new Vector3(0, 0, 0);
 
-        // Instances are only added here, so the list grows by one per shot.
+        // Shots already destroyed are dropped before this one is added.
+        m_listShot.RemoveAll(obj => obj == null);
         m_listShot.Add(objDrop);
 
         drop.Create(new Vector3(fPosX, fPosY, objDrop.transform.position.z), v2Speed, GlobalDefine.eHurtType.E_HP);

@@ -16,6 +16,7 @@ public class TrapBomb : MonoBehaviour
     private GameObject m_objBombEffect;
     private GameObject m_objBombRes;
     private Vector2 m_v2VelocityBK;
+    private bool m_bPauseIng = false;
 
     public int m_nAttack = 1;
 
@@ -61,12 +62,13 @@ public class TrapBomb : MonoBehaviour
     private void OnNotifyMonsterPause()
     {
         // A zero velocity is not stored, so a second pause cannot overwrite the saved velocity
-        // with zero.
+        // with zero; gravity stays off until the resume.
         if (m_rigi.velocity.x != 0 || m_rigi.velocity.y != 0)
         {
             m_v2VelocityBK = m_rigi.velocity;
             m_rigi.velocity = new Vector2(0.0f, 0.0f);
         }
+        m_bPauseIng = true;
     }
 
     /// <summary>
@@ -75,6 +77,7 @@ public class TrapBomb : MonoBehaviour
     private void OnNotifyMonsterResume(int nValue)
     {
         m_rigi.velocity = m_v2VelocityBK;
+        m_bPauseIng = false;
     }
   
     void Update()
@@ -94,8 +97,9 @@ public class TrapBomb : MonoBehaviour
 
     void simulateGravity()
     {
-        // Gravity stops once the bomb has exploded, because the intact model is hidden then.
-        if (m_objBombRes.activeSelf)
+        // Gravity stops once the bomb has exploded, because the intact model is hidden then,
+        // and while paused.
+        if (m_objBombRes.activeSelf && !m_bPauseIng)
         {
             // 拉力公式 V = V0 - t * g
             float fAddValue = m_rigi.velocity.y - Time.deltaTime * m_fGravityValue;

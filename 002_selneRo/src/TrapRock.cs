@@ -13,6 +13,7 @@ public class TrapRock : MonoBehaviour {
     public GlobalDefine.eHurtType m_eHurtType = GlobalDefine.eHurtType.E_HP;
     public int m_nAttack = 1;
     public float m_fGravity = 40.0f;
+    private bool m_bLanded = false;
 
     /// <summary>
     /// The removal range is the full camera size, not the 70% the bomb uses.
@@ -25,6 +26,7 @@ public class TrapRock : MonoBehaviour {
         if (m_rigi == null) m_rigi = GetComponent<Rigidbody2D>();
 
         m_trans.position = v3Pos;
+        m_nAttack = nAttack;
         m_eHurtType = eType;        
         m_rigi.velocity = new Vector2(0.0f, 0.0f);
 
@@ -59,11 +61,12 @@ public class TrapRock : MonoBehaviour {
             return;
         }
 
-        // The rock starts falling only after the current animation has played through once.
-        if (m_anim.GetCurrentAnimatorStateInfo(0).normalizedTime > 1.0f)
+        // The rock starts falling only after the current animation has played through once, and
+        // stops for good once it has landed.
+        if (!m_bLanded && m_anim.GetCurrentAnimatorStateInfo(0).normalizedTime > 1.0f)
         {
-            // 拉力公式 V = V0 + t at = V0 - t 40m/s
-            float fAddValue = m_rigi.velocity.y - Time.deltaTime * 40.0f;
+            // 拉力公式 V = V0 + t at = V0 - t * m_fGravity
+            float fAddValue = m_rigi.velocity.y - Time.deltaTime * m_fGravity;
             m_rigi.velocity = new Vector2(m_rigi.velocity.x, fAddValue);
         }
         // Spin is 10 degrees per frame, so the rate depends on the frame rate.
@@ -88,6 +91,7 @@ public class TrapRock : MonoBehaviour {
                     // Landing on any of these terrain types stops the rock and restarts its "Idle"
                     // state from the start.
                     m_rigi.velocity = new Vector2(0.0f, 0.0f);
+                    m_bLanded = true;
                     m_anim.Play("Idle", 0, 0.0f);
                     m_anim.Update(0.0f);
 

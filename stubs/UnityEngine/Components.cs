@@ -19,15 +19,19 @@ namespace UnityEngine
         internal class State { public string name; public float length; public bool loop; public GameObject shows; }
         List<State> states = new List<State>();
         Dictionary<int, string> stateMap = new Dictionary<int, string>();
+        Dictionary<string, string> boolMap = new Dictionary<string, string>();
         [NonSerialized] Dictionary<string, float> parameters = new Dictionary<string, float>();
         public string defaultState;
         public float speed = 1f;
         [NonSerialized] string current;
         [NonSerialized] float normalized;
+        [NonSerialized] string next;
 
         // shows: an object the clip turns on when it starts and, unless it loops, off when it ends (scene objects only).
         public void AddState(string name, float length, bool loop = false, GameObject shows = null) { states.Add(new State { name = name, length = length, loop = loop, shows = shows }); }
         public void MapState(int value, string stateName) { stateMap[value] = stateName; }
+        // A bool parameter whose setting takes the animator to that state at its next update, as a transition does.
+        public void MapBool(string parameter, string stateName) { boolMap[parameter] = stateName; }
         State Find(string n) { return states.FirstOrDefault(s => s.name == n) ?? new State { name = n, length = 1f }; }
         string Current { get { return current ?? (current = defaultState ?? states.Select(s => s.name).FirstOrDefault() ?? ""); } }
 
@@ -41,6 +45,7 @@ namespace UnityEngine
         }
         public void Update(float deltaTime)
         {
+            if (next != null) { Play(next); next = null; }
             State s = Find(Current);
             if (s.length <= 0) return;
             bool running = normalized < 1;
@@ -60,7 +65,12 @@ namespace UnityEngine
         }
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public float GetFloat(string name) { float v; return parameters.TryGetValue(name, out v) ? v : 0f; }
-        public void SetBool(string name, bool value) { parameters[name] = value ? 1 : 0; }
+        public void SetBool(string name, bool value)
+        {
+            parameters[name] = value ? 1 : 0;
+            string s;
+            if (value && boolMap.TryGetValue(name, out s)) next = s;
+        }
     }
 
     public class AudioClip : Object

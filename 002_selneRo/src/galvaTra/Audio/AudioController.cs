@@ -34,7 +34,8 @@ namespace galvaTra.Audio
         {
             if (AudioController.instance == null)
             {
-                AudioController.instance = new AudioController();
+                // The scene's object, when asked for before its Awake has run.
+                AudioController.instance = FindObjectOfType<AudioController>();
             }
 
             return AudioController.instance;
@@ -331,8 +332,8 @@ namespace galvaTra.Audio
         public float m_fMaxEffectSpace = 22.0f;
         /// <summary>
         /// Volume falls linearly with x/y distance to the player, and z is ignored. At or beyond
-        /// m_fMaxEffectSpace nothing plays; at 11 units with the default 22, the rate is 0.5. A
-        /// position exactly at the player's x and y also plays nothing.
+        /// m_fMaxEffectSpace nothing plays; at 11 units with the default 22, the rate is 0.5; at
+        /// the player's x and y it is 1.
         /// </summary>
         public void PlayEffectSpace(int nSoundId, Vector3 v3Pos)
         {
@@ -342,13 +343,10 @@ namespace galvaTra.Audio
                 float xx = obj.transform.position.x - v3Pos.x;
                 float yy = obj.transform.position.y - v3Pos.y;
 
-                if (xx != 0 || yy != 0)
+                float distance = Mathf.Sqrt(xx * xx + yy * yy);
+                if (distance < m_fMaxEffectSpace)
                 {
-                    float distance = Mathf.Sqrt(xx * xx + yy * yy);
-                    if (distance < m_fMaxEffectSpace)
-                    {
-                        PlayEffect(nSoundId, 1.0f - distance / m_fMaxEffectSpace);
-                    }
+                    PlayEffect(nSoundId, 1.0f - distance / m_fMaxEffectSpace);
                 }
             }
         }

@@ -12,13 +12,13 @@ namespace selneRo.Script.Battle
 
         private static ShipTagMgr instance = null;
         /// <summary>
-        /// Falls back to new on a MonoBehaviour when no scene instance has run Awake.
+        /// Falls back to the scene's object when it has not run Awake yet.
         /// </summary>
         public static ShipTagMgr GetInstance()
         {
             if (instance == null)
             {
-                instance = new ShipTagMgr(); 
+                instance = FindObjectOfType<ShipTagMgr>(); 
             }
 
             return instance;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Reflection;
+using System.Globalization;
 
 namespace selneRo.Script.File
 {
@@ -39,7 +40,7 @@ namespace selneRo.Script.File
                 {
                     // Columns after the id fill T's public fields in GetFields order, one column
                     // per field.
-                    f.SetValue(t, Convert.ChangeType(eleArr[nIndex], f.FieldType));
+                    f.SetValue(t, Convert.ChangeType(eleArr[nIndex], f.FieldType, CultureInfo.InvariantCulture));
                     nIndex++;
                 }
                 dict.Add(id, t);

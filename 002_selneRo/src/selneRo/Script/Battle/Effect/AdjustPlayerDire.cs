@@ -24,7 +24,7 @@ namespace selneRo.Script.Battle.Effect{
 			m_v3RightRotation = v3Right;
 		}
 		
-		public void SetScale(Vector3 v3Left, Vector2 v3Right)
+		public void SetScale(Vector3 v3Left, Vector3 v3Right)
 		{
 			m_v3LeftScale = v3Left;
 			m_v3RightScale = v3Right;

@@ -93,9 +93,9 @@ namespace selneRo.Script.Battle.Effect{
 			while (true)
 			{
 				AnimatorStateInfo stateInfo = anim.GetCurrentAnimatorStateInfo(0);
-				// Waits until the out animation finishes, or until the current state is no longer
-				// the out state.
-				if (!(stateInfo.IsName("T_guihuo_out") && stateInfo.normalizedTime < 1.0f))
+				// The Out parameter takes the animator to the out state on a later frame, so this
+				// waits until that state has started and played through.
+				if (stateInfo.IsName("T_guihuo_out") && stateInfo.normalizedTime >= 1.0f)
 				{
 					break;
 				}

@@ -7,8 +7,7 @@ namespace selneRo.Script.Battle.Guide
     public class GuideMgr : MonoBehaviour
     {
         /// <summary>
-        /// The constructor runs as well when Unity creates the component. Awake then makes the
-        /// scene instance the singleton and destroys any earlier one.
+        /// Awake makes the scene instance the singleton and destroys any earlier one.
         /// </summary>
         private static GuideMgr instance = null;
         public static GuideMgr GetInstance()
@@ -33,6 +32,10 @@ namespace selneRo.Script.Battle.Guide
             if (instance != null && instance != this)
                 Destroy(instance);
             instance = this;
+            // Stores the screen size as a percentage of the UI reference size. For example, a
+            // 1920-wide screen with UI_SCALE.x 960 gives 200. Screen is read here, as Unity
+            // allows no engine call in a component's constructor.
+            m_v2Adapt = new Vector2(100 * Screen.width / GlobalDefine.UI_SCALE.x, 100 * Screen.height / GlobalDefine.UI_SCALE.y);
         }
 
         private bool m_bIsGuide = true;
@@ -47,13 +50,6 @@ namespace selneRo.Script.Battle.Guide
         private GameObject m_objBird3;
         GameObject m_objGuideJump;
         GameObject m_objGuideJump2;
-
-        public GuideMgr()
-        {
-            // Stores the screen size as a percentage of the UI reference size. For example, a
-            // 1920-wide screen with UI_SCALE.x 960 gives 200.
-            m_v2Adapt = new Vector2(100 * Screen.width / GlobalDefine.UI_SCALE.x, 100 * Screen.height / GlobalDefine.UI_SCALE.y);
-        }
 
         /// <summary>
         /// Places a trigger hint for the given stage-specific index, adds its TerrTriggerGuide with

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace selneRo.Script.Battle.Prop
 {
@@ -33,7 +34,7 @@ namespace selneRo.Script.Battle.Prop
         private Dictionary<int, float> m_dictDropRateAdd = new Dictionary<int, float>();
         public PropGenMgr()
         {
-            m_fRateAddPer = float.Parse(ConfigDataMgr.GetInstance().GetConfigData(ConfigDataMgr.eConfigType.E_F_DROPRATE_ADD));
+            m_fRateAddPer = float.Parse(ConfigDataMgr.GetInstance().GetConfigData(ConfigDataMgr.eConfigType.E_F_DROPRATE_ADD), CultureInfo.InvariantCulture);
         }
         public void Dispose()
         {
@@ -88,7 +89,7 @@ namespace selneRo.Script.Battle.Prop
                         int i_coor = Random.Range(0, strCoors.Length);
                         string[] coors = strCoors[i_coor].Split('&');
                         obj.transform.parent = tranParent;
-                        obj.transform.position = new Vector3(float.Parse(coors[0]), float.Parse(coors[1]), 0.0f);
+                        obj.transform.position = new Vector3(float.Parse(coors[0], CultureInfo.InvariantCulture), float.Parse(coors[1], CultureInfo.InvariantCulture), 0.0f);
                         PropBase pb = obj.AddComponent<PropBase>();
                         pb.PropType = (PropBase.ePropType)itemData.type;
                         pb.PropId = m_listItemObj[i].info.itemId;
