@@ -3,6 +3,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -63,6 +64,12 @@ public abstract class GameTest : IDisposable
 	{
 		for (int i = 0; i < 500 && server.Posts.Count < n; i++) Thread.Sleep(10);
 		lock (server.Posts) return server.Posts.Count < n ? null : server.Posts[n - 1];
+	}
+
+	// Raises one of the hero's static events, as PlayerController does.
+	protected static void Raise(string handler, params object[] args)
+	{
+		((Delegate)typeof(PlayerController).GetField(handler, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).DynamicInvoke(args);
 	}
 
 	// Runs frames until the condition holds, for at most that many seconds.

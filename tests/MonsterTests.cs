@@ -113,12 +113,6 @@ public class MonsterTests : GameTest
 		Assert.Equal(new Vector3(0, 0.6f, 0), snake.transform.localPosition);
 	}
 
-	// Raises one of the hero's static events, as PlayerController does.
-	static void Raise(string handler, params object[] args)
-	{
-		((Delegate)typeof(PlayerController).GetField(handler, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).DynamicInvoke(args);
-	}
-
 	[Fact]
 	public void HerosFreezes_DingHoldsAMonsterSevenSecondsUnderItsEffect_PauseThenResumeHurtsIt()
 	{
@@ -255,16 +249,22 @@ public class MonsterTests : GameTest
 		Assert.All(Game.Find("BirthPoint").GetComponentsInChildren<PropBase>().Where(p => !p.IsForeverExist), p => Assert.Contains(p.PropId, new[] { 1, 5, 9 }));
 	}
 
+	// The stage's generator stopped, one monster of that id made by it at that offset from the hero, facing dir.
+	static T Spawn<T>(int id, Vector3 offset, Vector2 dir) where T : MonsterBase
+	{
+		Transform birth = Game.Find("BirthPoint").transform;
+		birth.GetComponent<MonsterGenMgr>().enabled = false;
+		birth.GetComponent<MonsterGenMgr>().GenerateMonster(id, Hero.transform.position - birth.position + offset, dir, true);
+		return birth.GetComponentInChildren<T>();
+	}
+
 	[Fact]
 	public void Tank_RollsAtTheHero_ItsRumbleStartsOnceAsItRolls()
 	{
 		Play(13);
-		Transform birth = Game.Find("BirthPoint").transform;
-		birth.GetComponent<MonsterGenMgr>().enabled = false;
 		PlayerDataMgr.GetInstance().Immortal = true;
-		birth.GetComponent<MonsterGenMgr>().GenerateMonster(17, Hero.transform.position - birth.position + new Vector3(8, 0.5f, 0), new Vector2(-1, 0), true);
+		TankController tank = Spawn<TankController>(17, new Vector3(8, 0.5f, 0), new Vector2(-1, 0));
 		m_game.Run("wait 0.5");
-		TankController tank = birth.GetComponentInChildren<TankController>();
 		Assert.True(tank.GetComponent<Rigidbody2D>().velocity.x < 0);
 		Assert.Single(Game.Find("AudioController/Effect").GetComponents<AudioSource>(), a => a.isPlaying && a.clip.name.EndsWith("sound_41"));
 	}
@@ -273,10 +273,7 @@ public class MonsterTests : GameTest
 	public void JumpFish_WalkingAfterItsChase_LeapsAtTheHeroFromTheSwimBoundary_AndTheLeapKeepsItsArc()
 	{
 		Play(6);
-		Transform birth = Game.Find("BirthPoint").transform;
-		birth.GetComponent<MonsterGenMgr>().enabled = false;
-		birth.GetComponent<MonsterGenMgr>().GenerateMonster(10, Hero.transform.position - birth.position + new Vector3(-3, 5, 0), new Vector2(1, 0), true);
-		JumpFishController fish = birth.GetComponentInChildren<JumpFishController>();
+		JumpFishController fish = Spawn<JumpFishController>(10, new Vector3(-3, 5, 0), new Vector2(1, 0));
 		m_game.Frames(2);
 		typeof(JumpFishController).GetField("m_bJudgedPursuit", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(fish, true);
 		fish.SetState(RoleBase.eRoleState.E_WALK);

@@ -231,8 +231,8 @@ public class TerrainTests : GameTest
 		FieldInfo trigger = typeof(TerrTriggerBulletLR).GetField("m_bTrigger", BindingFlags.NonPublic | BindingFlags.Instance);
 		TerrTriggerBulletLR lr = Terr(10, TerrBase.eTerrType.E_TERR_BULLET_LR).GetComponent<TerrTriggerBulletLR>();
 		Assert.True((bool)trigger.GetValue(lr));
-		foreach (string e in new[] { "OnNotifyMonsterPause", "OnNotifyMonsterDing" })
-			((Delegate)typeof(PlayerController).GetField(e, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).DynamicInvoke();
+		Raise("OnNotifyMonsterPause");
+		Raise("OnNotifyMonsterDing");
 		Assert.False((bool)trigger.GetValue(lr));
 		Run("wait " + (GlobalDefine.F_TIME_DING_EFFECT + 0.1f));
 		Assert.True((bool)trigger.GetValue(lr));
