@@ -100,8 +100,7 @@ public class BattleManager : MonoBehaviour
         gameObject.AddComponent<GuideMgr>();
 
         m_PanelWarn.AddComponent<PanelWarn>();
-        PanelPause aa = m_PanelPause.AddComponent<PanelPause>();
-        aa.SetRender(m_objRender);
+        m_PanelPause.AddComponent<PanelPause>().SetRender(m_objRender);
         m_PanelTaskTips.AddComponent<PanelTask>();
 
         //音效
@@ -286,15 +285,15 @@ public class BattleManager : MonoBehaviour
         if (m_vigCamera != null)
         {
             m_vigCamera.enabled = true;
-            float nValue = 0.1f;
-            while (nValue <= 1)
+            float fValue = 0.1f;
+            while (fValue <= 1)
             {
-                if (nValue > 1)
+                if (fValue > 1)
                 {
-                    nValue = 1;
+                    fValue = 1;
                 }
-                m_vigCamera.intensity = nValue;
-                nValue += 0.01f;
+                m_vigCamera.intensity = fValue;
+                fValue += 0.01f;
                 yield return null;
             }
             Time.timeScale = 1.0f;
@@ -499,13 +498,13 @@ public class BattleManager : MonoBehaviour
         m_BtnSkill.SetActive(true);
         // The previous skill's icon child is named by its enum number and may be missing. The new
         // type's child is looked up without a null check.
-        Transform trmp = m_BtnSkill.transform.Find("" + (int)eOldType);
-        if (trmp != null)
+        Transform trIcon = m_BtnSkill.transform.Find("" + (int)eOldType);
+        if (trIcon != null)
         {
-            trmp.gameObject.SetActive(false);
+            trIcon.gameObject.SetActive(false);
         }
-        trmp = m_BtnSkill.transform.Find("" + (int)eType);
-        trmp.gameObject.SetActive(true);
+        trIcon = m_BtnSkill.transform.Find("" + (int)eType);
+        trIcon.gameObject.SetActive(true);
         PlayerDataMgr.GetInstance().CurOwnPropType = eType;
     }
     void OnNotifyMonsterPause()
@@ -638,7 +637,7 @@ public class BattleManager : MonoBehaviour
             return;
         }
 
-        long QIAO = PlayerDataMgr.GetInstance().KilledMonsNum;
+        long lKilledMonsNum = PlayerDataMgr.GetInstance().KilledMonsNum;
         float fTimeSpend = Time.time - m_fTimeBegin;
         //排名成绩为 关卡数*10000 + 关卡内的耗时得分
         long lValue = (nNextStageId - 1) * 10000;
@@ -655,33 +654,33 @@ public class BattleManager : MonoBehaviour
             PlayerDataMgr.GetInstance().AddTotalTime(fTimeSpend);
         }
         //第一个成就，杀1000个怪物
-        int nBossKillNum = PlayerPrefs.GetInt("total_kill_num", 0);
+        int nTotalKillNum = PlayerPrefs.GetInt("total_kill_num", 0);
 
         // The stored total stops growing at 99999. The 1000-kill achievement is sent only on the
         // clear that crosses 1000, so it goes out once.
-        if (nBossKillNum < 1000)
+        if (nTotalKillNum < 1000)
         {
-            nBossKillNum += (int)QIAO;
-            PlayerPrefs.SetInt("total_kill_num", nBossKillNum);
-            if (nBossKillNum >= 1000)
+            nTotalKillNum += (int)lKilledMonsNum;
+            PlayerPrefs.SetInt("total_kill_num", nTotalKillNum);
+            if (nTotalKillNum >= 1000)
             {
                 ThirdPtfMgr.Instance.CommitAchievements(ThirdPtfMgr.eAchievementsType.eAchievementsType_3);
             }
         }
-        else if (nBossKillNum < 99999)
+        else if (nTotalKillNum < 99999)
         {
-            nBossKillNum += (int)QIAO;
-            if (nBossKillNum > 99999)
+            nTotalKillNum += (int)lKilledMonsNum;
+            if (nTotalKillNum > 99999)
             {
-                nBossKillNum = 99999;
+                nTotalKillNum = 99999;
             }
-            PlayerPrefs.SetInt("total_kill_num", nBossKillNum);
+            PlayerPrefs.SetInt("total_kill_num", nTotalKillNum);
         }
         // The kill leaderboard is sent only when this clear killed something. Once the total is
         // capped, the same 99999 is sent each time.
-        if (QIAO != 0)
+        if (lKilledMonsNum != 0)
         {
-            ThirdPtfMgr.Instance.CommitLeaderboards(ThirdPtfMgr.eLeaderboardsType.eLeaderboardsType_MONSTER_KILL, nBossKillNum);
+            ThirdPtfMgr.Instance.CommitLeaderboards(ThirdPtfMgr.eLeaderboardsType.eLeaderboardsType_MONSTER_KILL, nTotalKillNum);
         }
     }
 
