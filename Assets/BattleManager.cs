@@ -334,7 +334,7 @@ public class BattleManager : MonoBehaviour
     {
         CameraController cc = Camera.main.GetComponent<CameraController>();
         // Returns the camera to its normal gameplay zoom and following after a cutscene moved it.
-        Camera.main.orthographicSize = 4.0f;
+        Camera.main.orthographicSize = GlobalDefine.F_CAMERA_ORTSIZE;
         cc.m_bFollowPlayer = true;
     }
 
@@ -686,7 +686,7 @@ public class BattleManager : MonoBehaviour
 
     void payRebornSuc()
     {
-        AudioController.GetInstance().PlayEffect(67, 1.0f);
+        AudioController.GetInstance().PlayEffect((int)eAudioEffectDefine.UI_CHANGE_PANEL, 1.0f);
         Time.timeScale = 1.0f;
         Animator anim = m_BtnReborn.GetComponent<Animator>();
         // The revive panel's animation is reset to frame 0 before hiding, so it starts from the
@@ -841,7 +841,7 @@ public class BattleManager : MonoBehaviour
             return;
         }
         AudioController.GetInstance().StopAll();
-        AudioController.GetInstance().PlayEffect(67, 1.0f);
+        AudioController.GetInstance().PlayEffect((int)eAudioEffectDefine.UI_CHANGE_PANEL, 1.0f);
         Time.timeScale = 1.0f;
         Application.LoadLevel(GlobalDefine.LEVEL_MAIN);
     }
@@ -988,8 +988,9 @@ public class BattleManager : MonoBehaviour
 
     void OnNotifyCameraParam(float fValue)
     {
-        // A value of 0 switches to the screen overlay only. F_FOG_SIZE switches to a fixed 0.606
-        // vignette. Any other value uses both, with the value as the vignette intensity.
+        // A value of 0 switches to the screen overlay only. F_FOG_SIZE switches to the vignette
+        // alone, at that intensity. Any other value uses both, with the value as the vignette
+        // intensity.
         if (fValue == 0 )
         {
             Camera.main.gameObject.GetComponent<ScreenOverlay>().enabled = true;
@@ -999,7 +1000,7 @@ public class BattleManager : MonoBehaviour
         {
             Camera.main.gameObject.GetComponent<ScreenOverlay>().enabled = false;
             m_vigCamera.enabled = true;
-            m_vigCamera.intensity = 0.606f;
+            m_vigCamera.intensity = GlobalDefine.F_FOG_SIZE;
         }
         else
         {
@@ -1102,7 +1103,7 @@ public class BattleManager : MonoBehaviour
         // Pausing is ignored while the task panel is open.
         if (!m_PanelTaskTips.activeSelf)
         {
-            AudioController.GetInstance().PlayEffect(67, 1.0f);
+            AudioController.GetInstance().PlayEffect((int)eAudioEffectDefine.UI_CHANGE_PANEL, 1.0f);
             m_PanelTop.SetActive(false);
             AudioController.GetInstance().StopMoveSound();
             m_PanelPause.GetComponent<PanelPause>().ShowPanel();
@@ -1118,7 +1119,7 @@ public class BattleManager : MonoBehaviour
         {
             return;
         }
-        AudioController.GetInstance().PlayEffect(67, 1.0f);
+        AudioController.GetInstance().PlayEffect((int)eAudioEffectDefine.UI_CHANGE_PANEL, 1.0f);
         m_PanelTop.SetActive(false);
         showTaskPanel();
         //观察成就
@@ -1127,7 +1128,7 @@ public class BattleManager : MonoBehaviour
     //商城按钮
     public void OnClickStore()
     {
-        AudioController.GetInstance().PlayEffect(67, 1.0f);
+        AudioController.GetInstance().PlayEffect((int)eAudioEffectDefine.UI_CHANGE_PANEL, 1.0f);
         m_PanelTop.SetActive(false);
         m_PanelShop.GetComponent<PanelShop>().ShowPanel();
         //观察成就

@@ -150,9 +150,9 @@ public class PanelTask : MonoBehaviour
             {
                 tipsTransTemp = trans.Find("Tips"+(i+1));
                 tipsTransTemp.GetChild(0).GetComponent<Text>().text = tipStr;
-                // Type 3 ids are item ids and every other type uses monster ids; the lookup result
+                // Item goals list item ids and every other type uses monster ids; the lookup result
                 // is used without a null check.
-                if (data.nType == 3)
+                if (data.nType == (int)StageCompleteDataMgr.eStageCompleteType.E_COLLECT_PROP)
                 {
                     ItemDataMgr.ItemData itemData = ItemDataMgr.GetInstance().GetItemData(int.Parse(idStrArr[i]));
                     tipsTransTemp.GetChild(1).GetComponent<Text>().text = itemData.name;
@@ -163,9 +163,9 @@ public class PanelTask : MonoBehaviour
                     tipsTransTemp.GetChild(1).GetComponent<Text>().text = monsterData.strName;
                 }
 
-                // Type 2 goals show no counter, so the name text is moved and widened over the
+                // Boss goals show no counter, so the name text is moved and widened over the
                 // space the count would use.
-                if (data.nType == 2)
+                if (data.nType == (int)StageCompleteDataMgr.eStageCompleteType.E_KILL_BOSS)
                 {
                     tipsTransTemp.GetChild(2).gameObject.SetActive(false);
                     RectTransform rect = tipsTransTemp.GetChild(1).GetComponent<RectTransform>();
