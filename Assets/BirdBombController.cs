@@ -65,7 +65,7 @@ public class BirdBombController : MonsterBase
     private IEnumerator playHit()
     {
         SetState(eRoleState.E_HIT);
-        galvaTra.Audio.AudioController.GetInstance().PlayEffectSpace(35, m_trans.position);
+        galvaTra.Audio.AudioController.GetInstance().PlayEffectSpace((int)eSoundEffect.E_EFFECT_BIRD_HIT, m_trans.position);
         if (!m_bForbitAction)
         {
             //等待动画播放结束
@@ -253,7 +253,7 @@ public class BirdBombController : MonsterBase
             if (!m_bDiedAudio)
             {
                 m_bDiedAudio = true;
-                galvaTra.Audio.AudioController.GetInstance().PlayEffectSpace(37, m_trans.position);
+                galvaTra.Audio.AudioController.GetInstance().PlayEffectSpace((int)eSoundEffect.E_EFFECT_BIRD_DIE, m_trans.position);
             }
 
             simulateGravity();

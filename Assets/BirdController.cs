@@ -95,7 +95,7 @@ public class BirdController : MonsterBase
         // state rather than the previous clip.
         m_anim.Update(0f);
         SetState(eRoleState.E_HIT);
-        galvaTra.Audio.AudioController.GetInstance().PlayEffectSpace(35, m_trans.position);
+        galvaTra.Audio.AudioController.GetInstance().PlayEffectSpace((int)eSoundEffect.E_EFFECT_BIRD_HIT, m_trans.position);
         if (!m_bForbitAction)
         {
             //等待动画播放结束
@@ -155,7 +155,7 @@ public class BirdController : MonsterBase
                             else
                                 m_rigiSelf.velocity = new Vector2(fSpeedXPursuit, fSpeedXPursuit);
                             m_transIdle.localEulerAngles = new Vector3(m_transIdle.localEulerAngles.x, m_transIdle.localEulerAngles.y, 0);
-                            m_anim.SetInteger("state", 5);
+                            m_anim.SetInteger("state", (int)eRoleState.E_WALK);
                         }
                         else
                         {
@@ -177,7 +177,7 @@ public class BirdController : MonsterBase
                             {
                                 SetState(eRoleState.E_WALK);
                                 resumeMove();
-                                m_anim.SetInteger("state", 5);
+                                m_anim.SetInteger("state", (int)eRoleState.E_WALK);
                             }
                         }
                     }
@@ -277,7 +277,7 @@ public class BirdController : MonsterBase
             if (!m_bDiedAudio)
             {
                 m_bDiedAudio = true;
-                galvaTra.Audio.AudioController.GetInstance().PlayEffectSpace(37, m_trans.position);
+                galvaTra.Audio.AudioController.GetInstance().PlayEffectSpace((int)eSoundEffect.E_EFFECT_BIRD_DIE, m_trans.position);
             }
         }
         else

@@ -359,8 +359,8 @@ public class BirdMenController : MonsterBase
                     {
                         SetState(eRoleState.E_WALK);
                         resumeMove();                       
-                        // Animator state 5 is the patrol animation value used by this controller.
-                        m_anim.SetInteger("state", 5);
+                        // The animator plays the walk as the patrol animation.
+                        m_anim.SetInteger("state", (int)eRoleState.E_WALK);
                     }
                 }
             }

@@ -138,7 +138,7 @@ public class BossHunshi : BossBase {
 			if (bIsDefColor)	setchildColor(hitColor);
 			else	setchildColor(defColor);
 			bIsDefColor = !bIsDefColor;
-			yield return new WaitForSeconds(0.1f);
+			yield return new WaitForSeconds(GlobalDefine.F_HIT_TIME_SPLIT);
 		}
 		setchildColor(defColor);
 	}
@@ -331,7 +331,7 @@ public class BossHunshi : BossBase {
 	IEnumerator playBombSound(float fSec) {
 		float fTime = Time.time;
 		do {
-			AudioController.GetInstance().PlayEffectSpace(59, m_trans.position);
+			AudioController.GetInstance().PlayEffectSpace((int)AudioTableDefine.E_AUDIOEFFECT.HITBOMB, m_trans.position);
 			yield return new WaitForSeconds(0.3f);
 		} while (Time.time-fTime<fSec);
 	}

@@ -150,7 +150,7 @@ public class BossLeopard : MonsterBase
 		while(Time.time - fTime < GlobalDefine.F_HIT_TIME) {
 			if(bN) setchildColor(colorN); else setchildColor(colorO);
 			bN = !bN;
-			yield return new WaitForSeconds(0.1f);
+			yield return new WaitForSeconds(GlobalDefine.F_HIT_TIME_SPLIT);
 		}
 		setchildColor(colorO);
 	}

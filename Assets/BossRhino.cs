@@ -177,7 +177,7 @@ public class BossRhino : BossBase
             else
                 setchildColor(defColor);
             bStu = !bStu;
-            yield return new WaitForSeconds(0.1f);
+            yield return new WaitForSeconds(GlobalDefine.F_HIT_TIME_SPLIT);
         }
         setchildColor(defColor);
     }

@@ -174,7 +174,7 @@ public class BossSnake:BossBase
 				setchildColor(normalColor);
 			
 			changeColor=!changeColor;
-			yield return new WaitForSeconds(0.1f);
+			yield return new WaitForSeconds(GlobalDefine.F_HIT_TIME_SPLIT);
 		}
 		setchildColor(normalColor);
 	}

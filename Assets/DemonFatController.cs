@@ -245,7 +245,7 @@ public class DemonFatController : MonsterBase
         {
             setChildActive(effTrans, bo);
             bo = !bo;
-            yield return new WaitForSeconds(0.1f);
+            yield return new WaitForSeconds(GlobalDefine.F_HIT_TIME_SPLIT);
         }
         setChildActive(effTrans, true);
     }

@@ -120,7 +120,7 @@ public class FishController : MonsterBase
 			setChildActive (trans, bState);
 			bState = !bState;
 
-			yield return new WaitForSeconds(0.1f);
+			yield return new WaitForSeconds(GlobalDefine.F_HIT_TIME_SPLIT);
 		}
 		setChildActive (trans, true);
 	}

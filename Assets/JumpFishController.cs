@@ -99,7 +99,7 @@ public class JumpFishController : MonsterBase
             setChildActive(trans1, bA);
             bA = !bA;
 
-            yield return new WaitForSeconds(0.1f);
+            yield return new WaitForSeconds(GlobalDefine.F_HIT_TIME_SPLIT);
         }
 
         setChildActive(trans1, true);
@@ -182,7 +182,7 @@ public class JumpFishController : MonsterBase
 
                         m_transIdle.localEulerAngles = new Vector3(m_transIdle.localEulerAngles.x, m_transIdle.localEulerAngles.y, 0);
 
-                        m_anim.SetInteger("state", 5);
+                        m_anim.SetInteger("state", (int)eRoleState.E_WALK);
 
                         GetComponent<AudioSource>().enabled = false;
                     }
@@ -210,7 +210,7 @@ public class JumpFishController : MonsterBase
                         {
                             SetState(eRoleState.E_WALK);
                             resumeMove();
-                            m_anim.SetInteger("state", 5);
+                            m_anim.SetInteger("state", (int)eRoleState.E_WALK);
 
                             GetComponent<AudioSource>().enabled = false;
                         }

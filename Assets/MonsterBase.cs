@@ -166,7 +166,7 @@ public class MonsterBase : RoleColliderController
         {
             setChildActive(transChild, bActive);
             bActive = !bActive;
-            yield return new WaitForSeconds(0.1f);
+            yield return new WaitForSeconds(GlobalDefine.F_HIT_TIME_SPLIT);
         }
 
         setChildActive(transChild, true);

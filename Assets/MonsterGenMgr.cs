@@ -188,9 +188,9 @@ public class MonsterGenMgr : MonoBehaviour {
 		case MonsterDataMgr.eMonsterType.E_FISH_3:
 			FishController fishctrl = obj.GetComponent<FishController>();
 			fishctrl.SetMonsterId(nMonsterId);
-			// Assumes the three fish types sit at consecutive enum values starting at 7, mapping
+			// Assumes the three fish types sit at consecutive enum values from E_FISH_1, mapping
 			// onto eFishType values 0 to 2.
-			fishctrl.SetAIType((FishController.eFishType)(nMonsterType - 7));
+			fishctrl.SetAIType((FishController.eFishType)(nMonsterType - (int)MonsterDataMgr.eMonsterType.E_FISH_1));
 			break;
 			
 		case MonsterDataMgr.eMonsterType.E_BIRDMEN_1:

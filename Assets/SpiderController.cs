@@ -233,7 +233,7 @@ public class SpiderController : MonsterBase
 	            {
 	                SetState(eRoleState.E_WALK);
 	                resumeMove();
-	                m_anim.SetInteger("state", 5);
+	                m_anim.SetInteger("state", (int)eRoleState.E_WALK);
 	            }
 	        }
 			
