@@ -461,8 +461,7 @@ public class BossHunshi : BossBase {
 		// The projectile launches at 58% of the clip, mirrored when the boss faces left.
 		Vector2 v2Speed = new Vector2(m_v2HammerSpeed.x, m_v2HammerSpeed.y);
 		if (m_transIdle.localScale.z<0f)	v2Speed.x = -v2Speed.x;
-		GameObject gameObjShot = CreateRangedAttack(m_gameObjSkillEffect.transform.position, v2Speed);
-		m_gameObjShot = gameObjShot;
+		m_gameObjShot = CreateRangedAttack(m_gameObjSkillEffect.transform.position, v2Speed);
 		
 		do {
 			stateInfo = m_anim.GetCurrentAnimatorStateInfo(0);

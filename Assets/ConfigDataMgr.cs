@@ -122,7 +122,7 @@ public class ConfigDataMgr
     /// </summary>
     public string GetConfigData(eConfigType eType)
     {
-        string sKey = (string)eType.ToString();
+        string sKey = eType.ToString();
         if (m_dictConfig.ContainsKey(sKey))
         {
             return m_dictConfig[sKey];

@@ -209,7 +209,7 @@ public class PlayerController : PlayerCollider
 			if (m_listLastColliderGround.Count > 0) {
 				// The last entry in the ground list is the surface currently stood on; plain
 				// ground and top/bottom obstacles cannot be dropped through.
-				TerrBase.eTerrType eType = (m_listLastColliderGround [m_listLastColliderGround.Count - 1].transform as Transform).GetComponent<TerrBase> ().TerrType;
+				TerrBase.eTerrType eType = m_listLastColliderGround [m_listLastColliderGround.Count - 1].transform.GetComponent<TerrBase> ().TerrType;
 				if (eType != TerrBase.eTerrType.E_TERR_GROUND && eType != TerrBase.eTerrType.E_TERR_OBSTACKE_TB) {
 					m_ePosState = RoleColliderController.ePosState.E_NORMAL;
 					m_listLastColliderGround.Clear ();
@@ -358,7 +358,7 @@ public class PlayerController : PlayerCollider
 	{
 		if (m_ePosState == RoleColliderController.ePosState.E_ON_THE_GROUND) {
 			if (m_listLastColliderGround.Count > 0 && m_eRoleState != eRoleState.E_DIED) {
-				TerrBase.eTerrType eType = (m_listLastColliderGround [m_listLastColliderGround.Count - 1].transform as Transform).GetComponent<TerrBase> ().TerrType;
+				TerrBase.eTerrType eType = m_listLastColliderGround [m_listLastColliderGround.Count - 1].transform.GetComponent<TerrBase> ().TerrType;
 				if (eType != TerrBase.eTerrType.E_TERR_GROUND && eType != TerrBase.eTerrType.E_TERR_OBSTACKE_TB) {
 					m_ePosState = RoleColliderController.ePosState.E_NORMAL;
 					m_listLastColliderGround.Clear ();

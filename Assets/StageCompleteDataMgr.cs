@@ -126,9 +126,7 @@ public class StageCompleteDataMgr
 				//改变数量
 				if(dictBase.ContainsKey(nId))
 				{
-					int dictNum;
-					dictNum = dictBase[nId];
-					dictBase[nId] = dictNum + 1;
+					dictBase[nId] = dictBase[nId] + 1;
 				}
 				else
 					dictBase.Add(nId,1);

@@ -29,7 +29,7 @@ public class TerrFlow : TerrBase {
 			float fX = m_rigiFollow.position.x + m_fSpeedX * Time.deltaTime;
 			float fY = m_rigiFollow.position.y + m_fSpeedY * Time.deltaTime;
 			if(m_rigiFollow)
-				m_rigiFollow.position = (Vector3)new Vector2(fX,fY);
+				m_rigiFollow.position = new Vector2(fX,fY);
 
 		}
 	}

@@ -25,7 +25,7 @@ public class TerrWheel : TerrBase
         // 都计算出大概值，方便制作
         int fPathNum = (int)m_fComNum;
         // Even spacing, e.g. 4 spokes gives PI/2 between each.
-        float fJiao = (float)(2 * Mathf.PI) / fPathNum;
+        float fJiao = 2 * Mathf.PI / fPathNum;
         float fNowJiao = 0;
         Object resPrefab = Resources.Load("prefab/terrain/terr_" + (int)TerrType + "_" + TerrId + "_1");
         
