@@ -53,8 +53,8 @@ public class AfterImageComponent : MonoBehaviour
         m_fAlphaReduce = 1 / m_fFadeTime;
 
         // The tint is a fixed grey of 120/255 in each channel.
-        float _f = 120.0f / 255;
-        m_colorOld = new Color(_f, _f, _f, 1.0f);
+        float fGrey = 120.0f / 255;
+        m_colorOld = new Color(fGrey, fGrey, fGrey, 1.0f);
 
         StartCoroutine(DoAddImage());
     }

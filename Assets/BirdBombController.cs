@@ -192,16 +192,16 @@ public class BirdBombController : MonsterBase
     /// </summary>
     private GameObject CreateBombAttack(Vector2 v2Pos, Vector2 v2Speed)
     {
-        string s = "prefab/effect/bomb";
-        GameObject objBomb = ObjCacheMgr.GetInstance().GetObject(s) as GameObject;
+        string strPath = "prefab/effect/bomb";
+        GameObject objBomb = ObjCacheMgr.GetInstance().GetObject(strPath) as GameObject;
         TrapBomb bomb = null;
         if (objBomb == null)
         {
-            Object pref = FS.Load(s);
+            Object pref = FS.Load(strPath);
             objBomb = Instantiate(pref) as GameObject;
             bomb = objBomb.AddComponent<TrapBomb>();
             objBomb.SetActive(false);
-            ObjCacheMgr.GetInstance().SetObject(s, objBomb);
+            ObjCacheMgr.GetInstance().SetObject(strPath, objBomb);
         }
         objBomb = Object.Instantiate(objBomb) as GameObject;
         objBomb.SetActive(true);

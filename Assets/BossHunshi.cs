@@ -304,12 +304,12 @@ public class BossHunshi : BossBase {
 	
 	private bool checkTriggerSkill3() {
 		if (!m_bFirstAttack)	return false;
-		float fxxx = Time.time;
+		float fCurTime = Time.time;
 		// The first call only starts the cooldown clock, so skill 3 fires no earlier than 15
 		// seconds after the first melee attack.
-		if (m_fTimeSkill3 == 0f)	m_fTimeSkill3 = fxxx;
-		else if (fxxx-m_fTimeSkill3>m_fTriggerSkill3SpaceTime) {
-			m_fTimeSkill3 = fxxx;
+		if (m_fTimeSkill3 == 0f)	m_fTimeSkill3 = fCurTime;
+		else if (fCurTime-m_fTimeSkill3>m_fTriggerSkill3SpaceTime) {
+			m_fTimeSkill3 = fCurTime;
 			return true;
 		}
 		return false;
@@ -319,10 +319,10 @@ public class BossHunshi : BossBase {
 		if (!m_bFirstAttack)	return false;
 		// The ground-shock skill stays locked until the boss has lost at least 10 HP from full.
 		if (m_nHpFull-m_nHp<10)	return false;
-		float fxxx = Time.time;
-		if (m_fTimeSkill2 == 0f)	m_fTimeSkill2 = fxxx;
-		else if (fxxx-m_fTimeSkill2>m_fTriggerSkill2SpaceTime) {
-			m_fTimeSkill2 = fxxx;
+		float fCurTime = Time.time;
+		if (m_fTimeSkill2 == 0f)	m_fTimeSkill2 = fCurTime;
+		else if (fCurTime-m_fTimeSkill2>m_fTriggerSkill2SpaceTime) {
+			m_fTimeSkill2 = fCurTime;
 			return true;
 		}
 		return false;
@@ -380,7 +380,7 @@ public class BossHunshi : BossBase {
 		int monsterID = 23;
 		float fTime = Time.time;
 		Vector3 v3Pos = new Vector3();
-		float fxxx = 0f;
+		float fPlayerPosX = 0f;
 		Vector2 v2Dir = new Vector2(1f, 0f);
 		
 		while (Time.time-fTime<fSec) {
@@ -389,9 +389,9 @@ public class BossHunshi : BossBase {
 			// Picks either type with equal odds.
 			if (Random.Range (0, 2) == 1)	monsterID = 40;
 			v3Pos = m_gameObjSkill3Effect.transform.GetChild(0).position;
-			fxxx = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.x;
+			fPlayerPosX = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.x;
 			v2Dir = new Vector2(1f, 0f);
-			if (v3Pos.x>fxxx)	v2Dir.x = -1f;
+			if (v3Pos.x>fPlayerPosX)	v2Dir.x = -1f;
 			// Spawns are skipped, not delayed, while actions are forbidden.
 			if (!m_bForbitAction)	MonsterGenMgr.GetInstance().GenerateMonster(monsterID, v3Pos, v2Dir, true);
 		}
@@ -428,10 +428,10 @@ public class BossHunshi : BossBase {
 	
 	private bool checkTriggerRangedAttack() {
 		if (!m_bFirstAttack)	return false;
-		float fxxx = Time.time;
-		if (m_fTimeRangedAttack == 0f)	m_fTimeRangedAttack = fxxx;
-		else if (fxxx-m_fTimeRangedAttack>m_fRangedAttackSpaceTime && Mathf.Abs(m_trans.position.x-PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.x)<m_fRangedAttackSpace) {
-			m_fTimeRangedAttack = fxxx;
+		float fCurTime = Time.time;
+		if (m_fTimeRangedAttack == 0f)	m_fTimeRangedAttack = fCurTime;
+		else if (fCurTime-m_fTimeRangedAttack>m_fRangedAttackSpaceTime && Mathf.Abs(m_trans.position.x-PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.x)<m_fRangedAttackSpace) {
+			m_fTimeRangedAttack = fCurTime;
 			return true;
 		}
 		return false;

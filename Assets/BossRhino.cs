@@ -169,14 +169,14 @@ public class BossRhino : BossBase
         // default tint.
         Color defColor = new Color(0.5f, 0.5f, 0.5f, 0.5f);
         Color hitColor = new Color(0.5f, 0f, 0f, 0.5f);
-        bool bStu = true;
+        bool bHitColor = true;
         while (Time.time - time < GlobalDefine.F_HIT_TIME)
         {
-            if (bStu)
+            if (bHitColor)
                 setchildColor(hitColor);
             else
                 setchildColor(defColor);
-            bStu = !bStu;
+            bHitColor = !bHitColor;
             yield return new WaitForSeconds(GlobalDefine.F_HIT_TIME_SPLIT);
         }
         setchildColor(defColor);

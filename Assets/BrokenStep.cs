@@ -58,12 +58,12 @@ public class BrokenStep : TerrBase
 
         while (this.gameObject.activeSelf)
         {
-            float fOp = m_fDropSpeed * Time.deltaTime;
+            float fOffsetY = m_fDropSpeed * Time.deltaTime;
             // Speed grows by a fixed amount each frame, not per second. With -0.5 the speed after
             // 10 frames is about -5.1, so the fall rate depends on frame rate.
             m_fDropSpeed += m_fDropAddSpeed;
 
-            m_trans.position = new Vector3(m_trans.position.x, m_trans.position.y + fOp, m_trans.position.z);
+            m_trans.position = new Vector3(m_trans.position.x, m_trans.position.y + fOffsetY, m_trans.position.z);
 
             if (m_trans.position.y < -2.0f)
             {

@@ -163,17 +163,17 @@ public class DemonThinController : MonsterBase
 
         yield return null;
 
-        AnimatorStateInfo d_asi = m_anim.GetCurrentAnimatorStateInfo(0);
+        AnimatorStateInfo stateInfo = m_anim.GetCurrentAnimatorStateInfo(0);
         // If another state took over in the first frame, no shot is fired and the enemy just
         // returns to pursuit.
-        if (d_asi.IsName("Attack"))
+        if (stateInfo.IsName("Attack"))
         {
             do
             {
-                d_asi = m_anim.GetCurrentAnimatorStateInfo(0);
+                stateInfo = m_anim.GetCurrentAnimatorStateInfo(0);
                 yield return null;
             }
-            while (d_asi.normalizedTime < 0.325f);
+            while (stateInfo.normalizedTime < 0.325f);
 
             m_gameObjWeapon.SetActive(false);
             Vector2 v2Speed = new Vector2(m_v2ShotSpeed.x, m_v2ShotSpeed.y);
@@ -184,10 +184,10 @@ public class DemonThinController : MonsterBase
 
             do
             {
-                d_asi = m_anim.GetCurrentAnimatorStateInfo(0);
+                stateInfo = m_anim.GetCurrentAnimatorStateInfo(0);
                 yield return null;
             }
-            while (d_asi.normalizedTime < 1.0f);
+            while (stateInfo.normalizedTime < 1.0f);
 
 
             m_gameObjWeapon.SetActive(true);
@@ -217,11 +217,11 @@ public class DemonThinController : MonsterBase
         // With actions forbidden the hit state ends at once without waiting for the clip.
         if (!m_bForbitAction)
         {
-            AnimatorStateInfo d_asi = m_anim.GetCurrentAnimatorStateInfo(0);
+            AnimatorStateInfo stateInfo = m_anim.GetCurrentAnimatorStateInfo(0);
 
-            while (!(d_asi.IsName("Hit") && d_asi.normalizedTime >= 1.0f))
+            while (!(stateInfo.IsName("Hit") && stateInfo.normalizedTime >= 1.0f))
             {
-                d_asi = m_anim.GetCurrentAnimatorStateInfo(0);
+                stateInfo = m_anim.GetCurrentAnimatorStateInfo(0);
                 yield return null;
             }
         }
@@ -324,13 +324,13 @@ public class DemonThinController : MonsterBase
             m_listLastColliderGround.Clear();
         }
 
-        AnimatorStateInfo d_asi;
+        AnimatorStateInfo stateInfo;
         do
         {
-            d_asi = m_anim.GetCurrentAnimatorStateInfo(0);
+            stateInfo = m_anim.GetCurrentAnimatorStateInfo(0);
             yield return null;
         }
-        while (d_asi.normalizedTime < 1 && d_asi.IsName("Jump"));
+        while (stateInfo.normalizedTime < 1 && stateInfo.IsName("Jump"));
 
         m_rigiSelf.velocity = new Vector2(0, 0);
         if (m_eRoleState != eRoleState.E_DIED)

@@ -67,7 +67,7 @@ public class JumpFishController : MonsterBase
 
     protected override IEnumerator playHitEffect()
     {
-        float f = 3.0f;
+        float fForceX = 3.0f;
 
         // Velocity is cleared first so the knockback impulse is not added to the current swim
         // speed.
@@ -76,7 +76,7 @@ public class JumpFishController : MonsterBase
         // Knockback goes the way the player faces, and the fish is turned to face the player.
         if (PlayerDataMgr.GetInstance().CurDir == PlayerDataMgr.ePlayerDirection.E_LEFT)
         {
-            f = -f;
+            fForceX = -fForceX;
 
             if (m_eDirection == GlobalDefine.eDirection.E_DIRE_L)
                 ChangeDirection();
@@ -87,22 +87,22 @@ public class JumpFishController : MonsterBase
                 ChangeDirection();
         }
 
-        m_rigiSelf.AddForce(new Vector2(f, 0.0f), ForceMode2D.Impulse);
+        m_rigiSelf.AddForce(new Vector2(fForceX, 0.0f), ForceMode2D.Impulse);
 
         float startTime = Time.time;
-        bool bA = false;
-        Transform trans1 = m_trans.GetChild(0);
+        bool bActive = false;
+        Transform transChild = m_trans.GetChild(0);
         // Blinks the sprite every 0.1 s for the hit duration, then forces it visible so it never
         // ends hidden.
         while (Time.time - startTime < GlobalDefine.F_HIT_TIME)
         {
-            setChildActive(trans1, bA);
-            bA = !bA;
+            setChildActive(transChild, bActive);
+            bActive = !bActive;
 
             yield return new WaitForSeconds(GlobalDefine.F_HIT_TIME_SPLIT);
         }
 
-        setChildActive(trans1, true);
+        setChildActive(transChild, true);
     }
 
     private IEnumerator playHit()
@@ -288,12 +288,12 @@ public class JumpFishController : MonsterBase
     {
         if (m_rigiSelf.velocity.x != 0 || m_rigiSelf.velocity.y != 0)
         {
-            float num = Mathf.Abs(m_rigiSelf.velocity.x) + Mathf.Abs(m_rigiSelf.velocity.y);
+            float fSpeedSum = Mathf.Abs(m_rigiSelf.velocity.x) + Mathf.Abs(m_rigiSelf.velocity.y);
             // Tilt follows the velocity direction: -90 when rising straight up, +90 when falling
             // straight down, 0 when moving flat; e.g. velocity (2, 2) gives -45.
-            float f = -90f * m_rigiSelf.velocity.y / num;
+            float fRotate = -90f * m_rigiSelf.velocity.y / fSpeedSum;
 
-            m_transIdle.localEulerAngles = new Vector3(m_transIdle.localEulerAngles.x, m_transIdle.localEulerAngles.y, f);
+            m_transIdle.localEulerAngles = new Vector3(m_transIdle.localEulerAngles.x, m_transIdle.localEulerAngles.y, fRotate);
         }
     }
 

@@ -306,19 +306,19 @@ public class MonsterGenMgr : MonoBehaviour {
 		string[] ValueY = monsterData.strBirthRangeY.Split(new char[] {'|'});
 		// Row values are doubled before use, and the first entry of strBirthRangeY is used as one
 		// end and the second as the other; Random.Range with floats accepts either order.
-		float nMaxY = int.Parse(ValueY[0])*2;
-		float nMinY = int.Parse(ValueY[1])*2;
-		float randY = Random.Range(nMaxY, nMinY); 
+		float fMinY = int.Parse(ValueY[0])*2;
+		float fMaxY = int.Parse(ValueY[1])*2;
+		float randY = Random.Range(fMinY, fMaxY); 
 		// Distance along z from the camera to the player sets how wide the visible band is at the
 		// player's depth, so spawns land just outside what the camera shows.
 		float distTemp = Mathf.Abs(Camera.main.transform.position.z - PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.z);
-		float halfFovTanTemp = (Camera.main.fieldOfView*0.5f)*Mathf.Deg2Rad;
-		float tTemp = Camera.main.aspect;
+		float halfFovRadTemp = (Camera.main.fieldOfView*0.5f)*Mathf.Deg2Rad;
+		float aspectTemp = Camera.main.aspect;
 		// Half the visible height at that depth is distance times tan(fov/2); multiplying by the
 		// aspect gives half the width, e.g. dist 10, fov 60, aspect 1.5 gives about 5.77 * 1.5 =
 		// 8.66.
-		float tempValue = distTemp*Mathf.Tan(halfFovTanTemp);
-		float valueX = tempValue*tTemp;
+		float tempValue = distTemp*Mathf.Tan(halfFovRadTemp);
+		float valueX = tempValue*aspectTemp;
 		// Stage 6 pushes the spawn point twice as far out.
 		if(PlayerDataMgr.GetInstance().CurStageId == 6)
 			valueX = valueX*2;

@@ -243,14 +243,14 @@ public class PanelLoading : MonoBehaviour {
 	}
 	private void OnNotifyDialogEnd1()
 	{
-		int[] un = new int[1] { (m_nCurStageId - 1)*4 + 2 };
-		m_textTitle.StartDialog(un, 0.1f, 0.8f, OnNotifyDialogEnd2);
+		int[] nArrPlotTextId = new int[1] { (m_nCurStageId - 1)*4 + 2 };
+		m_textTitle.StartDialog(nArrPlotTextId, 0.1f, 0.8f, OnNotifyDialogEnd2);
 	}
 	
 	private void OnNotifyDialogEnd2()
 	{
-		int[] un = new int[1] { (m_nCurStageId -1) *4 + 3};
-		m_textDes.StartDialog(un, 0.1f, 0.8f, OnNotifyDialogEnd4);
+		int[] nArrPlotTextId = new int[1] { (m_nCurStageId -1) *4 + 3};
+		m_textDes.StartDialog(nArrPlotTextId, 0.1f, 0.8f, OnNotifyDialogEnd4);
 
 	}
 	
@@ -286,8 +286,8 @@ public class PanelLoading : MonoBehaviour {
 	void loadStory()
 	{
 
-		int[] un = new int[1] { (m_nCurStageId-1)*4 + 1 };
-		m_textStage.StartDialog(un, 0.1f, 0.8f, OnNotifyDialogEnd1);
+		int[] nArrPlotTextId = new int[1] { (m_nCurStageId-1)*4 + 1 };
+		m_textStage.StartDialog(nArrPlotTextId, 0.1f, 0.8f, OnNotifyDialogEnd1);
 	}
 
 	IEnumerator delayChangeScene()

@@ -51,16 +51,16 @@ public class RoleColliderController : RoleBase
     //设置子物体激活状态
     protected void setChildActive(Transform trans, bool bActive)
     {
-        Transform transCurChildChild = null;
+        Transform transChild = null;
         for (int i = 0; i < trans.childCount; i++)
         {
-            transCurChildChild = trans.GetChild(i);
+            transChild = trans.GetChild(i);
             // Children with these names keep their state, so effects and bone roots are never
             // hidden by flashing.
-            if (transCurChildChild.name.Contains("Swim") || transCurChildChild.name.Contains("E_Skill_") || transCurChildChild.name.Contains("Bone028") || transCurChildChild.name.Contains("Bip001"))
+            if (transChild.name.Contains("Swim") || transChild.name.Contains("E_Skill_") || transChild.name.Contains("Bone028") || transChild.name.Contains("Bip001"))
                 continue;
 
-            transCurChildChild.gameObject.SetActive(bActive);
+            transChild.gameObject.SetActive(bActive);
         }
     }
 

@@ -69,12 +69,12 @@ public class SnakeRangedController : MonsterBase {
 	{
 		string strPath = "prefab/effect/E_monster_21_Attack";
 		GameObject attackEffect = ObjCacheMgr.GetInstance().GetObject(strPath) as GameObject;
-		TrapDrop attackXCtrl = null;
+		TrapDrop trapDrop = null;
 		if(attackEffect == null)
 		{
 			Object bundle = FS.Load(strPath);
 			attackEffect = Object.Instantiate(bundle) as GameObject;
-			attackXCtrl = attackEffect.AddComponent<TrapDrop>();
+			trapDrop = attackEffect.AddComponent<TrapDrop>();
 			attackEffect.SetActive(false);
 			ObjCacheMgr.GetInstance().SetObject(strPath,attackEffect);
 		}
@@ -82,10 +82,10 @@ public class SnakeRangedController : MonsterBase {
 		// has to be activated here.
 		attackEffect = Object.Instantiate(attackEffect,v2Pos,attackEffect.transform.rotation) as GameObject;
 		attackEffect.SetActive(true);
-		attackXCtrl = attackEffect.GetComponent<TrapDrop>();
+		trapDrop = attackEffect.GetComponent<TrapDrop>();
 
 		
-		attackXCtrl.m_nAttack = m_nAttack;
+		trapDrop.m_nAttack = m_nAttack;
 		attackEffect.transform.parent = (m_trans.parent);
 		// The position is zeroed after parenting, then Create places the shot at the bone position
 		// with the template's z.
@@ -95,7 +95,7 @@ public class SnakeRangedController : MonsterBase {
 		else
 			attackEffect.transform.localEulerAngles = new Vector3(0,0,0);
 		m_listShot.Add(attackEffect);
-		attackXCtrl.Create(new Vector3(v2Pos.x,v2Pos.y,attackEffect.transform.position.z),v2Speed,GlobalDefine.eHurtType.E_HP);
+		trapDrop.Create(new Vector3(v2Pos.x,v2Pos.y,attackEffect.transform.position.z),v2Speed,GlobalDefine.eHurtType.E_HP);
 		return attackEffect;
 	}
 	
@@ -106,17 +106,17 @@ public class SnakeRangedController : MonsterBase {
 		m_anim.Update(0);
 		galvaTra.Audio.AudioController.GetInstance().PlayEffectSpace(61,m_trans.position);
 		yield return null;
-		AnimatorStateInfo osInfo = m_anim.GetCurrentAnimatorStateInfo(0); 
+		AnimatorStateInfo stateInfo = m_anim.GetCurrentAnimatorStateInfo(0); 
 		// One frame is yielded so the Animator enters the state; if another state has taken over
 		// by then, no shot is fired.
-		if(true == osInfo.IsName("Attack"))
+		if(true == stateInfo.IsName("Attack"))
 		{ 
 			do
 			{
-				osInfo = m_anim.GetCurrentAnimatorStateInfo(0); 
+				stateInfo = m_anim.GetCurrentAnimatorStateInfo(0); 
 				yield return null;
 			}
-			while(osInfo.normalizedTime < 0.325f);
+			while(stateInfo.normalizedTime < 0.325f);
 			Vector2 v2PlayerPos = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position;
 			float xValue = v2PlayerPos.x - m_trans.position.x;
 			float yValue = v2PlayerPos.y - m_trans.position.y;
@@ -129,10 +129,10 @@ public class SnakeRangedController : MonsterBase {
 			GameObject shotObj = CreateRangedAttack(m_gameObjShotBone.transform.position,v2Speed);
 			do
 			{
-				osInfo = m_anim.GetCurrentAnimatorStateInfo(0); 
+				stateInfo = m_anim.GetCurrentAnimatorStateInfo(0); 
 				yield return null;
 			}
-			while(osInfo.normalizedTime < 1);
+			while(stateInfo.normalizedTime < 1);
 		}
 		SetState(eRoleState.E_PURSUIT);	
 		m_anim.Play("Idle");
@@ -151,11 +151,11 @@ public class SnakeRangedController : MonsterBase {
 		
 		if(true != m_bForbitAction)
 		{
-			AnimatorStateInfo osInfo = m_anim.GetCurrentAnimatorStateInfo(0); 
-			while(true == osInfo.IsName("Hit") && osInfo.normalizedTime < 1 )
+			AnimatorStateInfo stateInfo = m_anim.GetCurrentAnimatorStateInfo(0); 
+			while(true == stateInfo.IsName("Hit") && stateInfo.normalizedTime < 1 )
 			{
 				yield return null;
-				osInfo = m_anim.GetCurrentAnimatorStateInfo(0); 
+				stateInfo = m_anim.GetCurrentAnimatorStateInfo(0); 
 			}
 		}
 		SetState(eRoleState.E_PURSUIT);

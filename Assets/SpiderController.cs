@@ -312,14 +312,14 @@ public class SpiderController : MonsterBase
 
     protected override void setDingColor()
     {
-        Transform	trans1				= m_trans.GetChild(0).GetChild(0);
+        Transform	transChild				= m_trans.GetChild(0).GetChild(0);
         // This tint is applied through renderer.material, which gives each renderer its own
         // material instance. resumeNormalColor below sets it back to the neutral grey.
         Color		color 				= new Color(0.2f, 0.42f, 0.67f, 0.50f);
 
-        for (int i = 0; i < trans1.childCount; i++)
+        for (int i = 0; i < transChild.childCount; i++)
         {
-            Renderer renderer = trans1.GetChild(i).GetComponent<Renderer>();
+            Renderer renderer = transChild.GetChild(i).GetComponent<Renderer>();
             if (null != renderer)
             {
                 Material material = renderer.material;
@@ -333,12 +333,12 @@ public class SpiderController : MonsterBase
 
     protected override void resumeNormalColor()
     {
-        Transform trans1 = m_trans.GetChild(0).GetChild(0);
+        Transform transChild = m_trans.GetChild(0).GetChild(0);
 
         Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-        for (int i = 0; i < trans1.childCount; i++)
+        for (int i = 0; i < transChild.childCount; i++)
         {
-            Renderer renderer = trans1.GetChild(i).GetComponent<Renderer>();
+            Renderer renderer = transChild.GetChild(i).GetComponent<Renderer>();
             if (null != renderer)
             {
                 Material material = renderer.material;

@@ -49,13 +49,13 @@ public class TerrShip : TerrBase {
                 RoleBase.eRoleState.E_NORMAL, 0);
 		}
 
-	    float f = m_trans.position.x - Camera.main.transform.position.x;
+	    float fDisToCamera = m_trans.position.x - Camera.main.transform.position.x;
 	    // A stopped ship only restarts after it has first been boarded and is within one camera
 	    // width ahead.
 	    if (m_rigiSelf != null && m_rigiSelf.velocity.x == 0) {
 		    // 船能往回行驶
 		    // 船已经行驶出范围外
-		    if (f < PlayerDataMgr.GetInstance().CameraWidth &&
+		    if (fDisToCamera < PlayerDataMgr.GetInstance().CameraWidth &&
 		        m_bFirstStart == false &&
 		        m_bMoveSelf) {
 			    m_rigiSelf.velocity = new Vector2(m_fSpeedX, 0);
@@ -64,14 +64,14 @@ public class TerrShip : TerrBase {
 	    else {
 		    // Stops once more than two camera widths ahead; tips show the ship's side while it is
 		    // off screen.
-		    if (f > PlayerDataMgr.GetInstance().CameraWidth * 2 && m_bMoveSelf) {
+		    if (fDisToCamera > PlayerDataMgr.GetInstance().CameraWidth * 2 && m_bMoveSelf) {
 			    m_rigiSelf.velocity = new Vector2(0, 0);
 		    }
 
 		    // 船提示框
-		    if (f > PlayerDataMgr.GetInstance().CameraWidth) {
+		    if (fDisToCamera > PlayerDataMgr.GetInstance().CameraWidth) {
 			    ShipTagMgr.GetInstance().ShowTips(false);
-		    } else if (f < -PlayerDataMgr.GetInstance().CameraWidth) {
+		    } else if (fDisToCamera < -PlayerDataMgr.GetInstance().CameraWidth) {
 			    ShipTagMgr.GetInstance().ShowTips(true);
 		    } else {
 				ShipTagMgr.GetInstance().StopTips();

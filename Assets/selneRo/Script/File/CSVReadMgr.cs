@@ -10,20 +10,20 @@ namespace selneRo.Script.File
     {
         public static void ToGetDictionary(Dictionary<int,T> dict,string path)
         {
-            string[] paraAll_a = FS.ReadCSV(path);
+            string[] strLine = FS.ReadCSV(path);
 
             Type typeT = typeof(T);
             FieldInfo[] fs = typeT.GetFields();
 
             // Row 0 is the header, so reading starts at row 1.
-            for (int i = 1; i < paraAll_a.Length; i++)//首先去掉第一行
+            for (int i = 1; i < strLine.Length; i++)//首先去掉第一行
             {
 
                 //行start
-                if (paraAll_a[i] == "\n")
+                if (strLine[i] == "\n")
                     return;
 
-                string[] eleArr = paraAll_a[i].Split(',');
+                string[] eleArr = strLine[i].Split(',');
                 // Rows are split on \r only, so each one still begins with \n; the id is the text
                 // after it.
                 int id = int.Parse(eleArr[0].Split('\n')[1]);

@@ -88,18 +88,18 @@ namespace selneRo.Script.Battle.Terr
             {	
                 for(int i = 0;i < objMap.childCount;i++)
                 {
-                    Transform tt = objMap.GetChild(i);
+                    Transform transChild = objMap.GetChild(i);
 
 
                     // Background children whose name contains "WX" get auto-scrolling at 1 unit
                     // per second on x, following the camera at full rate.
-                    if (tt.name.Contains("WX"))
+                    if (transChild.name.Contains("WX"))
                     {
-                        TerrScrollScript TerrScrollScript = tt.gameObject.AddComponent<TerrScrollScript>();
-                        TerrScrollScript.m_V3FollowCameraRate .x= 1.0f;
-                        TerrScrollScript.m_V3FollowCameraRate.y = 1.0f;
-                        TerrScrollScript.m_BAutoMove = true;
-                        TerrScrollScript.m_V3AutoMoveSpeed = new Vector3(1.0f, 0, 0);
+                        TerrScrollScript scrollScript = transChild.gameObject.AddComponent<TerrScrollScript>();
+                        scrollScript.m_V3FollowCameraRate .x= 1.0f;
+                        scrollScript.m_V3FollowCameraRate.y = 1.0f;
+                        scrollScript.m_BAutoMove = true;
+                        scrollScript.m_V3AutoMoveSpeed = new Vector3(1.0f, 0, 0);
                     }
                     
                 }
@@ -110,9 +110,9 @@ namespace selneRo.Script.Battle.Terr
 		
 	        for(int i = 0;i < objTerrMap.childCount;i++)
 	        {
-		        TerrBase TerrBase = objTerrMap.GetChild(i).gameObject.AddComponent<TerrBase>();
-		        TerrBase.TerrType = TerrBase.eTerrType.E_TERR_GROUND;
-		        TerrBase.TerrId = 1;
+		        TerrBase terr = objTerrMap.GetChild(i).gameObject.AddComponent<TerrBase>();
+		        terr.TerrType = TerrBase.eTerrType.E_TERR_GROUND;
+		        terr.TerrId = 1;
 	        }
             terrBlockComponent(objStage);
 	    }
@@ -137,27 +137,27 @@ namespace selneRo.Script.Battle.Terr
                 {
                     objTerrSingle = objTerrRow.GetChild(j);
 
-                    TerrBase TerrBase = objTerrSingle.GetComponent<TerrBase>();
+                    TerrBase terr = objTerrSingle.GetComponent<TerrBase>();
                     // A TerrBase or subclass that is already present is kept, and only its id and
                     // type are overwritten.
-                    if (TerrBase == null)
+                    if (terr == null)
                     {
                         if (((TerrBase.eTerrType)nTypeFlag) != TerrBase.eTerrType.E_TERR_TRIGGER_CAMERA_FOG)
-                            TerrBase = objTerrSingle.gameObject.AddComponent<TerrBase>();
+                            terr = objTerrSingle.gameObject.AddComponent<TerrBase>();
                         else
-                            TerrBase = objTerrSingle.gameObject.AddComponent<TerrTriggerCameraFog>();
+                            terr = objTerrSingle.gameObject.AddComponent<TerrTriggerCameraFog>();
                     }
-                    TerrBase.TerrId = nId;
-                    TerrBase.TerrType = (TerrBase.eTerrType)nTypeFlag;
+                    terr.TerrId = nId;
+                    terr.TerrType = (TerrBase.eTerrType)nTypeFlag;
 
                     TerrPosInfo Info = new TerrPosInfo();
                     Info.position = objTerrSingle.position;
                     Info.obj = objTerrSingle.gameObject;
                     // Obstacles, water, reborn zones and horizontal bullets are never added to the
                     // list, so distance culling never hides them.
-                    if ((TerrBase.TerrType != TerrBase.eTerrType.E_TERR_OBSTACKE_LR) && (TerrBase.TerrType != TerrBase.eTerrType.E_TERR_OBSTACKE_TB)
-                        && (TerrBase.TerrType != TerrBase.eTerrType.E_TERR_WATER) && (TerrBase.TerrType != TerrBase.eTerrType.E_TERR_REBORN)
-                        && (TerrBase.TerrType != TerrBase.eTerrType.E_TERR_BULLET_LR))
+                    if ((terr.TerrType != TerrBase.eTerrType.E_TERR_OBSTACKE_LR) && (terr.TerrType != TerrBase.eTerrType.E_TERR_OBSTACKE_TB)
+                        && (terr.TerrType != TerrBase.eTerrType.E_TERR_WATER) && (terr.TerrType != TerrBase.eTerrType.E_TERR_REBORN)
+                        && (terr.TerrType != TerrBase.eTerrType.E_TERR_BULLET_LR))
 			            m_listTerr.Add(Info);
                 }
             }
