@@ -216,9 +216,9 @@ public class BirdBombController : MonsterBase
         else
             objBomb.transform.localEulerAngles = new Vector3(0, 0, 0);
 
-        // Hands the bomb a delay of 20 as its second Create argument.
-        float fDelayTime = 20;
-        bomb.Create(new Vector3(v2Pos.x, v2Pos.y, objBomb.transform.position.z), fDelayTime);
+        // Hands the bomb a gravity of 20 as its second Create argument.
+        float fGravityValue = 20;
+        bomb.Create(new Vector3(v2Pos.x, v2Pos.y, objBomb.transform.position.z), fGravityValue);
         bomb.m_nAttack = this.m_nAttack;
 
         StartCoroutine("delayPlayBombMuisc", objBomb);

@@ -252,7 +252,7 @@ public class BirdController : MonsterBase
             m_trans.Translate(new Vector3(vecX * dis / total, vecY * dis / total, 0));
             // Flaps faster while chasing; the speed is reset to 1 when the chase is dropped.
             m_anim.speed = 1.5f;
-            setEulerAnglesY(m_transIdle);
+            setEulerAnglesZ(m_transIdle);
         }
     }
 

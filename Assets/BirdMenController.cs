@@ -75,14 +75,14 @@ public class BirdMenController : MonsterBase
     {
         if(m_eRoleState == eRoleState.E_DIED) return;
 
-        float fSelfPosX = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.x;
-        float fSelfPosY = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.y;
+        float fPlayerPosX = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.x;
+        float fPlayerPosY = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.y;
         // Only keeps walking while the player is outside the square attack box; inside it,
         // velocity is left unchanged so the bird holds position.
-        if(m_trans.position.x + m_fAttackSpace < fSelfPosX
-            ||  m_trans.position.x - m_fAttackSpace > fSelfPosX
-            ||  m_trans.position.y + m_fAttackSpace < fSelfPosY
-            ||  m_trans.position.y - m_fAttackSpace > fSelfPosY)     
+        if(m_trans.position.x + m_fAttackSpace < fPlayerPosX
+            ||  m_trans.position.x - m_fAttackSpace > fPlayerPosX
+            ||  m_trans.position.y + m_fAttackSpace < fPlayerPosY
+            ||  m_trans.position.y - m_fAttackSpace > fPlayerPosY)     
         {
             // Patrol flight is horizontal only, with zero vertical speed.
             if(m_eDirection == GlobalDefine.eDirection.E_DIRE_L) m_rigiSelf.velocity = new Vector2(-m_v2Speed.x, 0);
@@ -140,14 +140,14 @@ public class BirdMenController : MonsterBase
             m_anim.Play("Idle", 0, 0f);
             m_anim.Update(0);
             
-            float fSelfPosX = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.x;
-            float fSelfPosY = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.y;
+            float fPlayerPosX = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.x;
+            float fPlayerPosY = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.y;
             // Same square test as resumeMove, repeated so the bird only flies off when the player
             // has left attack reach.
-            if(m_trans.position.x + m_fAttackSpace < fSelfPosX
-                ||  m_trans.position.x - m_fAttackSpace > fSelfPosX
-                ||  m_trans.position.y + m_fAttackSpace < fSelfPosY
-                ||  m_trans.position.y - m_fAttackSpace > fSelfPosY)     
+            if(m_trans.position.x + m_fAttackSpace < fPlayerPosX
+                ||  m_trans.position.x - m_fAttackSpace > fPlayerPosX
+                ||  m_trans.position.y + m_fAttackSpace < fPlayerPosY
+                ||  m_trans.position.y - m_fAttackSpace > fPlayerPosY)     
             {
                 resumeMove();
             }
@@ -450,18 +450,18 @@ public class BirdMenController : MonsterBase
         else
         {
             //停下来，朝目标方向攻击
-            float fSelfPosX = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.x;
-            float fSelfPosY = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.y;
+            float fPlayerPosX = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.x;
+            float fPlayerPosY = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.y;
 
             float fDisPerBox = m_boxSelf.size.x * m_trans.localScale.x / 2f;
 
             bool bIn = false;
             if(m_eActionType == eActionType.E_BIRDMEN_SKILL_RANGED || m_eActionType == eActionType.E_BIRDMEN_SKILL_1)
             {
-                if(m_trans.position.x + m_fAttackSpace > fSelfPosX 
-                    && m_trans.position.x - m_fAttackSpace < fSelfPosX
-                    && m_trans.position.y + m_fAttackSpace > fSelfPosY
-                    && m_trans.position.y - m_fAttackSpace < fSelfPosY)     
+                if(m_trans.position.x + m_fAttackSpace > fPlayerPosX 
+                    && m_trans.position.x - m_fAttackSpace < fPlayerPosX
+                    && m_trans.position.y + m_fAttackSpace > fPlayerPosY
+                    && m_trans.position.y - m_fAttackSpace < fPlayerPosY)     
                 {
                     bIn = true;
                     // Both action types attack from inside the square reach, at most once per
@@ -483,7 +483,7 @@ public class BirdMenController : MonsterBase
             }
 
             //转向
-            if(m_eDirection == GlobalDefine.eDirection.E_DIRE_R && m_trans.position.x > fSelfPosX || m_eDirection == GlobalDefine.eDirection.E_DIRE_L && m_trans.position.x < fSelfPosX)
+            if(m_eDirection == GlobalDefine.eDirection.E_DIRE_R && m_trans.position.x > fPlayerPosX || m_eDirection == GlobalDefine.eDirection.E_DIRE_L && m_trans.position.x < fPlayerPosX)
             {
                 ChangeDirection();
 
@@ -495,11 +495,11 @@ public class BirdMenController : MonsterBase
             {
                 m_rigiSelf.velocity = new Vector2(0, 0);
 
-                float fDistanceX = fSelfPosX - m_trans.position.x;
+                float fDistanceX = fPlayerPosX - m_trans.position.x;
                 if (fDistanceX > 0)   fDistanceX -= 0.3f;
                 else fDistanceX += 0.3f;
 
-                float fDistanceY = fSelfPosY- m_trans.position.y;
+                float fDistanceY = fPlayerPosY- m_trans.position.y;
                 float fDistanceAbs = Mathf.Abs(fDistanceY) + Mathf.Abs(fDistanceX);
 
                 float fRealSpeed = m_fSpeedXPursuit * Time.deltaTime;
@@ -508,7 +508,7 @@ public class BirdMenController : MonsterBase
                 m_anim.speed = 1.5f;
             }
             
-            setEulerAnglesY(m_transIdle);
+            setEulerAnglesZ(m_transIdle);
         }
 
     }

@@ -314,14 +314,14 @@ public class BossSnake:BossBase
 			{
 				if(m_eRoleState==eRoleState.E_NORMAL||m_eRoleState==eRoleState.E_WALK||m_eRoleState==eRoleState.E_PURSUIT)
 				{
-					float distanceX=PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.x;
-					float distanceY=PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.y;
+					float playerPosX=PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.x;
+					float playerPosY=PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.y;
 
 					// Pursuit begins only when the player is inside a square of half-size
 					// m_fAlertRange around the boss and the player's x is inside the current move
 					// range.
-					if(m_trans.position.x<distanceX+m_fAlertRange&&m_trans.position.x>distanceX-m_fAlertRange
-					   &&m_trans.position.y<distanceY+m_fAlertRange&&m_trans.position.y>distanceY-m_fAlertRange&&IsInRange(distanceX))
+					if(m_trans.position.x<playerPosX+m_fAlertRange&&m_trans.position.x>playerPosX-m_fAlertRange
+					   &&m_trans.position.y<playerPosY+m_fAlertRange&&m_trans.position.y>playerPosY-m_fAlertRange&&IsInRange(playerPosX))
 					{		    //判断距离主角游戏对象是否在警戒区域内
 						if(m_eRoleState!=eRoleState.E_PURSUIT)
 						{
@@ -343,9 +343,9 @@ public class BossSnake:BossBase
 
 							// If the boss is moving away from the player by more than half its
 							// width, it turns around right when pursuit starts.
-							float boxColliderSelf=m_boxSelf.size.x*m_trans.localScale.x/2;
-							if((m_trans.position.x+boxColliderSelf<distanceX&&m_rigiSelf.velocity.x<0)
-							   ||(m_trans.position.x-boxColliderSelf>distanceX&&m_rigiSelf.velocity.x>0))
+							float halfWidth=m_boxSelf.size.x*m_trans.localScale.x/2;
+							if((m_trans.position.x+halfWidth<playerPosX&&m_rigiSelf.velocity.x<0)
+							   ||(m_trans.position.x-halfWidth>playerPosX&&m_rigiSelf.velocity.x>0))
 							{
 								ChangeDirection();
 							}
@@ -471,23 +471,23 @@ public class BossSnake:BossBase
 	{
 		if(m_eRoleState==eRoleState.E_DIED)
 			return;
-		float distanceX=PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.x;
-		float distanceY=PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.y;
+		float playerPosX=PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.x;
+		float playerPosY=PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.y;
 		AnimatorStateInfo info=m_anim.GetCurrentAnimatorStateInfo(0);  
 
 		if(!info.IsName("Attack")&&!info.IsName("Skill")
 		   ||info.normalizedTime>1.0f)
 		{
-			if((m_transIdle.localScale.z>0&&m_trans.position.x>distanceX)
-			   ||(m_transIdle.localScale.z<0&&m_trans.position.x<distanceX))
+			if((m_transIdle.localScale.z>0&&m_trans.position.x>playerPosX)
+			   ||(m_transIdle.localScale.z<0&&m_trans.position.x<playerPosX))
 				ChangeDirection();
 			
 			// Outside m_fMinSpace the boss closes in or bites. Inside it, the boss either uses the
 			// skill or moves sideways to get back into spacing.
-			if(m_trans.position.x+m_fMinSpace<distanceX||m_trans.position.x-m_fMinSpace>distanceX)
+			if(m_trans.position.x+m_fMinSpace<playerPosX||m_trans.position.x-m_fMinSpace>playerPosX)
 			{
-				if(m_trans.position.x+m_fShortAttackSpace>distanceX&&m_trans.position.x-m_fShortAttackSpace<distanceX
-				   &&m_trans.position.y+m_fShortAttackSpace>distanceY&&m_trans.position.y-m_fShortAttackSpace<distanceY)
+				if(m_trans.position.x+m_fShortAttackSpace>playerPosX&&m_trans.position.x-m_fShortAttackSpace<playerPosX
+				   &&m_trans.position.y+m_fShortAttackSpace>playerPosY&&m_trans.position.y-m_fShortAttackSpace<playerPosY)
 				{	//进入近程攻击范围
 					//attack
 					m_rigiSelf.velocity=new Vector2(0,m_rigiSelf.velocity.y);
@@ -627,32 +627,32 @@ public class BossSnake:BossBase
 	private GameObject CreateRangedAttack(Vector2 v2Pos,Vector2 v2Speed)
 	{
         string str="prefab/effect/snake_shot";
-         GameObject resultNull=ObjCacheMgr.GetInstance().GetObject (str) as GameObject;  
+         GameObject objShot=ObjCacheMgr.GetInstance().GetObject (str) as GameObject;  
         TrapDrop snakeScript=null;
         // The first call loads the prefab once, adds TrapDrop to it and caches it inactive. Every
         // shot is then a copy of this cached template.
-        if(resultNull==null)
+        if(objShot==null)
         {
             UnityEngine.Object gameObj=FS.Load(str);
-           resultNull=UnityEngine.Object.Instantiate(gameObj) as GameObject;
-            snakeScript=resultNull.AddComponent<TrapDrop>();
-            resultNull.SetActive(false);
+           objShot=UnityEngine.Object.Instantiate(gameObj) as GameObject;
+            snakeScript=objShot.AddComponent<TrapDrop>();
+            objShot.SetActive(false);
 
-            ObjCacheMgr.GetInstance().SetObject(str,resultNull);
+            ObjCacheMgr.GetInstance().SetObject(str,objShot);
         }
-         resultNull=(GameObject)UnityEngine.Object.Instantiate(resultNull,v2Pos,resultNull.transform.rotation);
-        resultNull.SetActive(true);
-        snakeScript=resultNull.GetComponent<TrapDrop>();
+         objShot=(GameObject)UnityEngine.Object.Instantiate(objShot,v2Pos,objShot.transform.rotation);
+        objShot.SetActive(true);
+        snakeScript=objShot.GetComponent<TrapDrop>();
          snakeScript.m_nAttack=m_nAttack;
 
-        resultNull.transform.parent=m_trans.parent;
+        objShot.transform.parent=m_trans.parent;
         // The local position is reset after parenting; the world position is then passed to Create
         // with the template's z value.
-        resultNull.transform.localPosition=new Vector3(0,0,0);
-        snakeScript.Create(new Vector3(v2Pos.x,v2Pos.y,resultNull.transform.position.z),v2Speed,GlobalDefine.eHurtType.E_HP);
+        objShot.transform.localPosition=new Vector3(0,0,0);
+        snakeScript.Create(new Vector3(v2Pos.x,v2Pos.y,objShot.transform.position.z),v2Speed,GlobalDefine.eHurtType.E_HP);
 
         noitfyWarn(v2Pos);
-        return resultNull;
+        return objShot;
 	}
 
 	void OnTriggerEnter2D(Collider2D other)

@@ -237,14 +237,14 @@ public class DemonFatController : MonsterBase
     IEnumerator playSkillHitEffect()
     {
         float time = Time.time;
-        bool bo = false;
+        bool bActive = false;
         Transform effTrans = m_trans.GetChild(0);
         // The child toggles every 0.1 s for F_HIT_TIME and is then left visible, whatever the
         // toggle's last value was.
         while (Time.time - time < GlobalDefine.F_HIT_TIME)
         {
-            setChildActive(effTrans, bo);
-            bo = !bo;
+            setChildActive(effTrans, bActive);
+            bActive = !bActive;
             yield return new WaitForSeconds(GlobalDefine.F_HIT_TIME_SPLIT);
         }
         setChildActive(effTrans, true);

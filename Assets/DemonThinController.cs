@@ -244,11 +244,11 @@ public class DemonThinController : MonsterBase
                     // horizontally and m_fColliderSpace vertically.
                     if (m_ePosState == ePosState.E_ON_THE_GROUND)
                     {  
-                        float nPlayerX = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.x;
-                        float nPlayerY = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.y;
+                        float fPlayerX = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.x;
+                        float fPlayerY = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.y;
 
-                        if (m_trans.position.x < nPlayerX + m_fAlertRange && m_trans.position.x > nPlayerX - m_fAlertRange && 
-                            m_trans.position.y < nPlayerY + m_fColliderSpace && m_trans.position.y > nPlayerY - m_fColliderSpace)
+                        if (m_trans.position.x < fPlayerX + m_fAlertRange && m_trans.position.x > fPlayerX - m_fAlertRange && 
+                            m_trans.position.y < fPlayerY + m_fColliderSpace && m_trans.position.y > fPlayerY - m_fColliderSpace)
                         {
                             SetState(eRoleState.E_PURSUIT);
                         }
@@ -339,12 +339,12 @@ public class DemonThinController : MonsterBase
 
     private void executePursuit()
     {
-        float nPlayerX = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.x;
-        float nPlayerY = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.y;
+        float fPlayerX = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.x;
+        float fPlayerY = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.y;
         float fHalfX = m_boxSelf.size.x * m_trans.localScale.x / 2;
 
         // Turns to face the player before choosing jump, attack or move.
-        if ((m_eDirection == GlobalDefine.eDirection.E_DIRE_R && m_trans.position.x > nPlayerX) || (m_eDirection == GlobalDefine.eDirection.E_DIRE_L && m_trans.position.x < nPlayerX))
+        if ((m_eDirection == GlobalDefine.eDirection.E_DIRE_R && m_trans.position.x > fPlayerX) || (m_eDirection == GlobalDefine.eDirection.E_DIRE_L && m_trans.position.x < fPlayerX))
             ChangeDirection();
 
         if (checkTriggerJump())
@@ -353,8 +353,8 @@ public class DemonThinController : MonsterBase
         }
         else
         {
-            if (m_trans.position.x + m_fAttackSpace > nPlayerX && m_trans.position.x - m_fAttackSpace < nPlayerX &&
-            m_trans.position.y + m_fAttackSpace > nPlayerY && m_trans.position.y - m_fAttackSpace < nPlayerY)
+            if (m_trans.position.x + m_fAttackSpace > fPlayerX && m_trans.position.x - m_fAttackSpace < fPlayerX &&
+            m_trans.position.y + m_fAttackSpace > fPlayerY && m_trans.position.y - m_fAttackSpace < fPlayerY)
             {
                 // Attack is gated by the cooldown m_fAtkSpaceTime measured from m_fTimeAtkBeg.
                 if ((Time.time - m_fTimeAtkBeg) >= m_fAtkSpaceTime)
@@ -372,7 +372,7 @@ public class DemonThinController : MonsterBase
                 // current velocity.
                 if (m_eDemonType == eDemonType.E_TRIGGER_RANGED)
                 {
-                    if (!IsInMoveRange(nPlayerX))
+                    if (!IsInMoveRange(fPlayerX))
                         return;
                 }
 

@@ -217,14 +217,14 @@ public class FishController : MonsterBase
 	{
 		checkAttack ();
 		if (!m_bInAtkRange) {
-			float curPosx = PlayerDataMgr.GetInstance ().m_ObjPlayer.transform.position.x;
-			float curPosy = PlayerDataMgr.GetInstance ().m_ObjPlayer.transform.position.y;
+			float fPlayerPosX = PlayerDataMgr.GetInstance ().m_ObjPlayer.transform.position.x;
+			float fPlayerPosY = PlayerDataMgr.GetInstance ().m_ObjPlayer.transform.position.y;
 			m_rigiSelf.velocity = new Vector2 (0, 0);
-			if ((m_eDirection == GlobalDefine.eDirection.E_DIRE_R && m_trans.position.x > curPosx)
-				|| (m_eDirection == GlobalDefine.eDirection.E_DIRE_L && m_trans.position.x < curPosx))
+			if ((m_eDirection == GlobalDefine.eDirection.E_DIRE_R && m_trans.position.x > fPlayerPosX)
+				|| (m_eDirection == GlobalDefine.eDirection.E_DIRE_L && m_trans.position.x < fPlayerPosX))
 				ChangeDirection ();
-			float disX = (m_trans.position.x - curPosx);
-			float disY = (m_trans.position.y - curPosy);
+			float disX = (m_trans.position.x - fPlayerPosX);
+			float disY = (m_trans.position.y - fPlayerPosY);
 			// Manhattan distance; dividing each axis by it gives per-frame steps summing to speed.
 			// Example: dis (3,4), speed 0.7 moves (0.3,0.4).
 			float disTotal = Mathf.Abs (disY) + Mathf.Abs (disX);
@@ -233,7 +233,7 @@ public class FishController : MonsterBase
 			// driven to zero.
 			m_trans.position -= new Vector3 (disX * speed / disTotal, disY * speed / disTotal, m_trans.position.z);
 			m_anim.speed = 1.5f;
-			setEulerAnglesY (m_transIdle);
+			setEulerAnglesZ (m_transIdle);
 		}
 		PlayerController PlayerCtrl = PlayerDataMgr.GetInstance ().m_ObjPlayer.GetComponent<PlayerController> ();
 		// Chase ends only when the player is neither swimming nor positioned in water.

@@ -265,7 +265,7 @@ public class JumpFishController : MonsterBase
 
             m_anim.speed = 1.5f;
 
-            setEulerAnglesY(m_transIdle);
+            setEulerAnglesZ(m_transIdle);
         }
     }
 
@@ -284,7 +284,7 @@ public class JumpFishController : MonsterBase
         }
     }
 
-    void setEulerAnglesYJump()
+    void setEulerAnglesZJump()
     {
         if (m_rigiSelf.velocity.x != 0 || m_rigiSelf.velocity.y != 0)
         {
@@ -311,7 +311,7 @@ public class JumpFishController : MonsterBase
         {
             // Dead fish keep falling but stop tilting; the tilt is zeroed below.
             if (m_eRoleState != eRoleState.E_DIED)
-                setEulerAnglesYJump();
+                setEulerAnglesZJump();
 
             simulateGravity();
         }

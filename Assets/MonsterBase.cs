@@ -474,7 +474,7 @@ public class MonsterBase : RoleColliderController
         return false;
     }
     //设置Euler.z
-    protected void setEulerAnglesY(Transform trans)
+    protected void setEulerAnglesZ(Transform trans)
     {
         Vector2 v2Player = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position;
         float fWidth = m_trans.position.x - v2Player.x;

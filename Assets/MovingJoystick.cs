@@ -11,10 +11,10 @@ public class MovingJoystick
 
 	public float Axis2Angle(bool inDegree = true){
 		// The arguments are x then y, so (0,1) gives 0 and (1,0) gives 90 degrees.
-		float axis = Mathf.Atan2(joystickAxis.x, joystickAxis.y);
+		float angle = Mathf.Atan2(joystickAxis.x, joystickAxis.y);
 		if (inDegree) {
-			return axis * Mathf.Rad2Deg;
+			return angle * Mathf.Rad2Deg;
 		}
-		return axis;
+		return angle;
 	}
 }

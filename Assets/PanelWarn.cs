@@ -122,10 +122,10 @@ public class PanelWarn : MonoBehaviour
         }
         m_listWarn.Clear();
     }
-    private void OnNotifyWarn(float fSpace, float fSec, GlobalDefine.eDirection eDire)
+    private void OnNotifyWarn(float fPosWorld, float fSec, GlobalDefine.eDirection eDire)
     {
         WarnTagData data = new WarnTagData();
-        data.fPosWorld = fSpace;
+        data.fPosWorld = fPosWorld;
         data.eDire = eDire;
         // Reuse a pooled marker before cloning the template.
         if (m_listCache.Count > 0)

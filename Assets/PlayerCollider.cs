@@ -463,10 +463,10 @@ public class PlayerCollider : RoleColliderController
 				}
 				float fPosLX = m_trans.position.x + m_boxSelf.offset.x * m_trans.localScale.x;
 				float fSizeLX = m_boxSelf.size.x * m_trans.localScale.x/2f;
-				Transform boxLR = other.transform;
+				Transform transLR = other.transform;
 				BoxCollider2D boxLTR = other.GetComponent<BoxCollider2D>();
-				float fPosTRX = boxLR.position.x + boxLTR.offset.x * boxLR.localScale.x;
-				float fSizeTRX = boxLTR.size.x * boxLR.localScale.x/2f;
+				float fPosTRX = transLR.position.x + boxLTR.offset.x * transLR.localScale.x;
+				float fSizeTRX = boxLTR.size.x * transLR.localScale.x/2f;
 				m_rigiSelf.velocity = new Vector2(0f,m_rigiSelf.velocity.y);
 				// Compares the left edges of the role and the obstacle to tell which side the role
 				// came from. Coming from the left blocks moving right, and the other way round. If
@@ -484,10 +484,10 @@ public class PlayerCollider : RoleColliderController
 				{
 					float fPosTY = m_trans.position.y + m_boxSelf.offset.y * m_trans.localScale.y;
 					float fSizeTY = m_boxSelf.size.y * m_trans.localScale.y/2f;
-					Transform boxTB = other.transform;
+					Transform transTB = other.transform;
 					BoxCollider2D boxTTB = other.GetComponent<BoxCollider2D>();
-					float fPosTBY = boxTB.position.y + boxTTB.offset.y * boxTB.localScale.y;
-					float fSizeTBY = boxTTB.size.y * boxTB.localScale.y/2f;
+					float fPosTBY = transTB.position.y + boxTTB.offset.y * transTB.localScale.y;
+					float fSizeTBY = boxTTB.size.y * transTB.localScale.y/2f;
 
 					if(forbitSwimBT == null)
 					{

@@ -18,7 +18,7 @@ public class PlotTextMgr
 
     private static PlotTextMgr instance = null;
 
-    private Dictionary<int, plotTextData> m_dictItemData = new Dictionary<int, plotTextData>();
+    private Dictionary<int, plotTextData> m_dictPlotTextData = new Dictionary<int, plotTextData>();
 
     public static PlotTextMgr GetInstance() 
     {
@@ -42,15 +42,15 @@ public class PlotTextMgr
     {
         string loadPath = "configs/plot_text";
         if (!LocalMgr.GetInstance().IsChinese) loadPath += "_en";
-        CSVReadMgr<plotTextData>.ToGetDictionary(m_dictItemData, loadPath);
+        CSVReadMgr<plotTextData>.ToGetDictionary(m_dictPlotTextData, loadPath);
     }
 
     public string GetText(int nTextId) 
     {
-        if (m_dictItemData.ContainsKey(nTextId))
+        if (m_dictPlotTextData.ContainsKey(nTextId))
         {
 
-            string strVal = m_dictItemData[nTextId].text;
+            string strVal = m_dictPlotTextData[nTextId].text;
             if (!LocalMgr.GetInstance().IsChinese)
             {
                 // English text has full-width commas turned into ", " so spacing reads right.

@@ -26,7 +26,7 @@ public class SoundDataMgr {
     }
 
     private static SoundDataMgr instance = null;
-    private Dictionary<int, SoundData> m_dictItemData = new Dictionary<int, SoundData>();
+    private Dictionary<int, SoundData> m_dictSoundData = new Dictionary<int, SoundData>();
 
     public static SoundDataMgr GetInstance() 
     {
@@ -47,19 +47,19 @@ public class SoundDataMgr {
     /// 加载音乐数据
     /// </summary>
     private void loadSoundData() {
-        CSVReadMgr<SoundData>.ToGetDictionary(m_dictItemData, "configs/Sound");
+        CSVReadMgr<SoundData>.ToGetDictionary(m_dictSoundData, "configs/Sound");
     }
 
     /// <summary>
     /// 获取音乐数据
     /// </summary>
-    /// <param name="itemId"></param>
+    /// <param name="nSoundId"></param>
     /// <returns></returns>
-    public SoundData GetSoundData(int itemId)
+    public SoundData GetSoundData(int nSoundId)
     {
         // Missing ids give null; callers must check before playing.
-        if (m_dictItemData.ContainsKey(itemId))
-            return m_dictItemData[itemId];
+        if (m_dictSoundData.ContainsKey(nSoundId))
+            return m_dictSoundData[nSoundId];
         else
             return null;
     }

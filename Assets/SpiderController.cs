@@ -307,7 +307,7 @@ public class SpiderController : MonsterBase
             m_eDirection == GlobalDefine.eDirection.E_DIRE_L && m_trans.position.x < xPlayer)
             ChangeDirection();
 
-        setEulerAnglesY(m_transIdle);
+        setEulerAnglesZ(m_transIdle);
     }
 
     protected override void setDingColor()

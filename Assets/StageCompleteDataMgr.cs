@@ -37,7 +37,7 @@ public class StageCompleteDataMgr
 	/// Keyed by stage id; one goal row per stage, whose nType selects which of the three counters
 	/// below it is checked against.
 	/// </summary>
-	private Dictionary<int,StageCompleteData> m_dictMonsterData = new Dictionary<int, StageCompleteData> ();
+	private Dictionary<int,StageCompleteData> m_dictStageCompleteData = new Dictionary<int, StageCompleteData> ();
 	private Dictionary<int,int> m_dictMonster = new Dictionary<int, int> ();
 	private Dictionary<int,int> m_dictBoss = new Dictionary<int, int> ();
 	private Dictionary<int,int> m_dictProp = new Dictionary<int, int> ();
@@ -48,15 +48,15 @@ public class StageCompleteDataMgr
 
 	private void loadData()
 	{
-		CSVReadMgr<StageCompleteData>.ToGetDictionary(m_dictMonsterData,"configs/stage_complete");
+		CSVReadMgr<StageCompleteData>.ToGetDictionary(m_dictStageCompleteData,"configs/stage_complete");
 	}
 
 	//关卡通关规则
 	public StageCompleteData GetStageCompletInfo(int nStageId)
 	{
-		if(m_dictMonsterData.ContainsKey(nStageId))
+		if(m_dictStageCompleteData.ContainsKey(nStageId))
 		{	
-			return m_dictMonsterData[nStageId];
+			return m_dictStageCompleteData[nStageId];
 		}
 		return null;
 	}
@@ -94,9 +94,9 @@ public class StageCompleteDataMgr
 			PlayerDataMgr.GetInstance().KilledMonsNum += 1;
 
 		int nStageId = PlayerDataMgr.GetInstance().CurStageId;
-		if(m_dictMonsterData.ContainsKey(nStageId))
+		if(m_dictStageCompleteData.ContainsKey(nStageId))
 		{	
-			StageCompleteData data = m_dictMonsterData[nStageId];
+			StageCompleteData data = m_dictStageCompleteData[nStageId];
 
 			// Events of another type than the stage goal are not counted at all, so a stage only
 			// ever fills the one counter matching its goal.

@@ -37,8 +37,8 @@ public class TerrFlow : TerrBase {
 	/// <summary>
 	/// Replaces any earlier body. Passing null stops the carrying.
 	/// </summary>
-	public void FollowMove(Rigidbody2D trans)
+	public void FollowMove(Rigidbody2D rigi)
 	{
-		m_rigiFollow = trans;
+		m_rigiFollow = rigi;
 	}
 }

@@ -136,9 +136,9 @@ public class TerrMove : TerrBase
 	/// <summary>
 	/// Resets the last position so the first carried frame moves the rider by zero.
 	/// </summary>
-	public void FollowMove(Rigidbody2D trans)
+	public void FollowMove(Rigidbody2D rigi)
 	{
-        m_rigiFollow = trans;
+        m_rigiFollow = rigi;
         m_v2PosLast = m_trans.position;
 	}
 }

@@ -15,7 +15,7 @@ public class TerrRam : TerrBase {
 	
 	private bool m_bIsInHurt = false;
 	
-	private int m_fCurNor = -1;
+	private int m_nCurNor = -1;
     private Animator[] m_animArr;
     private Animator m_anim;
     // Use this for initialization
@@ -95,9 +95,9 @@ public class TerrRam : TerrBase {
         AnimatorStateInfo stateInfo = m_anim.GetCurrentAnimatorStateInfo(0);
 		// Plays the ram sound once for each full animation loop, tracked by the whole-number part
 		// of normalizedTime.
-		if( Mathf.Abs(stateInfo.normalizedTime - m_fCurNor) >= (float)1.00 )
+		if( Mathf.Abs(stateInfo.normalizedTime - m_nCurNor) >= (float)1.00 )
 		{
-			m_fCurNor = (int)stateInfo.normalizedTime;
+			m_nCurNor = (int)stateInfo.normalizedTime;
             galvaTra.Audio.AudioController.GetInstance().PlayEffectSpace(44, m_trans.position);
         }
 

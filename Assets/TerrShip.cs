@@ -82,9 +82,9 @@ public class TerrShip : TerrBase {
 	/// <summary>
 	/// The first boarding starts the ship moving.
 	/// </summary>
-	public void FollowMove(Rigidbody2D trans)
+	public void FollowMove(Rigidbody2D rigi)
 	{
-        m_rigiFollow = trans;
+        m_rigiFollow = rigi;
         m_v2PosLast = m_trans.position;
 		
 		if(m_bFirstStart)

@@ -46,7 +46,7 @@ public class TerrTriggerBullet : TerrBase {
 
         float posY = 0;
         float posX = 0;
-        float posTime = 0;
+        float posWarn = 0;
         Vector2 v2Speed = new Vector2(0, 0);
         switch(m_eDirection)
         {
@@ -54,31 +54,31 @@ public class TerrTriggerBullet : TerrBase {
                 posY = m_trans.position.y + PlayerDataMgr.GetInstance().CameraHeight;
                 posX = m_trans.position.x + offsetX;
                 v2Speed = (new Vector2(0, -m_fTrapSpeed));
-                // posTime is the coordinate along the edge, passed to the warning listener.
-                posTime = posX;
+                // posWarn is the coordinate along the edge, passed to the warning listener.
+                posWarn = posX;
                 break;
             case GlobalDefine.eDirection.E_DIRE_D:
                 posY = m_trans.position.y - PlayerDataMgr.GetInstance().CameraHeight;
                 posX = m_trans.position.x + offsetX;
                 v2Speed = (new Vector2(0, m_fTrapSpeed));
-                posTime = posX;
+                posWarn = posX;
                 break;
             case GlobalDefine.eDirection.E_DIRE_L:
                 posY = m_trans.position.y + offsetX;
                 posX = m_trans.position.x - PlayerDataMgr.GetInstance().CameraWidth;
                 v2Speed = (new Vector2(m_fTrapSpeed, 0));
-                posTime = posY;
+                posWarn = posY;
                 break;
             case GlobalDefine.eDirection.E_DIRE_R:
                 posY = m_trans.position.y + offsetX;
                 posX = m_trans.position.x + PlayerDataMgr.GetInstance().CameraWidth;
                 v2Speed = (new Vector2(-m_fTrapSpeed, 0));
-                posTime = posY;
+                posWarn = posY;
                 break;
         }
 
         if (OnNotifyWarn != null)
-            OnNotifyWarn(posTime, delaySec, m_eDirection);
+            OnNotifyWarn(posWarn, delaySec, m_eDirection);
 
 		yield return new WaitForSeconds (delaySec);
 

@@ -81,34 +81,34 @@ public class TerrTriggerScene : TerrBase
             yield break;
 
         // 渐变参数
-        float fRangeStart = 1;
+        float fAlpha = 1;
         float fChange = -0.1f;
         // 显示
         if (bActive)
         {
-            fRangeStart = 0;
+            fAlpha = 0;
             fChange = 0.1f;
             m_goHoleBg.SetActive(m_bActive);
             // Ten frames at 0.1 per frame; alpha is set after activating so it starts near
             // transparent.
             do
             {
-                fRangeStart += fChange;
-                setMatListColor(fRangeStart);
+                fAlpha += fChange;
+                setMatListColor(fAlpha);
 
                 yield return null;
-            } while (fRangeStart < 1);
+            } while (fAlpha < 1);
             
         }
         else    // 隐藏
         {
             do
             {
-                fRangeStart += fChange;
-                setMatListColor(fRangeStart);
+                fAlpha += fChange;
+                setMatListColor(fAlpha);
 
                 yield return null;
-            } while (fRangeStart > 0);
+            } while (fAlpha > 0);
 
             // Deactivated only after fully transparent.
             m_goHoleBg.SetActive(false);

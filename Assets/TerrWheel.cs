@@ -23,13 +23,13 @@ public class TerrWheel : TerrBase
     {
         m_trans = this.transform;
         // 都计算出大概值，方便制作
-        int fPathNum = (int)m_fComNum;
+        int nPathNum = (int)m_fComNum;
         // Even spacing, e.g. 4 spokes gives PI/2 between each.
-        float fJiao = 2 * Mathf.PI / fPathNum;
+        float fJiao = 2 * Mathf.PI / nPathNum;
         float fNowJiao = 0;
         Object resPrefab = Resources.Load("prefab/terrain/terr_" + (int)TerrType + "_" + TerrId + "_1");
         
-        for (int i = 0; i < fPathNum; i++)
+        for (int i = 0; i < nPathNum; i++)
         {
             float fPosX = m_fRadius * Mathf.Cos(fNowJiao) + m_trans.position.x;
             float fPosY = m_fRadius * Mathf.Sin(fNowJiao) + m_trans.position.y;

@@ -23,13 +23,13 @@ public class TypewriterEffect : MonoBehaviour
     /// Resolves every text id up front, then types the lines one after another; the handler is
     /// called after the last line and its pause.
     /// </summary>
-    public void StartDialog(int[] arrStrDialog, float fTimesPerWord,float fTimesPerLine, NotifyDialogEndHandler handle)
+    public void StartDialog(int[] nArrPlotTextId, float fTimesPerWord,float fTimesPerLine, NotifyDialogEndHandler handle)
     {
         m_listText.Clear();
         
         gameObject.SetActive(true);
 
-        m_nArrPlotTextId = arrStrDialog;
+        m_nArrPlotTextId = nArrPlotTextId;
         m_fShowTimesPerWord = fTimesPerWord;
         m_fTimeSpacePerLine = fTimesPerLine;
         OnNotifyDialogEnd = handle;

@@ -106,13 +106,13 @@ namespace selneRo.Script.Battle.Prop
         /// </summary>
         bool checkPropPos(Vector2 v2Pos)
         {
-            Transform tempObj = null;
+            Transform transDrop = null;
             for (int i = m_listItemObjDrop.Count - 1; i >= 0; i--)
             {
                 if (m_listItemObjDrop[i].obj != null)
                 {
-                    tempObj = m_listItemObjDrop[i].obj.transform;
-                    if ((Mathf.Abs(tempObj.position.x - v2Pos.x) < 1.0f) && (Mathf.Abs(tempObj.position.y - v2Pos.y) < 1.0f))
+                    transDrop = m_listItemObjDrop[i].obj.transform;
+                    if ((Mathf.Abs(transDrop.position.x - v2Pos.x) < 1.0f) && (Mathf.Abs(transDrop.position.y - v2Pos.y) < 1.0f))
                         return false;
                 }
                 else
@@ -147,25 +147,25 @@ namespace selneRo.Script.Battle.Prop
             if (!checkPropPos(trans.position)) return;
 
             MonsterDataMgr.MonsterData monsterData = MonsterDataMgr.GetInstance().GetMonsterData(nMonsterId);
-            string[] arrDropRate = monsterData.strDropItem.Split('|');
-            string[] arrRateAdd = monsterData.strDropRate.Split('|');
+            string[] arrDropItem = monsterData.strDropItem.Split('|');
+            string[] arrDropRate = monsterData.strDropRate.Split('|');
 
             // A first item id of 0 means this monster never drops anything, and the bonus is left
             // as it is.
-            if (int.Parse(arrDropRate[0]) == 0) return;
+            if (int.Parse(arrDropItem[0]) == 0) return;
             float fRateAdd = 0;
             if (m_dictDropRateAdd.ContainsKey(nMonsterId))
                 fRateAdd = m_dictDropRateAdd[nMonsterId];
             int randInt = Random.Range(0, 101);
-            for (int i = 0; i < arrDropRate.Length; i++)
+            for (int i = 0; i < arrDropItem.Length; i++)
             {
                 // Example: bonus 5 with weights "10|20" drops the first item on a roll below 15
                 // and the second on a roll below 35.
-                fRateAdd += int.Parse(arrRateAdd[i]);
+                fRateAdd += int.Parse(arrDropRate[i]);
                 if (randInt < fRateAdd)
                 {
 
-                    int nItemId = int.Parse(arrDropRate[i]);
+                    int nItemId = int.Parse(arrDropItem[i]);
                     ItemDataMgr.ItemData itemData = ItemDataMgr.GetInstance().GetItemData(nItemId);
                     string strRes = "prefab/prop/" + itemData.resName;
 
