@@ -124,7 +124,7 @@ public class BirdController : MonsterBase
         m_transIdle = m_trans.GetChild(0);
 
         m_asAttackEffect = GetComponent<AudioSource>();
-        // Set here but not read by the code shown.
+        // Set here but never read.
         m_fRandomSpace = UnityEngine.Random.Range(0, 0.3f);
 
         addListener();
@@ -223,7 +223,7 @@ public class BirdController : MonsterBase
         float fPosX = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.x;
         float fPosY = PlayerDataMgr.GetInstance().m_ObjPlayer.transform.position.y;
 
-        // Computed here but not read by the code shown.
+        // Computed here but never read.
         float wSpaceX = m_boxSelf.size.x * m_trans.localScale.x / 2;
 
         // An attack starts only once m_fAtkSpaceTime has passed since the last in-range attack.

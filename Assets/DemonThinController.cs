@@ -51,7 +51,7 @@ public class DemonThinController : MonsterBase
     {
         Init();
 
-        // Random value in [0, 0.3) stored here but not read by any shown code.
+        // Random value in [0, 0.3) stored here but never read.
         m_fRandomSpace = UnityEngine.Random.Range(0.0f, 0.3f);
 
         addListener();

@@ -344,7 +344,7 @@ public class PlayerDataMgr
 
     #region Buff
     /// <summary>
-    /// Always created here, so the null checks below never fail in the shown code.
+    /// Always created here, so the null checks below never fail.
     /// </summary>
     private BuffMgr m_buffMgr = new BuffMgr();
 
