@@ -405,7 +405,7 @@ public class PlayerDataMgr
     public void Dispose() 
     {
         //当前朝向
-        m_eCurDir = m_eCurDir = ePlayerDirection.E_RIGHT;
+        m_eCurDir = ePlayerDirection.E_RIGHT;
         //当前消灭数量
         m_nKilledNum = 0;
         m_bHasReborn = false;
